@@ -1,0 +1,79 @@
+using UnityEngine;
+
+[AddComponentMenu("Pods/Weapon Pod")]
+public class WeaponPodBehavior : PodBehavior {
+
+	public GameObject weaponPrefab;
+	public GameObject lastInstance;
+	
+	public override void AddedToTrain(TrainBehavior train)
+	{
+		base.AddedToTrain(train);
+		// The train's parent transform is taken to be the ship the weapon attaches to.
+		Transform ship = train.transform.parent;
+		EquipWeapon(ship);
+	}
+	
+	public override void RemovedFromTrain(TrainBehavior train)
+	{
+		base.RemovedFromTrain(train);
+		UnequipWeapon();
+	}
+	
+	/// <summary>
+	/// Each call flips armed state: spawns a weapon if none exists, otherwise destroys the current
+	/// one.
+	/// </summary>
+	public override void Toggle()
+	{
+		if (lastInstance == null)
+		{
+			EquipWeapon(trainRef.shipRef.transform);
+		}
+		else
+		{
+			UnequipWeapon();
+		}
+	}
+	
+	private void EquipWeapon(Transform ship)
+	{
+		GameObject obj = (GameObject) Object.Instantiate(weaponPrefab, ship.position, weaponPrefab.transform.rotation);
+		BaseGun script = obj.GetComponent<BaseGun>();
+		script.pod = gameObject;
+		obj.transform.parent = ship;
+		// Applied after parenting, so the gun's offset is added to the ship's world position it
+		// spawned at.
+		obj.transform.position += script.parentingOffset;
+		obj.transform.localRotation = Quaternion.identity;
+		// Setting world rotation last overrides the local reset, leaving the gun unrotated in
+		// world space.
+		obj.transform.rotation = Quaternion.identity;
+		lastInstance = obj;
+	}
+	
+	private void UnequipWeapon()
+	{
+		Destroy(lastInstance);
+		lastInstance = null;
+	}
+	
+	public override void UpdateMenu(PodMenu menu)
+	{
+		UpgradeBehavior up = gameObject.GetComponent<UpgradeBehavior>();
+		if (up != null)
+		{
+			// The upgrade button only appears when this pod also carries an UpgradeBehavior.
+			menu.AddButton("Upgrade", delegate(GameObject context) {
+				up.Upgrade();
+				menu.Close();
+			});
+		}
+		menu.AddButton("Arm / Disarm", delegate(GameObject context) {
+			Toggle();
+			menu.Close();
+		});
+		base.UpdateMenu(menu);
+	}
+	
+}
