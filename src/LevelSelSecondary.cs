@@ -1,4 +1,5 @@
 using UnityEngine;
+using KNKVC;
 
 /// <summary>
 /// A level entry under a primary node; it flies out when its container opens, scrambles its label

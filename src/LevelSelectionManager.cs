@@ -1,4 +1,5 @@
 using UnityEngine;
+using KNKVC;
 using System.Collections;
 using AlneRio.INI;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KN.KVC;
 
 /// <summary>
 /// Immediate-mode sign-up form; options maps each field key to its current text.

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Velrano;
-using Smooth;
 
 /// <summary>
 /// Drives up to beamCount plasma beams at nearby enemies. Firing time builds toward maxDuration,

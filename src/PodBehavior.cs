@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Velrano;
-using Smooth;
 
 /// <summary>
 /// Base pod: carries money, crew, train membership, pedestal state and crew indicators. Subclasses

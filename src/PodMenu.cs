@@ -143,7 +143,7 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 	
 	void Start() {
 		IC = InputController.Instance;
-		IC.addObserverToKeyPathWithOptions( this, "ClickState", KNKeyValueObservingOptions.KVONew, null );
+		IC.addObserverToKeyPathWithOptions( this, "ClickState", KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null );
 		
 		au = AudioUtilities.Instance;
 		

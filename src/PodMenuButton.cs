@@ -31,7 +31,7 @@ public class PodMenuButton : MonoBehaviour, KNKVOObserver {
 	
 	void Start() {
 		IC = InputController.Instance;
-		IC.addObserverToKeyPathWithOptions( this, "ClickState", KNKeyValueObservingOptions.KVONew, null );
+		IC.addObserverToKeyPathWithOptions( this, "ClickState", KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null );
 		
 		foreach ( MeshRenderer mr in gameObject.GetComponentsInChildren< MeshRenderer >() ) {
 			if (mr.name == "Billboard_Mesh") {

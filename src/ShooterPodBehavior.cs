@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Runtime.Serialization.Formatters.Binary;
 using Velrano;
-using Smooth;
 
 /// <summary>
 /// Guns under this pod fire faster and harder for every astronaut past the first.

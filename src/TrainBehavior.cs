@@ -54,7 +54,7 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 		// method calls.
 		if (gameObject.transform.parent.tag == "Player") {
 			IC = InputController.Instance;
-			KNKVOObservable.addObserverToKeyPathWithOptions(IC, this, "ClickState", KNKeyValueObservingOptions.New, null);
+			KNKVOObservable.addObserverToKeyPathWithOptions(IC, this, "ClickState", KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null);
 		}
 		GameController.Instance.ObjectDestroyed += ObjectDestroyed;
 		shipRef = transform.parent.gameObject;

@@ -1,0 +1,6 @@
+// Laser beam colour animations.
+public interface ILaserAnimation {
+	void Bootstrap();
+	void Activate();
+	void Deactivate();
+}
