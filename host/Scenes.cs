@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using AlneRio.INI;
 using UnityEngine;
 
 /// <summary>
@@ -13,8 +16,18 @@ public static class Scenes
     {
         Engine.RegisterScene("Splash", Splash);
         Engine.RegisterScene("MainMenu", MainMenu);
+        foreach (string level in Levels()) Engine.RegisterScene(level, Level);
         Engine.RegisterScene("EndGameCredits", Credits);
         Engine.RegisterScene("MailChimpTest", MailChimpTest);
+    }
+
+    /// <summary>The section ids of Conf/levels_game in the order of their sceneIndex (2, 3, ...).</summary>
+    public static List<string> Levels()
+    {
+        string[] lines = ((TextAsset)Resources.Load("Conf/levels_game")).text.Split('\n').Select(l => l.Trim()).ToArray();
+        INIContent ini = INIFile.ParseFile(lines);
+        return lines.Where(l => l.StartsWith("[")).Select(l => l.Trim('[', ']'))
+            .OrderBy(id => ini.GetInt("sceneIndex", id, 0)).ToList();
     }
 
     public static GameObject Obj(string name, Transform parent, Vector3 position, params Type[] components)
@@ -66,6 +79,11 @@ public static class Scenes
             button.AddComponent<MainMenuScreenButton>().destination = destinations[i];
         }
         cam.SetActive(true);
+    }
+
+    static void Level()
+    {
+        MainCamera(new Vector3(0, 100, -5)).transform.eulerAngles = new Vector3(90, 0, 0);
     }
 
     static AudioSource Sound(Transform parent, string clip)
