@@ -66,7 +66,11 @@ public static class Scenes
         Transform items = Obj("MenuItems", cam.transform, menu.menuItemsIn).transform;
         Obj("OptionsItems", cam.transform, menu.optionsItemsOut);
         Obj("CreditsItems", cam.transform, menu.creditsItemsOut);
-        Obj("LevelsItems", cam.transform, menu.levelsItemsOut);
+        Transform levels = Obj("LevelsItems", cam.transform, menu.levelsItemsOut, typeof(LevelSelectionDrag)).transform;
+        GameObject strip = Obj("LevelSelectionMenuItems", levels, new Vector3(-4, -4, 5), typeof(LineRenderer), typeof(BoxCollider));
+        strip.GetComponent<BoxCollider>().center = new Vector3(0, 0, 1);
+        strip.GetComponent<LineRenderer>().material = (Material)Resources.Load("Materials/MenuButton");
+        strip.AddComponent<LevelSelectionManager>().levelText = (TextAsset)Resources.Load("Conf/levels_game");
         var destinations = new[] { MainMenuController.ButtonDestination.START, MainMenuController.ButtonDestination.OPTIONS,
             MainMenuController.ButtonDestination.CREDITS, MainMenuController.ButtonDestination.SIGNUP, MainMenuController.ButtonDestination.QUIT };
         for (int i = 0; i < destinations.Length; i++)
@@ -81,9 +85,65 @@ public static class Scenes
         cam.SetActive(true);
     }
 
+    /// <summary>A level: the camera, the player's tug with its train, loose pods, the overlay, the sound pools and an end zone.</summary>
     static void Level()
     {
-        MainCamera(new Vector3(0, 100, -5)).transform.eulerAngles = new Vector3(90, 0, 0);
+        GameObject root = new GameObject("Level");
+        root.SetActive(false);
+        GameObject cam = MainCamera(new Vector3(0, 100, -5));
+        cam.transform.parent = root.transform;
+        cam.transform.eulerAngles = new Vector3(90, 0, 0);
+        cam.AddComponent<TiltShift>();
+        cam.AddComponent<Vignetting>();
+        cam.AddComponent<TugCamera>();
+
+        Tug(root.transform);
+        Pod(root.transform, "Pod", new Vector3(0, 0, 15));
+        Pod(root.transform, "Pod", new Vector3(10, 0, 25));
+
+        GameObject end = Obj("EndZone", root.transform, new Vector3(0, 0, 400), typeof(BoxCollider));
+        end.GetComponent<BoxCollider>().isTrigger = true;
+        end.GetComponent<BoxCollider>().size = new Vector3(100, 20, 10);
+        int next = Application.loadedLevel + 1;
+        end.AddComponent<EndZoneBehavior>().nextLevel = next < Engine.SceneCount && Levels().Contains(Engine.SceneName(next)) ? Engine.SceneName(next) : "EndGameCredits";
+        root.SetActive(true);
+    }
+
+    /// <summary>The player's tug: thrust, guns, upgrades, the train and its sounds.</summary>
+    static GameObject Tug(Transform parent)
+    {
+        GameObject tug = Obj("Tug", parent, Vector3.zero, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer));
+        tug.tag = "Player";
+        tug.GetComponent<Rigidbody>().useGravity = false;
+        tug.GetComponent<Rigidbody>().drag = 1;
+        tug.GetComponent<SphereCollider>().radius = 2;
+        tug.AddComponent<DamageableBehavior>();
+        tug.AddComponent<PlayerController>();
+        PlayerWeaponUpgrade weapon = tug.AddComponent<PlayerWeaponUpgrade>();
+        weapon.ammoPath = new[] { "Bullet", "DoubleBullet", "HeavyBullet" };
+        weapon.costPath = new[] { 0, 500, 1500 };
+        PlayerShieldUpgrade shield = tug.AddComponent<PlayerShieldUpgrade>();
+        shield.upgradePath = new[] { 0f, 0.5f, 1f };
+        shield.costPath = new[] { 0, 400, 1200 };
+        PlayerSpeedUpgrade speed = tug.AddComponent<PlayerSpeedUpgrade>();
+        speed.upgradePath = new[] { 0f, 0.25f, 0.5f };
+        speed.costPath = new[] { 0, 300, 900 };
+        GameObject train = Obj("Train", tug.transform, Vector3.zero, typeof(TrainSFX), typeof(LineRenderer), typeof(TrainBehavior));
+        train.tag = "Train";
+        Obj("PlayerSFX", tug.transform, Vector3.zero, typeof(PlayerSFX));
+        Obj("MainGun", tug.transform, new Vector3(0, 0, 2), typeof(MachineGun)).GetComponent<MachineGun>().ammo = (GameObject)Resources.Load("Prefabs/Ammo/Bullet");
+        return tug;
+    }
+
+    /// <summary>A loose pod to tow.</summary>
+    public static GameObject Pod(Transform parent, string name, Vector3 position)
+    {
+        GameObject pod = Obj(name, parent, position, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(DamageableBehavior));
+        pod.GetComponent<Rigidbody>().useGravity = false;
+        pod.GetComponent<Rigidbody>().drag = 1;
+        pod.GetComponent<BoxCollider>().size = new Vector3(4, 2, 4);
+        pod.AddComponent<PodBehavior>().money = 100;
+        return pod;
     }
 
     static AudioSource Sound(Transform parent, string clip)

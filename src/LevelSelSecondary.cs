@@ -40,8 +40,8 @@ public class LevelSelSecondary : MonoBehaviour, KNKVC.KNKVOObserver
                 if (InputController.Instance.ClickState == InputController.ClickStates.UP && InputController.Instance.CursorObject == this.gameObject)
                 {
                     Debug.Log("LevelSelSecondary " + keyPath + ": " + InputController.Instance.ClickState + " on " + this.text);
-					// Same unlock rule the manager uses when building the menu, plus one: the
-					// stage right after the last reached one is also allowed.
+					// Same unlock rule the manager uses when building the menu: the stage right
+					// after the last reached one is also allowed.
 					if(initialScene || GameController.Instance.LastSceneIndex + 1 >= sceneIndex)
 					{
 						StartCoroutine(Camera.mainCamera.GetComponent<MainMenuController>().LoadLevel(sceneIndex));

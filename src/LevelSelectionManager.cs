@@ -151,9 +151,9 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 						int sceneIndex = (int)h["sceneIndex"];
 						bool initialScene = (bool)h["initialScene"];
 						
-						// A stage shows if it is marked initial or already reached; the next stage
-						// is not shown here.
-						if(initialScene || lastIndex >= sceneIndex)
+						// A stage shows if it is marked initial, already reached, or the next one
+						// after the last reached, the same rule LevelSelSecondary loads by.
+						if(initialScene || lastIndex + 1 >= sceneIndex)
 						{
 							Debug.Log("loading: " + sceneIndex);
 							

@@ -27,11 +27,18 @@ namespace UnityEngine
         public static List<string> errors = new List<string>();
 
         public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
+        public static int SceneCount { get { return scenes.Count; } }
+        public static string SceneName(int index) { return scenes[index].Key; }
         public static IEnumerable<GameObject> Objects { get { return scene.Where(g => !g.destroyed); } }
 
         /// <summary>Forgets every object, scene, coroutine, input and time (the tests start from here).</summary>
         public static void Reset()
         {
+            foreach (GameObject go in scene)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             scene.Clear(); coroutines.Clear(); doomed.Clear(); scenes.Clear(); log.Clear(); errors.Clear();
             pendingLevel = -1; pendingLoad = null; quit = false;
             Application.level = -1;
@@ -260,6 +267,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject || original is Component)
             {
                 GameObject src = original as GameObject ?? ((Component)original).gameObject;

@@ -74,6 +74,17 @@ namespace UnityEngine
             Record(kind, (lastLabel ?? "") + " = " + value);
             string v;
             if (lastLabel != null && typed.TryGetValue(lastLabel, out v)) { typed.Remove(lastLabel); return v; }
+            // A label of several words: the host keys the typing by the first word, so the rest of
+            // the label starts the typed text ("type First Name Ann" is "First" -> "Name Ann").
+            foreach (KeyValuePair<string, string> t in typed)
+            {
+                string line = t.Key + " " + t.Value + " ";
+                if (lastLabel != null && line.StartsWith(lastLabel + " ") && lastLabel.StartsWith(t.Key + " "))
+                {
+                    typed.Remove(t.Key);
+                    return line.Substring(lastLabel.Length + 1).Trim();
+                }
+            }
             return value;
         }
         internal static float Slider(float value, float min, float max)
