@@ -41,7 +41,9 @@ namespace UnityEngine
     public static class GUI
     {
         public delegate void WindowFunction(int id);
-        public static GUISkin skin = new GUISkin();
+        static GUISkin currentSkin, defaultSkin = new GUISkin();
+        /// <summary>The skin in use; set to null it goes back to the default skin, as in the engine.</summary>
+        public static GUISkin skin { get { return currentSkin ? currentSkin : defaultSkin; } set { currentSkin = value; } }
         public static Color color = Color.white, backgroundColor = Color.white;
         public static bool enabled = true;
         public static int depth;
@@ -57,7 +59,7 @@ namespace UnityEngine
         static string lastLabel;
         static int sliders;
 
-        internal static void Reset() { drawn.Clear(); press = null; typed.Clear(); slid.Clear(); skin = new GUISkin(); }
+        internal static void Reset() { drawn.Clear(); press = null; typed.Clear(); slid.Clear(); currentSkin = null; defaultSkin = new GUISkin(); }
         internal static void Begin() { pass = new List<string>(); lastLabel = null; sliders = 0; }
         internal static void End() { drawn = pass; }
 
