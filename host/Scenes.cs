@@ -95,7 +95,7 @@ public static class Scenes
         cam.transform.eulerAngles = new Vector3(90, 0, 0);
         cam.AddComponent<TiltShift>();
         cam.AddComponent<Vignetting>();
-        cam.AddComponent<TugCamera>();
+        cam.AddComponent<TugCamera>().screenWidth = 120;
 
         Tug(root.transform);
         Pod(root.transform, "Pod", new Vector3(0, 0, 15));

@@ -630,9 +630,8 @@ public class GameController : MonoBehaviour {
         gameState["totalAstronautCount"] = totalAstronautCount;
         gameState["astronautsKilled"] = astronautsKilled;
         gameState["astronautsSuffocated"] = astronautsSuffocated;
-        // Written as totalCoinsAdded, but Load reads "coinsAdded", so the restored coin value does
-        // not come from this key.
-        gameState["totalCoinsAdded"] = totalCoinsAdded;
+        // Saved under the key Load reads, so the coin count comes back in the next level.
+        gameState["coinsAdded"] = coinsAdded;
         gameState["totalEnemiesKilled"] = totalEnemiesKilled;
 
 		Hashtable upgrades = new Hashtable();

@@ -58,8 +58,9 @@ public class ShieldsRegenPodBehavior : PodBehavior
 	public override void RemovedFromTrain( TrainBehavior train )
 	{
 		base.RemovedFromTrain(train);
-		regenTarget.shieldRegenPoints -= regenPoints;
-		// Reset so that a later SetShields does not subtract an amount already removed.
+		// Takes off what this pod added, which regenPoints no longer equals once an upgrade has
+		// changed it; then resets so that a later SetShields does not subtract it again.
+		regenTarget.shieldRegenPoints -= _regenAdded;
 		_regenAdded = 0;
 	}
 	

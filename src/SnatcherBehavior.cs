@@ -90,8 +90,8 @@ public class SnatcherBehavior : MonoBehaviour {
 	{
 		if (obj == gameObject) {
 			train.Clear();
+			enabled = false;
 		}
-		enabled = false;
 	}
 
 	void OnDrawGizmosSelected()

@@ -52,8 +52,10 @@ public class SwarmTransformer : MonoBehaviour {
 			int alreadyRemoved = totalCoreCount - coreDrones.Count;
 			if (alreadyRemoved < removeCount) {
 				int workingRemoved = removeCount - alreadyRemoved;
-				for(int i=0; i<workingRemoved; i++) {
-					GameObject rem = coreDrones[i+alreadyRemoved];
+				// Destroyed drones leave the list, so alreadyRemoved counts them next frame.
+				for(int i=0; i<workingRemoved && coreDrones.Count > 0; i++) {
+					GameObject rem = coreDrones[0];
+					coreDrones.RemoveAt(0);
 					Destroy(rem);
 				}
 			}

@@ -35,6 +35,8 @@ public class TitleText : MonoBehaviour
 	private AudioSource titleTextExitSound;
 	private bool hideHasPlayed;
 	
+	private bool popped;
+	
 	public static GameObject Generate(string text, int size, float duration, float speed)
 	{
 		GameObject titleTextInstance = (GameObject)Instantiate(Resources.Load("Prefabs/TitleText_Prefab"));
@@ -143,10 +145,11 @@ public class TitleText : MonoBehaviour
 				textMeshObject.text = randomText;
 				textMeshObject.fontSize = (int)Mathf.Lerp((float)textMeshObject.fontSize, pSize, animSpeed * 1);	
 				
-				// Popping happens once within two units of endPosition, but this branch keeps
-				// running each frame until the object is removed.
-				if(Vector3.Distance(transform.localPosition, endPosition) < floater * 2)
+				// Pops once within two units of endPosition; this branch keeps running each frame
+				// until the object is removed.
+				if(!popped && Vector3.Distance(transform.localPosition, endPosition) < floater * 2)
 				{
+					popped = true;
 					container.GetComponent<UIOverlay>().PopTitleText();
 				}
 				
