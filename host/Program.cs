@@ -50,7 +50,12 @@ public static class Program
                 Engine.Frame();
                 if (GUI.press != null) { Console.WriteLine("? no control \"" + rest + "\" drawn"); GUI.press = null; }
                 break;
-            case "type": GUI.typed[w[1]] = line.Substring(line.IndexOf(w[1], 5) + w[1].Length).Trim(); Engine.Frame(); break;
+            case "type":
+                int eq = rest.IndexOf(" = ");
+                if (eq > 0) GUI.typed[rest.Substring(0, eq)] = rest.Substring(eq + 3);
+                else GUI.typed[w[1]] = rest.Substring(w[1].Length).Trim();
+                Engine.Frame();
+                break;
             case "slider": GUI.slid[int.Parse(w[1])] = F(w[2]); Engine.Frame(); break;
             case "spawn":
                 GameObject spawned = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(w[1]),

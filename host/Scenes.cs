@@ -19,6 +19,7 @@ public static class Scenes
         foreach (string level in Levels()) Engine.RegisterScene(level, Level);
         Engine.RegisterScene("EndGameCredits", Credits);
         Engine.RegisterScene("MailChimpTest", MailChimpTest);
+        Engine.RegisterScene("GUIFeatures", Showcase);
     }
 
     /// <summary>The section ids of Conf/levels_game in the order of their sceneIndex (2, 3, ...).</summary>
@@ -107,6 +108,8 @@ public static class Scenes
         int next = Application.loadedLevel + 1;
         end.AddComponent<EndZoneBehavior>().nextLevel = next < Engine.SceneCount && Levels().Contains(Engine.SceneName(next)) ? Engine.SceneName(next) : "EndGameCredits";
         root.SetActive(true);
+        Overlay.Build();
+        SoundPools.Build();
     }
 
     /// <summary>The player's tug: thrust, guns, upgrades, the train and its sounds.</summary>
@@ -128,7 +131,7 @@ public static class Scenes
         PlayerSpeedUpgrade speed = tug.AddComponent<PlayerSpeedUpgrade>();
         speed.upgradePath = new[] { 0f, 0.25f, 0.5f };
         speed.costPath = new[] { 0, 300, 900 };
-        GameObject train = Obj("Train", tug.transform, Vector3.zero, typeof(TrainSFX), typeof(LineRenderer), typeof(TrainBehavior));
+        GameObject train = Obj("Train", tug.transform, Vector3.zero, typeof(TrainSFX), typeof(LineRenderer), typeof(SphereCollider), typeof(TrainBehavior));
         train.tag = "Train";
         Obj("PlayerSFX", tug.transform, Vector3.zero, typeof(PlayerSFX));
         Obj("MainGun", tug.transform, new Vector3(0, 0, 2), typeof(MachineGun)).GetComponent<MachineGun>().ammo = (GameObject)Resources.Load("Prefabs/Ammo/Bullet");
@@ -138,7 +141,7 @@ public static class Scenes
     /// <summary>A loose pod to tow.</summary>
     public static GameObject Pod(Transform parent, string name, Vector3 position)
     {
-        GameObject pod = Obj(name, parent, position, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(DamageableBehavior));
+        GameObject pod = Obj(name, parent, position, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshFilter), typeof(MeshRenderer), typeof(DamageableBehavior));
         pod.GetComponent<Rigidbody>().useGravity = false;
         pod.GetComponent<Rigidbody>().drag = 1;
         pod.GetComponent<BoxCollider>().size = new Vector3(4, 2, 4);
@@ -173,6 +176,21 @@ public static class Scenes
         form.listId = "updates";
         form.isDrawn = true;
         form.loadLevelOnSuccess = "MainMenu";
+    }
+
+    /// <summary>The GUI showcase with what its inspector holds: a skin, the logo, a background and the page titles.</summary>
+    static void Showcase()
+    {
+        MainCamera(Vector3.zero);
+        GameObject showcase = new GameObject("Showcase");
+        showcase.SetActive(false);
+        GUIFeatures g = showcase.AddComponent<GUIFeatures>();
+        g.mySkin = new GUISkin();
+        g.logo = (Texture2D)Resources.Load("Images/guiLogo");
+        g.bgImgs = new[] { (Texture2D)Resources.Load("Images/guiBackground") };
+        g.screenTitle = new[] { "Logo", "Buttons", "Sliders", "Window", "Popup", "Moving", "Mixed", "Links" };
+        showcase.AddComponent<VerticalSlider>();
+        showcase.SetActive(true);
     }
 }
 

@@ -76,17 +76,6 @@ namespace UnityEngine
             Record(kind, (lastLabel ?? "") + " = " + value);
             string v;
             if (lastLabel != null && typed.TryGetValue(lastLabel, out v)) { typed.Remove(lastLabel); return v; }
-            // A label of several words: the host keys the typing by the first word, so the rest of
-            // the label starts the typed text ("type First Name Ann" is "First" -> "Name Ann").
-            foreach (KeyValuePair<string, string> t in typed)
-            {
-                string line = t.Key + " " + t.Value + " ";
-                if (lastLabel != null && line.StartsWith(lastLabel + " ") && lastLabel.StartsWith(t.Key + " "))
-                {
-                    typed.Remove(t.Key);
-                    return line.Substring(lastLabel.Length + 1).Trim();
-                }
-            }
             return value;
         }
         internal static float Slider(float value, float min, float max)
@@ -94,7 +83,8 @@ namespace UnityEngine
             int n = sliders++;
             Record("Slider", n + " = " + value);
             float v;
-            if (slid.TryGetValue(n, out v)) { slid.Remove(n); return Mathf.Clamp(v, min, max); }
+            // The ends may come either way round (a vertical slider's top value may be the larger).
+            if (slid.TryGetValue(n, out v)) { slid.Remove(n); return Mathf.Clamp(v, Mathf.Min(min, max), Mathf.Max(min, max)); }
             return value;
         }
         internal static bool Toggled(bool value, string text) { Record("Toggle", text + " = " + value); return Pressed(text) ? !value : value; }

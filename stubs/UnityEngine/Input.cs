@@ -53,12 +53,18 @@ namespace UnityEngine
         }
         static float Pair(string a, string b) { return GetKey(a) || GetKey(b) ? 1 : 0; }
 
-        /// <summary>OnMouseEnter/Over/Exit/Down/Up, from a ray through the mouse position.</summary>
+        /// <summary>OnMouseEnter/Over/Exit/Down/Up, from a ray through the mouse position: the first
+        /// camera whose ray hits a collider, the main camera last.</summary>
         internal static void MouseMessages()
         {
-            Camera cam = Camera.main;
-            RaycastHit hit;
-            GameObject now = cam != null && Physics.Raycast(cam.ScreenPointToRay(mousePosition), out hit, float.PositiveInfinity, true) ? hit.collider.gameObject : null;
+            Camera main = Camera.main;
+            GameObject now = null;
+            foreach (Camera cam in Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>())
+                .Where(c => c.enabled).OrderBy(c => c == main))
+            {
+                RaycastHit hit;
+                if (Physics.Raycast(cam.ScreenPointToRay(mousePosition), out hit, cam.farClipPlane, true)) { now = hit.collider.gameObject; break; }
+            }
             if (hover != null && hover != now) Engine.SendToObject(hover, "OnMouseExit");
             if (now != null && hover != now) Engine.SendToObject(now, "OnMouseEnter");
             hover = now;
@@ -81,7 +87,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5;
+        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 100;
         public bool orthographic;
         public Color backgroundColor = Color.black;
         public RenderTexture targetTexture;
