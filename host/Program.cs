@@ -44,7 +44,7 @@ public static class Program
             case "keyup": Input.SetKey(rest, false); Engine.Frame(); break;
             case "mouse": Input.SetMouse(F(w[1]), F(w[2])); Engine.Frame(); break;
             case "click": Click(new Vector3(F(w[1]), F(w[2]), 0)); break;
-            case "clickon": Click(Camera.main.WorldToScreenPoint(Find(rest).transform.position)); break;
+            case "clickon": Click(OnScreen(Find(rest).transform.position)); break;
             case "press":
                 GUI.press = rest;
                 Engine.Frame();
@@ -92,9 +92,29 @@ public static class Program
 
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name) ?? Engine.Objects.FirstOrDefault(g => g.name == name);
+        GameObject go = GameObject.Find(name) ?? Engine.Objects.FirstOrDefault(g => g.name == name)
+            ?? Engine.Objects.FirstOrDefault(g => g.activeInHierarchy && g.GetComponents<MonoBehaviour>().Any(c => Labelled(c, name)));
         if (go == null) throw new Exception("no object " + name);
         return go;
+    }
+
+    /// <summary>Where a camera that sees the point shows it (an overlay camera before the main one).</summary>
+    static Vector3 OnScreen(Vector3 world)
+    {
+        Camera main = Camera.main;
+        foreach (Camera cam in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).Where(c => c != null && c.enabled).OrderBy(c => c == main))
+        {
+            Vector3 p = cam.WorldToScreenPoint(world);
+            if (p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height && p.z >= cam.nearClipPlane && p.z <= cam.farClipPlane) return p;
+        }
+        return main.WorldToScreenPoint(world);
+    }
+
+    /// <summary>Whether a script holds the name as one of its public texts (a button's label, a stage's title).</summary>
+    static bool Labelled(MonoBehaviour c, string name)
+    {
+        return c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(string)).Any(f => (string)f.GetValue(c) == name)
+            || c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0).Any(p => (string)p.GetValue(c) == name);
     }
 
     static void Click(Vector3 at)

@@ -144,7 +144,8 @@ public static class Scenes
         GameObject pod = Obj(name, parent, position, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshFilter), typeof(MeshRenderer), typeof(DamageableBehavior));
         pod.GetComponent<Rigidbody>().useGravity = false;
         pod.GetComponent<Rigidbody>().drag = 1;
-        pod.GetComponent<BoxCollider>().size = new Vector3(4, 2, 4);
+        pod.GetComponent<BoxCollider>().size = new Vector3(6, 2, 6);
+        pod.GetComponent<MeshFilter>().mesh.vertices = new[] { new Vector3(-4, -1, -4), new Vector3(4, 1, 4) };
         pod.AddComponent<PodBehavior>().money = 100;
         return pod;
     }

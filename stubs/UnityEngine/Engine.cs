@@ -46,6 +46,7 @@ namespace UnityEngine
             Input.Reset();
             GUI.Reset();
             Resources.cache.Clear();
+            PlayerPrefs.Forget();
             Physics.contacts.Clear();
         }
 

@@ -154,6 +154,7 @@ namespace UnityEngine
         static Dictionary<string, string> values;
         static string loadedFrom;
 
+        internal static void Forget() { values = null; }
         static Dictionary<string, string> Values()
         {
             if (values == null || loadedFrom != path)

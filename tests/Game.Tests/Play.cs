@@ -12,6 +12,7 @@ public static class Play
     public static void Start(bool keepPrefs = false)
     {
         Engine.Reset();
+        Random.seed = 1;
         string prefs = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
         if (!keepPrefs) File.Delete(prefs);
         PlayerPrefs.path = prefs;

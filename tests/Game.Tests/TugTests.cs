@@ -1,0 +1,74 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TugTests
+{
+    static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
+
+    [Fact]
+    public void ArrowKeysThrustTheTugAndTheCameraFollows()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "key up", "seconds 1", "keyup up");
+        Vector3 v = Tug.rigidbody.velocity;
+        Assert.True(v.z > 10 && Mathf.Abs(v.x) < 0.01f);
+        Play.Do("seconds 1");
+        Assert.Equal(Tug.transform.position.z, Camera.main.transform.position.z, 1);
+
+        float before = Tug.rigidbody.velocity.z;
+        Tug.GetComponent<PlayerController>().forceMultiplier *= 2;
+        Play.Do("key right", "seconds 1");
+        Assert.True(Tug.rigidbody.velocity.x > 20);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ARampLiftsTheTugToItsPlane()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Gibbs/RampGibb Ramp 0 0 20", "key up", "seconds 2", "keyup up");
+        Assert.Equal(1, Tug.GetComponent<PlayerController>().currentY);
+        Play.Do("seconds 3");
+        Assert.True(Tug.transform.position.y > 40);
+    }
+
+    [Fact]
+    public void ClickingALoosePodTowsItAndPaysItsValue()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "frames 2");
+        TrainBehavior train = Tug.GetComponentInChildren<TrainBehavior>();
+        GameObject pod = GameObject.Find("Pod");
+        Assert.Contains(pod, train.pods);
+        Assert.True(Play.Logged("insert Pod at position"));
+        Assert.Equal(100, GameController.Instance.money);
+        Assert.Equal(1, GameController.Instance.podsAdded);
+        Assert.NotNull(GameObject.Find("PodDot_Prefab(Clone)"));
+
+        Play.Do("key up", "seconds 3");
+        Assert.True(pod.transform.position.z > 40);
+        Assert.True(Vector3.Distance(pod.transform.position, Tug.transform.position) < 25);
+    }
+
+    [Fact]
+    public void ThePodMenuMansEjectsAndRemoves()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "seconds 2", "clickon Pod", "seconds 1");
+        PodBehavior pod = GameObject.Find("Pod").GetComponent<PodBehavior>();
+        GameController.Instance.UpdateAstronautCount(1);
+        Play.Do("clickon Man", "seconds 1");
+        Assert.Equal(1, pod.astronautCount);
+        Assert.Equal(0, GameController.Instance.astronautCount);
+
+        Play.Do("clickon Pod", "seconds 1", "clickon Eject");
+        Assert.Equal(0, pod.astronautCount);
+        // The astronaut floats off, unless the tug is close enough to take it straight back on board.
+        Assert.True(GameObject.Find("Astronaut-01-A_Prefab(Clone)") != null || GameController.Instance.astronautCount == 1);
+
+        Play.Do("clickon Pod", "seconds 1", "clickon Remove", "seconds 1");
+        Assert.DoesNotContain(pod.gameObject, Tug.GetComponentInChildren<TrainBehavior>().pods);
+        Assert.Equal(0, GameController.Instance.podsAdded);
+    }
+}
