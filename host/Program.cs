@@ -70,7 +70,7 @@ public static class Program
                 try { json = JsonDocument.Parse(value).RootElement; }
                 catch (JsonException) { json = JsonDocument.Parse(JsonSerializer.Serialize(value)).RootElement; }
                 GameObject target = Find(w[1]);
-                Resources.Set(target.GetComponent(cf[0]), cf[1], json, target);
+                if (!SetNamed(target.GetComponent(cf[0]), cf[1], json)) Resources.Set(target.GetComponent(cf[0]), cf[1], json, target);
                 break;
             case "call":
                 string[] cm = w[2].Split('.');
@@ -96,6 +96,28 @@ public static class Program
             ?? Engine.Objects.FirstOrDefault(g => g.activeInHierarchy && g.GetComponents<MonoBehaviour>().Any(c => Labelled(c, name)));
         if (go == null) throw new Exception("no object " + name);
         return go;
+    }
+
+    /// <summary>
+    /// An Object-typed field, or a list or array of them, given "@Name" (or ["@A", "@B"]): the
+    /// objects of the scene so named ("@Name/Child" for a part), as the object, its transform or
+    /// its component of the field's type.
+    /// </summary>
+    static bool SetNamed(Component c, string member, JsonElement value)
+    {
+        List<JsonElement> items = value.ValueKind == JsonValueKind.Array ? value.EnumerateArray().ToList() : new List<JsonElement> { value };
+        if (items.Count == 0 || !items.All(e => e.ValueKind == JsonValueKind.String && e.GetString().StartsWith("@"))) return false;
+        FieldInfo f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (f == null) return false;
+        Type type = f.FieldType, item = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : type;
+        Array found = Array.CreateInstance(item, items.Count);
+        for (int i = 0; i < items.Count; i++)
+        {
+            GameObject go = Find(items[i].GetString().Substring(1));
+            found.SetValue(item == typeof(GameObject) ? go : item == typeof(Transform) ? go.transform : (object)go.GetComponent(item), i);
+        }
+        f.SetValue(c, type.IsArray ? found : type != item ? Activator.CreateInstance(type, found) : found.GetValue(0));
+        return true;
     }
 
     /// <summary>Where a camera that sees the point shows it (an overlay camera before the main one).</summary>

@@ -115,8 +115,10 @@ public static class Scenes
     /// <summary>The player's tug: thrust, guns, upgrades, the train and its sounds.</summary>
     static GameObject Tug(Transform parent)
     {
-        GameObject tug = Obj("Tug", parent, Vector3.zero, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer));
+        GameObject tug = Obj("Tug", parent, Vector3.zero, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshFilter), typeof(MeshRenderer));
         tug.tag = "Player";
+        // Hit rings and the death explosion are sized from the hull's mesh.
+        tug.GetComponent<MeshFilter>().mesh.vertices = new[] { new Vector3(-2, -1, -2), new Vector3(2, 1, 2) };
         tug.GetComponent<Rigidbody>().useGravity = false;
         tug.GetComponent<Rigidbody>().drag = 1;
         tug.GetComponent<SphereCollider>().radius = 2;

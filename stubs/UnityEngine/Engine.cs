@@ -297,7 +297,7 @@ namespace UnityEngine
             map[src.transform] = go.transform;
             foreach (Component c in src.components.Skip(1))
             {
-                Component n = (Component)Activator.CreateInstance(c.GetType());
+                Component n = Create(c.GetType());
                 go.Attach(n);
                 map[c] = n;
             }
@@ -317,10 +317,27 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (skip.Contains(f.Name) || f.IsInitOnly && !engine || !engine && !f.IsPublic) continue;
+                    // The skipped names are the engine's own bookkeeping; a script's field may share one (a list named children).
+                    if (skip.Contains(f.Name) && t.Namespace == "UnityEngine" || f.IsInitOnly && !engine || !engine && !f.IsPublic) continue;
                     if (!engine && !Serializable(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
+        }
+
+        /// <summary>A new component; as the engine's serializer does, a script's public texts, arrays and
+        /// lists that its code leaves null start empty.</summary>
+        internal static Component Create(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type);
+            if (type.Namespace == "UnityEngine") return c;
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (f.IsInitOnly || f.GetValue(c) != null || !Serializable(f.FieldType)) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+            }
+            return c;
         }
 
         static bool Serializable(Type t)

@@ -153,7 +153,7 @@ namespace UnityEngine
         public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
         public Component AddComponent(Type type)
         {
-            Component c = (Component)Activator.CreateInstance(type);
+            Component c = Engine.Create(type);
             Attach(c);
             if (inScene && activeInHierarchy) Engine.Wake(c);
             return c;

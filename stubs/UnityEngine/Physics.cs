@@ -74,7 +74,13 @@ namespace UnityEngine
                 return null;
             }
         }
-        internal virtual bool Hit(Ray ray, out float distance) { return bounds.IntersectRay(ray, out distance); }
+        // As in the engine, a ray that starts inside a collider does not hit it.
+        internal virtual bool Hit(Ray ray, out float distance)
+        {
+            Bounds b = bounds;
+            distance = 0;
+            return !b.Contains(ray.origin) && b.IntersectRay(ray, out distance);
+        }
         internal bool Live { get { return isEnabled && gameObject != null && gameObject.inScene && gameObject.activeInHierarchy; } }
     }
 
@@ -107,7 +113,7 @@ namespace UnityEngine
             Vector3 c = transform.TransformPoint(center), o = ray.origin - c;
             float r = worldRadius, b = Vector3.Dot(o, ray.direction), q = o.sqrMagnitude - r * r, disc = b * b - q;
             distance = 0;
-            if (q <= 0) return true;
+            if (q <= 0) return false;
             if (disc < 0 || b > 0) return false;
             distance = -b - Mathf.Sqrt(disc);
             return true;

@@ -54,6 +54,8 @@ namespace UnityEngine
             if (texts.Contains(ext)) asset = new TextAsset { text = File.ReadAllText(file) };
             else if (ext == ".prefab") asset = Prefab(JsonDocument.Parse(File.ReadAllText(file)).RootElement, null, null);
             else if (ext == ".mat") asset = new Material((Shader)null);
+            else if (ext == ".physicmaterial") asset = new PhysicMaterial();
+            else if (ext == ".obj") asset = new Mesh { vertices = ObjVertices(file), triangles = ObjTriangles(file) };
             else if (textures.Contains(ext)) asset = new Texture2D(2, 2);
             else if (sounds.Contains(ext)) asset = new AudioClip(name, 1);
             if (asset == null) return null;
@@ -61,9 +63,29 @@ namespace UnityEngine
             return cache[file] = asset;
         }
 
+        // A mesh placeholder is a Wavefront .obj file; only its vertex lines ("v x y z") and
+        // triangle lines ("f a b c", from 1) are read, enough to give the mesh its vertices, bounds
+        // and triangles.
+        static Vector3[] ObjVertices(string file)
+        {
+            return File.ReadAllLines(file).Select(l => l.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                .Where(w => w.Length >= 4 && w[0] == "v")
+                .Select(w => new Vector3(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture),
+                    float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture)))
+                .ToArray();
+        }
+
+        static int[] ObjTriangles(string file)
+        {
+            return File.ReadAllLines(file).Select(l => l.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                .Where(w => w.Length == 4 && w[0] == "f")
+                .SelectMany(w => w.Skip(1).Select(i => int.Parse(i.Split('/')[0]) - 1)).ToArray();
+        }
+
         // Prefabs: {"name", "tag", "layer", "active", "position", "rotation" (euler), "scale",
         // "components": [{"type": "Name", field: value, ...}], "children": [...]}. A field holding an
-        // asset takes its Resources path; "#Child/Path" names a part of the prefab itself.
+        // asset takes its Resources path; "#Child/Path" names a part of the prefab itself; bounds
+        // are [centre x, y, z, size x, y, z]; a curve is its keys, [time, value, inTangent, outTangent].
         static GameObject Prefab(JsonElement e, Transform parent, List<Action> links)
         {
             bool top = links == null;
@@ -82,7 +104,7 @@ namespace UnityEngine
                 {
                     Type type = Engine.FindType(c.GetProperty("type").GetString());
                     if (type == null) throw new Exception("Prefab " + go.name + ": no component type " + c.GetProperty("type").GetString());
-                    Component comp = type == typeof(Transform) ? t : (Component)Activator.CreateInstance(type);
+                    Component comp = type == typeof(Transform) ? t : Engine.Create(type);
                     if (comp != t) go.Attach(comp);
                     foreach (JsonProperty f in c.EnumerateObject())
                         if (f.Name != "type") { JsonProperty field = f; links.Add(() => Set(comp, field.Name, field.Value, go)); }
@@ -118,6 +140,9 @@ namespace UnityEngine
             if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
             if (type.IsPrimitive) return System.Convert.ChangeType(v.ValueKind == JsonValueKind.String ? double.Parse(v.GetString(), System.Globalization.CultureInfo.InvariantCulture) : v.GetDouble(), type);
             if (typeof(Object).IsAssignableFrom(type)) return Asset(v.GetString(), type, within);
+            if (type == typeof(AnimationCurve))
+                return new AnimationCurve(v.EnumerateArray().Select(k => k.EnumerateArray().Select(x => (float)x.GetDouble()).ToArray())
+                    .Select(k => new Keyframe(k[0], k[1], k.Length > 2 ? k[2] : 0, k.Length > 3 ? k[3] : 0)).ToArray());
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
@@ -134,6 +159,7 @@ namespace UnityEngine
             if (type == typeof(Color)) return new Color(at(0), at(1), at(2), n.Length > 3 ? n[3] : 1);
             if (type == typeof(Quaternion)) return Quaternion.Euler(at(0), at(1), at(2));
             if (type == typeof(Rect)) return new Rect(at(0), at(1), at(2), at(3));
+            if (type == typeof(Bounds)) return new Bounds(new Vector3(at(0), at(1), at(2)), new Vector3(at(3), at(4), at(5)));
             throw new Exception("No plain form for " + type.Name);
         }
 

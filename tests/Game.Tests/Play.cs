@@ -13,7 +13,7 @@ public static class Play
     {
         Engine.Reset();
         Random.seed = 1;
-        string prefs = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+        string prefs = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + System.Environment.ProcessId + ".json");
         if (!keepPrefs) File.Delete(prefs);
         PlayerPrefs.path = prefs;
         Scenes.Register();
