@@ -47,8 +47,8 @@ public class EnemyTests
     public void EveryEnemyBehaviourRunsAgainstTheTugInALevel()
     {
         string[] movers = { "Pattern", "Pursuer", "Stampede", "FixedStampede", "Targeting", "Floater", "Jellyfish", "Jackknife",
-            "Kamikaze", "Bomber", "TrainCutter", "Vampire", "Escortee", "AccelerationCurve" };
-        string[] others = { "Grunt", "Snatcher", "Tentacle", "TentacleBoss", "Helper", "ForwardShooter", "HiddenTurret" };
+            "Bomber", "TrainCutter", "Vampire", "Escortee", "AccelerationCurve" };
+        string[] others = { "Kamikaze", "Grunt", "Snatcher", "Tentacle", "TentacleBoss", "Helper", "ForwardShooter", "HiddenTurret" };
         Level();
         var start = new Dictionary<string, Vector3>();
         string[] all = movers.Concat(others).ToArray();
@@ -63,7 +63,7 @@ public class EnemyTests
         Play.Do("spawn Prefabs/Enemies/Turret Friend 100 0 100", "set Friend TurretBehavior.targetTag \"Enemy\"",
             "spawn Prefabs/Enemies/Parasite Parasite 120 0 120", "seconds 3");
 
-        foreach (string m in movers.Where(m => GameObject.Find(m) != null))
+        foreach (string m in movers)
             Assert.True(Vector3.Distance(GameObject.Find(m).transform.position, start[m]) > 3, m + " did not move");
         Assert.Null(GameObject.Find("Kamikaze"));
         Assert.True(Tug.GetComponent<DamageableBehavior>().currentShields < 100);
@@ -227,7 +227,7 @@ public class EnemyTests
     {
         Level("spawn Prefabs/Enemies/PlayingField Field", "spawn Prefabs/Enemies/WaveController Waves", "key up");
         TugCamera cam = Camera.main.GetComponent<TugCamera>();
-        while (Named("Grunt(Clone)").Count == 0) Play.Do("frames 1");
+        for (int i = 0; i < 150 && Named("Grunt(Clone)").Count == 0; i++) Play.Do("frames 1");
         List<GameObject> first = Named("Grunt(Clone)");
         Assert.Equal(3, first.Count);
         Assert.All(first, g => Assert.True(g.transform.position.z > cam.cameraFront.z && Mathf.Abs(g.transform.position.x) < 60));
