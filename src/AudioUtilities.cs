@@ -41,6 +41,20 @@ public class AudioUtilities : MonoBehaviour
 	public float UIGroupVolume { get { return uiLevel * masterVolume; } }
 	
 	/// <summary>
+	/// Adds a source for the clip at the Resources path to the object, silent until played, its
+	/// volume scaled by a group volume.
+	/// </summary>
+	public AudioSource AddSource(GameObject go, string clip, bool loop, float groupVolume)
+	{
+		AudioSource source = go.AddComponent<AudioSource>();
+		source.clip = (AudioClip)Resources.Load(clip);
+		source.loop = loop;
+		source.playOnAwake = false;
+		source.volume = Mathf.Clamp(source.volume * groupVolume, 0, 1);
+		return source;
+	}
+	
+	/// <summary>
 	/// Debug print.
 	/// </summary>
 	public void pp(object message)

@@ -44,11 +44,7 @@ public class CharacterTextSFX : MonoBehaviour
 	
 	AudioSource Source(string clip)
 	{
-		AudioSource source = gameObject.AddComponent<AudioSource>();
-		source.clip = (AudioClip)Resources.Load("sfx/characterText/" + clip);
-		source.playOnAwake = false;
-		source.volume = Mathf.Clamp(source.volume * AudioUtilities.Instance.UIGroupVolume, 0, 1);
-		return source;
+		return AudioUtilities.Instance.AddSource(gameObject, "sfx/characterText/" + clip, false, AudioUtilities.Instance.UIGroupVolume);
 	}
 	
 	/// <summary>

@@ -45,11 +45,7 @@ public class MetaSFX : MonoBehaviour
 	
 	AudioSource Source(string clip, bool loop)
 	{
-		AudioSource source = gameObject.AddComponent<AudioSource>();
-		source.clip = (AudioClip)Resources.Load("sfx/meta/" + clip);
-		source.loop = loop;
-		source.playOnAwake = false;
-		return source;
+		return AudioUtilities.Instance.AddSource(gameObject, "sfx/meta/" + clip, loop, 1);
 	}
 	
 	public void MainMenu()

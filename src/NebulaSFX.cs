@@ -9,10 +9,7 @@ public class NebulaSFX : MonoBehaviour
 	
 	void Awake()
 	{
-		thunderSound = gameObject.AddComponent<AudioSource>();
-		thunderSound.clip = (AudioClip)Resources.Load("sfx/nebula/thunder");
-		thunderSound.playOnAwake = false;
-		thunderSound.volume = Mathf.Clamp(thunderSound.volume * AudioUtilities.Instance.EnvironmentGroupVolume, 0, 1);
+		thunderSound = AudioUtilities.Instance.AddSource(gameObject, "sfx/nebula/thunder", false, AudioUtilities.Instance.EnvironmentGroupVolume);
 	}
 	
 	/// <summary>

@@ -30,11 +30,7 @@ public class PlayerSFX : MonoBehaviour
 	
 	AudioSource Source(string clip)
 	{
-		AudioSource source = gameObject.AddComponent<AudioSource>();
-		source.clip = (AudioClip)Resources.Load("sfx/player/" + clip);
-		source.playOnAwake = false;
-		source.volume = Mathf.Clamp(source.volume * AudioUtilities.Instance.EnvironmentGroupVolume, 0, 1);
-		return source;
+		return AudioUtilities.Instance.AddSource(gameObject, "sfx/player/" + clip, false, AudioUtilities.Instance.EnvironmentGroupVolume);
 	}
 	
 	/// <summary>

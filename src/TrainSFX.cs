@@ -32,11 +32,6 @@ public class TrainSFX : MonoBehaviour
 	
 	AudioSource Source(string clip, bool loop, float groupVolume)
 	{
-		AudioSource source = gameObject.AddComponent<AudioSource>();
-		source.clip = (AudioClip)Resources.Load("sfx/train/" + clip);
-		source.loop = loop;
-		source.playOnAwake = false;
-		source.volume = Mathf.Clamp(source.volume * groupVolume, 0, 1);
-		return source;
+		return AudioUtilities.Instance.AddSource(gameObject, "sfx/train/" + clip, loop, groupVolume);
 	}
 }
