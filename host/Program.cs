@@ -44,6 +44,12 @@ public static class Program
             case "keyup": Input.SetKey(rest, false); Engine.Frame(); break;
             case "mouse": Input.SetMouse(F(w[1]), F(w[2])); Engine.Frame(); break;
             case "click": Click(new Vector3(F(w[1]), F(w[2]), 0)); break;
+            case "touch":
+                Input.SetMouse(F(w[1]), F(w[2]));
+                Input.SetTouches(new Touch { position = new Vector2(F(w[1]), F(w[2])), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), w[3]) });
+                Engine.Frame();
+                if (w[3] == "Ended") Input.SetTouches();
+                break;
             case "clickon": Click(OnScreen(Find(rest).transform.position)); break;
             case "press":
                 GUI.press = rest;

@@ -24,6 +24,18 @@ public class TugTests
     }
 
     [Fact]
+    public void DraggingAFingerOnTheLeftOfTheScreenSteersTheTug()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "touch 200 300 Began", "touch 200 420 Moved", "touch 200 420 Stationary");
+        Assert.NotEqual(InputController.DpadStates.REST, InputController.Instance.DpadState);
+        Play.Do("seconds 1");
+        Assert.True(Tug.rigidbody.velocity.z > 10);
+        Play.Do("touch 200 420 Ended");
+        Assert.Equal(InputController.DpadStates.REST, InputController.Instance.DpadState);
+    }
+
+    [Fact]
     public void ARampLiftsTheTugToItsPlane()
     {
         Play.Start();
