@@ -5,9 +5,9 @@ namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane }
+    public enum PrimitiveType { Sphere }
 
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum ScaleMode { ScaleToFit }
 
     public enum RenderTextureFormat { ARGB32 }
 
@@ -24,7 +24,7 @@ namespace UnityEngine
         // this renderer's own while it is the very material in the same slot of `shared`.
         Material[] own = new Material[0];
 
-        public Material sharedMaterial
+        Material sharedMaterial
         {
             get { return shared.Length > 0 ? shared[0] : null; }
             set
@@ -36,7 +36,7 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
+        Material[] sharedMaterials
         {
             get { return (Material[])shared.Clone(); }
             set { shared = value == null ? new Material[0] : (Material[])value.Clone(); }
