@@ -98,7 +98,7 @@ public static class Program
 
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name) ?? Engine.Objects.FirstOrDefault(g => g.name == name)
+        GameObject go = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && Seen(g.transform.position) != null) ?? GameObject.Find(name) ?? Engine.Objects.FirstOrDefault(g => g.name == name)
             ?? Engine.Objects.FirstOrDefault(g => g.activeInHierarchy && g.GetComponents<MonoBehaviour>().Any(c => Labelled(c, name)));
         if (go == null) throw new Exception("no object " + name);
         return go;
@@ -126,8 +126,11 @@ public static class Program
         return true;
     }
 
-    /// <summary>Where a camera that sees the point shows it (an overlay camera before the main one).</summary>
-    static Vector3 OnScreen(Vector3 world)
+    /// <summary>Where a camera shows the point (an overlay camera before the main one).</summary>
+    static Vector3 OnScreen(Vector3 world) { return Seen(world) ?? Camera.main.WorldToScreenPoint(world); }
+
+    /// <summary>Where a camera that sees the point shows it, or null if none does.</summary>
+    static Vector3? Seen(Vector3 world)
     {
         Camera main = Camera.main;
         foreach (Camera cam in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).Where(c => c != null && c.enabled).OrderBy(c => c == main))
@@ -135,7 +138,7 @@ public static class Program
             Vector3 p = cam.WorldToScreenPoint(world);
             if (p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height && p.z >= cam.nearClipPlane && p.z <= cam.farClipPlane) return p;
         }
-        return main.WorldToScreenPoint(world);
+        return null;
     }
 
     /// <summary>Whether a script holds the name as one of its public texts (a button's label, a stage's title).</summary>

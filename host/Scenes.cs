@@ -65,25 +65,29 @@ public static class Scenes
         menu.creditsItemsIn = new Vector3(0, 0, 10); menu.creditsItemsOut = new Vector3(0, 30, 10);
         menu.levelsItemsIn = new Vector3(0, 0, 10); menu.levelsItemsOut = new Vector3(0, -30, 10);
         Transform items = Obj("MenuItems", cam.transform, menu.menuItemsIn).transform;
-        Obj("OptionsItems", cam.transform, menu.optionsItemsOut);
+        MenuButton("BACK", Obj("OptionsItems", cam.transform, menu.optionsItemsOut).transform, new Vector3(0, -3, 0), MainMenuController.ButtonDestination.MAIN);
         Obj("CreditsItems", cam.transform, menu.creditsItemsOut);
         Transform levels = Obj("LevelsItems", cam.transform, menu.levelsItemsOut, typeof(LevelSelectionDrag)).transform;
         GameObject strip = Obj("LevelSelectionMenuItems", levels, new Vector3(-4, -4, 5), typeof(LineRenderer), typeof(BoxCollider));
         strip.GetComponent<BoxCollider>().center = new Vector3(0, 0, 1);
         strip.GetComponent<LineRenderer>().material = (Material)Resources.Load("Materials/MenuButton");
         strip.AddComponent<LevelSelectionManager>().levelText = (TextAsset)Resources.Load("Conf/levels_game");
+        MenuButton("BACK", levels, new Vector3(-5, 4, 0), MainMenuController.ButtonDestination.MAIN);
         var destinations = new[] { MainMenuController.ButtonDestination.START, MainMenuController.ButtonDestination.OPTIONS,
             MainMenuController.ButtonDestination.CREDITS, MainMenuController.ButtonDestination.SIGNUP, MainMenuController.ButtonDestination.QUIT };
         for (int i = 0; i < destinations.Length; i++)
-        {
-            GameObject button = Obj(destinations[i].ToString(), items, new Vector3(0, 2 - i, 0), typeof(BoxCollider), typeof(MeshRenderer));
-            button.transform.localScale = new Vector3(3, 0.8f, 0.1f);
-            button.GetComponent<MeshRenderer>().material = (Material)Resources.Load("Materials/MenuButton");
-            Sound(button.transform, "sfx/ui/menu_hover");
-            Sound(button.transform, "sfx/ui/menu_select");
-            button.AddComponent<MainMenuScreenButton>().destination = destinations[i];
-        }
+            MenuButton(destinations[i].ToString(), items, new Vector3(0, 2 - i, 0), destinations[i]);
         cam.SetActive(true);
+    }
+
+    static void MenuButton(string name, Transform panel, Vector3 position, MainMenuController.ButtonDestination destination)
+    {
+        GameObject button = Obj(name, panel, position, typeof(BoxCollider), typeof(MeshRenderer));
+        button.transform.localScale = new Vector3(3, 0.8f, 0.1f);
+        button.GetComponent<MeshRenderer>().material = (Material)Resources.Load("Materials/MenuButton");
+        Sound(button.transform, "sfx/ui/menu_hover");
+        Sound(button.transform, "sfx/ui/menu_select");
+        button.AddComponent<MainMenuScreenButton>().destination = destination;
     }
 
     /// <summary>A level: the camera, the player's tug with its train, loose pods, the overlay, the sound pools and an end zone.</summary>

@@ -134,7 +134,7 @@ namespace UnityEngine
             points = p;
         }
 
-        // For the host's display: the stored vertex count and positions.
+        // Read only by the tests: the stored vertex count and positions.
         public int vertexCount { get { return points.Length; } }
         public Vector3[] positions { get { return (Vector3[])points.Clone(); } }
     }

@@ -1,13 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
-/// <summary>Shooting, damage and death (jobs 10, 11), driven from the host in the first level.</summary>
+/// <summary>Shooting, damage and death, driven from the host in the first level.</summary>
 public class CombatTests
 {
-    static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
-    static DamageableBehavior Hull(string name) { return GameObject.Find(name).GetComponent<DamageableBehavior>(); }
-    static BaseAmmo[] Shots { get { return Engine.Objects.Select(g => g.GetComponent<BaseAmmo>()).Where(a => a != null).ToArray(); } }
     static bool Playing(string pool) { return GameObject.Find(pool).GetComponentsInChildren<AudioSource>().Any(a => a.isPlaying); }
 
     /// <summary>The first level with a prefab 10 ahead of the tug, before the loose pod at 15 (health 30, shields 20 for the target).</summary>

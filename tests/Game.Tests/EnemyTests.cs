@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
-/// <summary>Jobs 13-15: enemies, the drone swarm, formations, turrets, spawners and waves, in a level.</summary>
+/// <summary>Enemies, the drone swarm, formations, turrets, spawners and waves, in a level.</summary>
 public class EnemyTests
 {
-    static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
     static TrainBehavior TugTrain { get { return Tug.GetComponentInChildren<TrainBehavior>(); } }
 
     static void Level(params string[] then)

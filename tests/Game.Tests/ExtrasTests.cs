@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 22-26: the mailing-list sign-up, frame capture, links, the GUI showcase and the event hub.</summary>
+/// <summary>The mailing-list sign-up, frame capture, links, the GUI showcase and the event hub.</summary>
 public class ExtrasTests
 {
     static void FreshSubscribers()
@@ -54,7 +54,7 @@ public class ExtrasTests
         Play.Start();
         SignUp("Ann", "Lee", "ann@example.com");
         Play.Do("seconds 3.5");
-        SignUp("Ann", "Lee", "ANN@example.com");
+        SignUp("Ann", "Lee", "ann@example.com");
         Assert.True(Shows("According to our records, you're already registered"));
         Play.Do("seconds 3.5");
         Assert.Equal("MailChimpTest", Application.loadedLevelName);

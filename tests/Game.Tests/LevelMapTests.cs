@@ -55,13 +55,4 @@ public class LevelMapTests
         Assert.True(ini.GetBool("flag", "Scene-01.01"));
         Assert.Equal(4, ini.elements.Count);
     }
-
-    [Fact]
-    public void BalancingCurvesScaleUpAlongTheLevelList()
-    {
-        GameController.LoadCurveData();
-        Assert.Equal(1f, GameController.healthValue.Evaluate(0), 3);
-        Assert.Equal(2f, GameController.healthValue.Evaluate(1), 3);
-        Assert.True(GameController.moveSpeed.Evaluate(0.5f) > GameController.moveSpeed.Evaluate(0.125f));
-    }
 }

@@ -36,6 +36,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void BackLeadsFromTheOptionsAndTheLevelMapToTheMainPanel()
+    {
+        Play.Start();
+        Play.ToMenu();
+        Play.Do("seconds 4", "clickon OPTIONS", "seconds 3", "clickon BACK", "seconds 3");
+        Assert.True((GameObject.Find("MenuItems").transform.localPosition - new Vector3(0, 0, 10)).magnitude < 0.1f);
+        Assert.DoesNotContain("Toggle: Show Subtitles = True", GUI.drawn);
+        Play.Do("clickon START", "seconds 3", "clickon BACK", "seconds 3", "clickon START", "seconds 3");
+        Assert.Equal(MainMenuController.ButtonDestination.START, Camera.main.GetComponent<MainMenuController>().achievedDestination);
+    }
+
+    [Fact]
     public void CreditsReturnToTheMenuAndQuitEndsTheProgram()
     {
         Play.Start();

@@ -25,6 +25,10 @@ public static class Play
         foreach (string c in commands) Program.Run(c);
     }
 
+    public static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
+    public static DamageableBehavior Hull(string name) { return GameObject.Find(name).GetComponent<DamageableBehavior>(); }
+    public static BaseAmmo[] Shots { get { return Engine.Objects.Select(g => g.GetComponent<BaseAmmo>()).Where(a => a != null).ToArray(); } }
+
     public static bool Logged(string text) { return Engine.log.Any(l => l.Contains(text)); }
 
     public static void ToMenu()

@@ -1,14 +1,12 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
-/// <summary>Pod abilities, pod upgrades and pickups (jobs 8, 9, 12), driven from the host in the first level.</summary>
+/// <summary>Pod abilities, pod upgrades and pickups, driven from the host in the first level.</summary>
 public class PodTests
 {
-    static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
     static GameController Game { get { return GameController.Instance; } }
-    static DamageableBehavior Hull(string name) { return GameObject.Find(name).GetComponent<DamageableBehavior>(); }
-    static BaseAmmo[] Shots { get { return Engine.Objects.Select(g => g.GetComponent<BaseAmmo>()).Where(a => a != null).ToArray(); } }
 
     /// <summary>The first level with a pod of the kind spawned beside the tug and clicked into its train.</summary>
     static T Tow<T>(string kind, string name, params string[] first) where T : Component

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 17-21: dialogue and titles, the HUD, pause and game over, the level end with its shop, saved progress and achievements.</summary>
+/// <summary>Dialogue and titles, the HUD, pause and game over, the level end with its shop, saved progress and achievements.</summary>
 public class ProgressTests
 {
     static GameController Game { get { return GameController.Instance; } }

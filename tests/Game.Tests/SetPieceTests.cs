@@ -1,11 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
-/// <summary>Level set-pieces wired from the host (job 16) and the scenery and effects (job 27).</summary>
+/// <summary>Level set-pieces wired from the host, and the scenery and effects.</summary>
 public class SetPieceTests
 {
-    static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
     static T Part<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
 
     static bool BarrierUp(string line)

@@ -1,11 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class TugTests
 {
-    static GameObject Tug { get { return GameObject.FindWithTag("Player"); } }
-
     [Fact]
     public void ArrowKeysThrustTheTugAndTheCameraFollows()
     {
@@ -16,7 +15,6 @@ public class TugTests
         Play.Do("seconds 1");
         Assert.Equal(Tug.transform.position.z, Camera.main.transform.position.z, 1);
 
-        float before = Tug.rigidbody.velocity.z;
         Tug.GetComponent<PlayerController>().forceMultiplier *= 2;
         Play.Do("key right", "seconds 1");
         Assert.True(Tug.rigidbody.velocity.x > 20);
