@@ -23,8 +23,8 @@ public static class SoundPools
         Group(damage.transform, "asteroids", "sfx/damage/", "asteroidDamage01", "asteroidDamage02");
         Group(damage.transform, "NoDamage", "sfx/damage/", "invuln01");
         Group(damage.transform, "07Boss", "sfx/damage/", "07BossDamage01");
-        // The ship's shield hits: sources on one object, which ShieldEffect and PlayerSFX find by path.
-        GameObject shields = Scenes.Obj("Shields", Scenes.Obj("ship", damage.transform, Vector3.zero).transform, Vector3.zero);
+        // The ship's shield hits: sources and their low-pass filter on one object, which ShieldEffect and PlayerSFX find by path.
+        GameObject shields = Scenes.Obj("Shields", Scenes.Obj("ship", damage.transform, Vector3.zero).transform, Vector3.zero, typeof(AudioLowPassFilter));
         foreach (string clip in new[] { "shieldColl01", "shieldColl02", "shieldColl03" }) Source(shields, "sfx/damage/" + clip);
         damage.AddComponent<ObjectDamageSFXPool>();
 

@@ -6,7 +6,8 @@ using System.Collections.Generic;
 /// Fatboy pod) and arms after armDelay. Once armed, its lifetime counts down, and it goes off when
 /// something it may hurt comes within triggerRadius or, with explodeOnTimeUp, when the lifetime
 /// ends. The blast damages every damageable object within blastRadius that is not on the owner's
-/// side (DamageableBehavior.IsSelfFired), then the bomb disables itself, which EnergyBomb waits for.
+/// side (DamageableBehavior.IsSelfFired), then the bomb disables itself, which EnergyBomb waits for;
+/// a laid bomb removes its object a second later.
 /// </summary>
 public class BombAmmo : BaseAmmo {
 
@@ -64,7 +65,8 @@ public class BombAmmo : BaseAmmo {
 
 	/// <summary>
 	/// Damages everything in the blast (and the touching target, if given) once, then disables the
-	/// bomb. Returns the damage dealt to the target.
+	/// bomb and, unless it sits on its owner, removes its object a second later. Returns the damage
+	/// dealt to the target.
 	/// </summary>
 	float Explode(GameObject target) {
 		List<DamageableBehavior> victims = Victims(blastRadius);
@@ -81,6 +83,7 @@ public class BombAmmo : BaseAmmo {
 		}
 
 		enabled = false;
+		if (gameObject != owner) Destroy(gameObject, 1f);
 		return dealt;
 	}
 

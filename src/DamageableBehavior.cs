@@ -297,9 +297,9 @@ public class DamageableBehavior : MonoBehaviour {
     }
 
     /// <summary>
-    /// This is true when the ammo belongs to this object, was fired by the ship towing this pod,
-    /// or was fired by a train pod while this object is the player or a pod in the same train.
-    /// Ammo with no owner is never treated as self-fired.
+    /// This is true when the ammo belongs to this object, or was fired by a train pod while this
+    /// object is the player or a pod in the same train. Ammo with no owner is never treated as
+    /// self-fired.
     /// </summary>
     public bool IsSelfFired(BaseAmmo ammo) {
 
@@ -313,11 +313,6 @@ public class DamageableBehavior : MonoBehaviour {
         // Part One: Am i attacking myself from train? Either I am fired from the train or I'm a Train
         PodBehavior pod = ammo.owner.GetComponent<PodBehavior>();
         PodBehavior pod2 = this.GetComponent<PodBehavior>();
-
-        if(pod2 != null && pod2.trainRef != null && pod2.trainRef.shipRef == ammo.owner) {
-            // Fired by the ship that tows me
-            return true;
-        }
 
         if(pod != null && pod.trainRef != null) {
             // Owner is a pod

@@ -387,7 +387,6 @@ public class GameController : MonoBehaviour {
         //Nest Egg
         AchievementTracker.Instance.AddRule("C001", "Nest Egg", (me) =>
         {
-            // coinsAdded is restored from the save, so these coin rules count across sessions.
             if (this.coinsAdded >= 500)
             {
                 me.Completed = true;
@@ -595,8 +594,8 @@ public class GameController : MonoBehaviour {
 		if (data["astronautsSuffocated"] != null)
 			astronautsSuffocated = (int) (double) data["astronautsSuffocated"];
 
-		if (data["coinsAdded"] != null)
-			coinsAdded = (int) (double) data["coinsAdded"];
+		if (data["totalCoinsAdded"] != null)
+			totalCoinsAdded = (int) (double) data["totalCoinsAdded"];
 
         if (data["totalEnemiesKilled"] != null)
             totalEnemiesKilled = (int)(double)data["totalEnemiesKilled"];
@@ -630,8 +629,7 @@ public class GameController : MonoBehaviour {
         gameState["totalAstronautCount"] = totalAstronautCount;
         gameState["astronautsKilled"] = astronautsKilled;
         gameState["astronautsSuffocated"] = astronautsSuffocated;
-        // Saved under the key Load reads, so the coin count comes back in the next level.
-        gameState["coinsAdded"] = coinsAdded;
+        gameState["totalCoinsAdded"] = totalCoinsAdded;
         gameState["totalEnemiesKilled"] = totalEnemiesKilled;
 
 		Hashtable upgrades = new Hashtable();

@@ -10,17 +10,6 @@ public class PlayerSFX : MonoBehaviour
 	public AudioSource cashPickupSound;
 	public AudioSource genericPickupSound;
 	
-	/// <summary>
-	/// The shield upgrade level last set; 0 leaves the shield hits as they are.
-	/// </summary>
-	public int shieldLevel;
-	/// <summary>
-	/// How much each shield level lowers the pitch of the shield hits (the engine's low-pass filter
-	/// has no stand-in, so a lower pitch plays its part), down to minShieldPitch.
-	/// </summary>
-	public float shieldPitchStep = 0.1f;
-	public float minShieldPitch = 0.5f;
-	
 	void Awake()
 	{
 		astronautPickupSound = Source("pickupAstronaut");
@@ -52,21 +41,14 @@ public class PlayerSFX : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Sets the pitch of the shield-hit sources that ShieldEffect plays for the player's ship (the
-	/// "shieldColl" clips of the ship's Shields pool) from the level: 1 at level 0, one step lower
-	/// per level. ShieldEffect only nudges the pitch from there. Without the pool only the level is
-	/// kept.
+	/// Lowers the cutoff of the low-pass filter on the ship's shield-hit sources (the Shields pool
+	/// that ShieldEffect plays) with the level: the whole 22000 Hz at level 0, half as much with each
+	/// level. Without the pool or its filter nothing changes.
 	/// </summary>
 	public void SetShieldLowPassFilter(int level)
 	{
-		shieldLevel = level;
-		float pitch = Mathf.Max(minShieldPitch, 1f - shieldPitchStep * level);
 		GameObject pool = GameObject.Find("SFXPools/ObjectDamageSFXPools/ship/Shields");
-		if (pool == null) return;
-		foreach (AudioSource a in pool.GetComponents<AudioSource>()) {
-			if (a.clip != null && a.clip.name.IndexOf("shieldColl") > -1) {
-				a.pitch = pitch;
-			}
-		}
+		if (pool == null || pool.GetComponent<AudioLowPassFilter>() == null) return;
+		pool.GetComponent<AudioLowPassFilter>().cutoffFrequency = 22000f / Mathf.Pow(2, level);
 	}
 }

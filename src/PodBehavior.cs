@@ -161,7 +161,7 @@ public class PodBehavior : MonoBehaviour
 				else
 				{
 					trainRef.sfx.upgradeFailSound.Play();
-					CharacterText.Generate( "MainCharacter", "Hey bub, there's nobody on-board\navailable to man that pod.", 3.0f, string.Empty );
+					CharacterText.Generate( "MainCharacter", "Hey bub, there's nobody on-board\navailable to man that pod.", 3.0f, string.Empty ).GetComponent<CharacterText>().Register();
 				}
 			});
 			menu.AddButton("Eject", delegate( GameObject context ) {
@@ -172,7 +172,7 @@ public class PodBehavior : MonoBehaviour
 				}
 				else
 				{
-					CharacterText.Generate( "MainCharacter", "Hey partner, there's nobody on-board that pod.", 3.0f, string.Empty );
+					CharacterText.Generate( "MainCharacter", "Hey partner, there's nobody on-board that pod.", 3.0f, string.Empty ).GetComponent<CharacterText>().Register();
 				}
 				
 				menu.Close();

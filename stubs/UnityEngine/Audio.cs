@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (plain, written for this project): audio clips, audio sources and the listener's volume; these hold their values and draw or play nothing.
+// Stand-in for the Unity engine (plain, written for this project): audio clips, audio sources, the low-pass filter and the listener's volume; these hold their values and draw or play nothing.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -46,6 +46,12 @@ namespace UnityEngine
                 return loop || Time.time - startTime < clip.length;
             }
         }
+    }
+
+    // Filters the sources on its object: frequencies above the cutoff (10 to 22000 Hz) are taken out.
+    public class AudioLowPassFilter : Behaviour
+    {
+        public float cutoffFrequency = 5000;
     }
 
     public class AudioListener : Behaviour

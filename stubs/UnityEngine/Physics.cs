@@ -237,7 +237,13 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return Raycast(new Ray(origin, direction), out hit, maxDistance); }
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) { return Raycast(new Ray(start, end - start), out hit, (end - start).magnitude); }
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance) { return Hits(ray, distance, radius, false); }
+        // The engine promises no order for these hits; they come farthest first, and of two met at
+        // once, the one whose centre is farther from the ray first.
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance)
+        {
+            return Hits(ray, distance, radius, false).OrderByDescending(h => h.distance)
+                .ThenByDescending(h => Vector3.Cross(ray.direction, h.collider.bounds.center - ray.origin).magnitude).ToArray();
+        }
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             return All().Where(c => c.gameObject.layer != IgnoreRaycast && c.bounds.SqrDistance(position) <= radius * radius).ToArray();

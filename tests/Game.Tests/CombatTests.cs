@@ -70,6 +70,15 @@ public class CombatTests
     }
 
     [Fact]
+    public void AShieldUpgradeRaisesTheShieldsAndDullsTheShieldHits()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "set GameController GameController.money 400", "call Tug PlayerShieldUpgrade.Upgrade");
+        Assert.Equal(150, Hull("Tug").shields);
+        Assert.Equal(11000, GameObject.Find("SFXPools/ObjectDamageSFXPools/ship/Shields").GetComponent<AudioLowPassFilter>().cutoffFrequency);
+    }
+
+    [Fact]
     public void ArmourComesOffEachHitThenShieldsTakeWhatTheyCanAndHealthTheRest()
     {
         Level();
@@ -94,14 +103,6 @@ public class CombatTests
         Assert.Equal(100, Hull("Tug").currentShields);
         // Pulled back through the tug the pod takes a bump of a fraction of a point; a shot would take 10.
         Assert.True(Hull("Pod").currentShields > 99);
-    }
-
-    [Fact]
-    public void TheTugsShotsSpareThePodsItTows()
-    {
-        Play.Start();
-        Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "key space", "keyup space", "frames 5");
-        Assert.Equal(100, Hull("Pod").currentShields);
     }
 
     [Fact]

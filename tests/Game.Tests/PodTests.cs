@@ -83,6 +83,8 @@ public class PodTests
         Play.Do("spawn Prefabs/Enemies/Target Target 0 0 " + (mine.transform.position.z - 6), "frames 3");
         Assert.True(Hull("Target").IsDead);
         Assert.Equal(100, Hull("Tug").currentHealth);
+        Play.Do("seconds 1.5");
+        Assert.True(mine == null);
     }
 
     [Fact]
@@ -136,6 +138,8 @@ public class PodTests
         Assert.True(Hull("Target").IsDead);
         Assert.Equal(100, Hull("Tug").currentHealth);
         Assert.Equal(100, Hull("Fatboy").currentHealth);
+        Play.Do("seconds 1.5");
+        Assert.NotNull(GameObject.Find("Fatboy"));
     }
 
     [Fact]

@@ -167,21 +167,24 @@ public class ProgressTests
     }
 
     [Fact]
-    public void CoinsComeBackFromTheSaveAndCountTowardsTheCoinRules()
+    public void TheCoinTotalComesBackFromTheSaveAndEachLevelCountsItsOwnCoins()
     {
         Play.Start();
         Play.Do("load Scene-01.01", "frames 2", "call GameController GameController.UpdateCoins 400", "call GameController GameController.Save");
         Play.Start(keepPrefs: true);
         Play.Do("load Scene-01.01", "frames 2");
-        Assert.Equal(400, Game.coinsAdded);
+        Assert.Equal(400, Game.totalCoinsAdded);
+        Assert.Equal(0, Game.coinsAdded);
         Assert.Equal(2, Game.LastSceneIndex);
         Play.Do("call GameController GameController.UpdateCoins 100", "seconds 1");
+        Assert.False(Play.Logged("Achievement Added: Nest Egg"));
+        Play.Do("call GameController GameController.UpdateCoins 400", "seconds 1");
         Assert.True(Play.Logged("Achievement Added: Nest Egg"));
 
         Play.Do("call GameController GameController.DeleteSavedGame");
         Play.Start(keepPrefs: true);
         Play.Do("load Scene-01.01", "frames 2");
         Assert.True(Play.Logged("No game state present"));
-        Assert.Equal(0, Game.coinsAdded);
+        Assert.Equal(0, Game.totalCoinsAdded);
     }
 }

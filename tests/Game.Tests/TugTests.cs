@@ -62,11 +62,25 @@ public class TugTests
     }
 
     [Fact]
+    public void PodsFarFromTheScreensCentreAreTowedByAClick()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Pods/PlasmaPod P30 30 0 10", "spawn Prefabs/Pods/PlasmaPod PM40 -40 0 20",
+            "frames 2", "clickon P30", "seconds 1", "clickon PM40", "seconds 1");
+        // The second pod is 70 from the first, past what a link holds, so it snaps off again once towed.
+        Assert.True(Play.Logged("insert P30 at") && Play.Logged("insert PM40 at"));
+        Assert.Contains(GameObject.Find("P30"), Tug.GetComponentInChildren<TrainBehavior>().pods);
+    }
+
+    [Fact]
     public void ThePodMenuMansEjectsAndRemoves()
     {
         Play.Start();
         Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "seconds 2", "clickon Pod", "seconds 1");
         PodBehavior pod = GameObject.Find("Pod").GetComponent<PodBehavior>();
+        Play.Do("clickon Man", "seconds 2");
+        GameObject line = GameObject.Find("GUIText_Elements").GetComponent<UIOverlay>().characterTextItems.Single();
+        Assert.StartsWith("Hey bub", line.GetComponentInChildren<TextMesh>().text);
         GameController.Instance.UpdateAstronautCount(1);
         Play.Do("clickon Man", "seconds 1");
         Assert.Equal(1, pod.astronautCount);
