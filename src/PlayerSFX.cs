@@ -48,7 +48,8 @@ public class PlayerSFX : MonoBehaviour
 	public void SetShieldLowPassFilter(int level)
 	{
 		GameObject pool = GameObject.Find("SFXPools/ObjectDamageSFXPools/ship/Shields");
-		if (pool == null || pool.GetComponent<AudioLowPassFilter>() == null) return;
-		pool.GetComponent<AudioLowPassFilter>().cutoffFrequency = 22000f / Mathf.Pow(2, level);
+		AudioLowPassFilter filter = pool == null ? null : pool.GetComponent<AudioLowPassFilter>();
+		if (filter == null) return;
+		filter.cutoffFrequency = 22000f / Mathf.Pow(2, level);
 	}
 }

@@ -223,13 +223,13 @@ namespace UnityEngine
                 else hit = c.Hit(ray, out d);
                 if (hit && d <= maxDistance) hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return hits.ToArray();
         }
 
         internal static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, bool everything)
         {
             RaycastHit[] hits = Hits(ray, maxDistance, 0, everything);
-            hit = hits.FirstOrDefault();
+            hit = hits.OrderBy(h => h.distance).FirstOrDefault();
             return hits.Length > 0;
         }
         public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, false); }
