@@ -26,6 +26,7 @@ public static class SoundPools
         // The ship's shield hits: sources and their low-pass filter on one object, which ShieldEffect and PlayerSFX find by path.
         GameObject shields = Scenes.Obj("Shields", Scenes.Obj("ship", damage.transform, Vector3.zero).transform, Vector3.zero, typeof(AudioLowPassFilter));
         foreach (string clip in new[] { "shieldColl01", "shieldColl02", "shieldColl03" }) Source(shields, "sfx/damage/" + clip);
+        shields.GetComponent<AudioLowPassFilter>().cutoffFrequency = 22000f; // as PlayerSFX.SetShieldLowPassFilter leaves level 0
         damage.AddComponent<ObjectDamageSFXPool>();
 
         GameObject explosions = Scenes.Obj("ObjectExplosionSFXPools", pools, Vector3.zero);

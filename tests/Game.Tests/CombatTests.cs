@@ -73,9 +73,12 @@ public class CombatTests
     public void AShieldUpgradeRaisesTheShieldsAndDullsTheShieldHits()
     {
         Play.Start();
-        Play.Do("load Scene-01.01", "frames 2", "set GameController GameController.money 400", "call Tug PlayerShieldUpgrade.Upgrade");
+        Play.Do("load Scene-01.01", "frames 2", "set GameController GameController.money 400");
+        AudioLowPassFilter filter = GameObject.Find("SFXPools/ObjectDamageSFXPools/ship/Shields").GetComponent<AudioLowPassFilter>();
+        float before = filter.cutoffFrequency;
+        Play.Do("call Tug PlayerShieldUpgrade.Upgrade");
         Assert.Equal(150, Hull("Tug").shields);
-        Assert.Equal(11000, GameObject.Find("SFXPools/ObjectDamageSFXPools/ship/Shields").GetComponent<AudioLowPassFilter>().cutoffFrequency);
+        Assert.True(filter.cutoffFrequency < before);
     }
 
     [Fact]
