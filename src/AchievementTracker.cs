@@ -44,6 +44,7 @@ public class AchievementTracker : MonoBehaviour {
 	public string displayData;
 	
 	void Awake () {
+		instance = this;
 		achievements = new Dictionary<string, string>();
 		listeners = new Dictionary<string, AchievementCallback>();
 		rules = new List<AchievementRule>();

@@ -564,6 +564,7 @@ public class GameController : MonoBehaviour {
 		Debug.Log("Deleting saved game data...");
 		// Storing an empty string makes Load treat the game as having no save.
 		PlayerPrefs.SetString("gameState", string.Empty);
+		_saveData = null;
 	}
 
 	private void DeserializeSaveData(Hashtable data)

@@ -65,15 +65,15 @@ public class LevelSelectionDrag : MonoBehaviour
 			menuItems.localPosition = pos;
 		}
 		
-		// Reversing the delta bounces the strip back when it passes either edge.
+		// Pointing the delta back inward bounces the strip back when it passes either edge.
 		if(menuItems.localPosition.x + 0.1f < this.screenLeft.x)
 		{
-			this.dragDelta *= -1;
+			this.dragDelta.x = Mathf.Abs(this.dragDelta.x);
 		}
 		
 		if(menuItems.localPosition.x + 1 > this.screenRight.x)
 		{
-			this.dragDelta *= -1;
+			this.dragDelta.x = -Mathf.Abs(this.dragDelta.x);
 		}
 	}
 	

@@ -105,8 +105,8 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 
 		menuItems = GameObject.Find("LevelSelectionMenuItems");
 		lr = menuItems.GetComponent<LineRenderer>();
-		// Sized for every level name; the Update check skips the line while levels with no
-		// unlocked stage have been dropped.
+		// Sized for every level name, then cut to the nodes kept; the Update check skips the line
+		// while levels with no unlocked stage have been dropped.
 		lr.SetVertexCount(this.levels.Count);
 
 		
@@ -189,6 +189,7 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 					}
 				}
 			}
+			lr.SetVertexCount(menuCount);
 			
 			
         	// The collider grows to cover all nodes so drags can start anywhere along the strip.

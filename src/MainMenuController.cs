@@ -194,8 +194,8 @@ public class MainMenuController : MonoBehaviour
 		
 		if(animateIn)
 		{
-			// Called once, not per frame, so this single step raises intensity only slightly
-			// toward 1000.
+			// Called every frame of the load's wait, so each step raises intensity a little
+			// further toward 1000.
 			intensity = Mathf.Lerp(intensity, 1000, Time.deltaTime * 0.25f);
 			blur = intensity;
 		}
@@ -254,10 +254,14 @@ public class MainMenuController : MonoBehaviour
 	
 	public IEnumerator LoadLevel(int scene)
 	{
-		AnimateFade(true);
 		MetaSFX.Instance.MainMenuExit();
-		// The 5 second wait lets the exit sound play before the scene loads.
-		yield return new WaitForSeconds(5.0f);
+		// The fade steps on every frame of the 5 second wait, which lets the exit sound play
+		// before the scene loads.
+		for(float waited = 0; waited < 5.0f; waited += Time.deltaTime)
+		{
+			AnimateFade(true);
+			yield return null;
+		}
 		
 		Application.LoadLevel(scene);
 	}

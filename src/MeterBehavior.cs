@@ -43,7 +43,8 @@ public class MeterBehavior : MonoBehaviour {
 		// Include the camera
 		if(parametrics == null){
 			// Looked up by name every frame until found; no positioning happens before then.
-			parametrics = GameObject.Find("parametricsCamera").camera;
+			GameObject parametricsObject = GameObject.Find("parametricsCamera");
+			if(parametricsObject != null) parametrics = parametricsObject.camera;
 		}
 
 		// Handle positioning and parenting

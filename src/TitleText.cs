@@ -106,7 +106,7 @@ public class TitleText : MonoBehaviour
 		if(Vector3.Distance (transform.localPosition, Vector3.zero) < floater && ticker == 0.0f) // Initialize the hold down
 		{
 			Debug.Log("Set ticker to: " + holdDuration);
-			ticker = holdDuration;
+			ticker = (holdDuration > 0.0f) ? holdDuration : -1.0f;
 		}
 		else
 		{
@@ -172,7 +172,7 @@ public class TitleText : MonoBehaviour
 				}
 				
 				// Counting past zero into negative values is what switches to the exit phase; a
-				// hold of exactly zero never enters the hold at all.
+				// hold of zero or less goes straight to it.
 				ticker -= Time.deltaTime;
 			}
 		}

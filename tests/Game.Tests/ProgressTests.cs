@@ -182,9 +182,42 @@ public class ProgressTests
         Assert.True(Play.Logged("Achievement Added: Nest Egg"));
 
         Play.Do("call GameController GameController.DeleteSavedGame");
+        Assert.Equal(-1, Game.LastSceneIndex);
         Play.Start(keepPrefs: true);
         Play.Do("load Scene-01.01", "frames 2");
         Assert.True(Play.Logged("No game state present"));
         Assert.Equal(0, Game.totalCoinsAdded);
+    }
+
+    [Fact]
+    public void ATrackerPlacedInTheSceneIsTheOneEveryoneUses()
+    {
+        Play.Start();
+        Play.ToMenu();
+        Play.Do("add MenuItems AchievementTracker");
+        AchievementTracker placed = GameObject.Find("MenuItems").GetComponent<AchievementTracker>();
+        Assert.Same(placed, AchievementTracker.Instance);
+        Assert.Null(GameObject.Find("AchievementTracker"));
+    }
+
+    [Fact]
+    public void ATitleWithNoHoldStillLeavesTheOverlay()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Gibbs/DialogGibb Sector 0 0 50", "set Sector/DialogGibb DialogGibb.dialogType \"TITLETEXT\"",
+            "set Sector/DialogGibb DialogGibb.dialog \"Sector Clear\"", "set Sector/DialogGibb DialogGibb.duration 0", "set Sector/DialogGibb DialogGibb.titleSpeed 2", "frames 1",
+            "call Sector/DialogGibb DialogGibb.Activate", "seconds 5");
+        Assert.Empty(Overlay.titleTextItems);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void AnOxygenMeterWaitsForTheOverlayCamera()
+    {
+        Play.Start();
+        Play.ToMenu();
+        Play.Do("spawn Prefabs/OxygenMeter_Prefab Meter", "frames 2", "set Meter MeterBehavior.meterCurrent 0", "frames 2");
+        Assert.Null(GameObject.Find("Meter"));
+        Assert.Empty(Engine.errors);
     }
 }

@@ -122,7 +122,7 @@ namespace AlneRio.INI
                 {
                     // Parsing follows the current culture, as does the float.ToString in Change,
                     // so text written with another decimal separator may fail to parse.
-                    float.TryParse(val, out defaultValue);
+                    defaultValue = float.Parse(val);
                 }
                 catch (System.Exception)
                 {
@@ -164,7 +164,7 @@ namespace AlneRio.INI
                 try
                 {
                     // Values outside the int range fail to parse, as do decimals such as "1.5".
-                    int.TryParse(val, out defaultValue);
+                    defaultValue = int.Parse(val);
                 }
                 catch (System.Exception)
                 {
@@ -205,9 +205,9 @@ namespace AlneRio.INI
             {
                 try
                 {
-                    // bool.TryParse accepts "True" or "False" in any letter case, which matches
+                    // bool.Parse accepts "True" or "False" in any letter case, which matches
                     // what bool.ToString writes in Change.
-                    bool.TryParse(val, out defaultValue);
+                    defaultValue = bool.Parse(val);
                 }
                 catch
                 {
