@@ -33,7 +33,8 @@ public class AnimateEmissiveColorAlpha : MonoBehaviour {
 		}
 		
 		
-		// Throws if no material has the property, even though Update guards against null.
+		if (targetMaterial == null)
+			return;
 		startColor = targetMaterial.GetColor(colorType);
 		targetAlpha = Random.Range(-1f, 1f);
 	}
@@ -54,8 +55,9 @@ public class AnimateEmissiveColorAlpha : MonoBehaviour {
 			targetAlpha = 0.0f;
 		}
 		
-		// Determine actual dim value (rather than the 'theoretical' linear-level of dimming)
-		currentAlpha = 0.5f * Mathf.Sin(Mathf.Cos(Time.time * phase + currentAlpha)) + 0.5f;
+		// Determine actual dim value (rather than the 'theoretical' linear-level of dimming);
+		// once burned out the lamp fades to targetAlpha instead.
+		currentAlpha = burnedOut ? Mathf.Max(currentAlpha - Time.deltaTime, targetAlpha) : 0.5f * Mathf.Sin(Mathf.Cos(Time.time * phase + currentAlpha)) + 0.5f;
 		
 		Color _clr = Color.black;
 		_clr = startColor * currentAlpha;

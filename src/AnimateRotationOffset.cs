@@ -30,12 +30,12 @@ public class AnimateRotationOffset : MonoBehaviour {
         if (currentTarget >= rotations.Count -1 && loop) {
             currentTarget = 0;
         } else {
-            var difference = transform.localRotation.eulerAngles - rotations[currentTarget];
-            if (Mathf.Abs(difference.magnitude * (1f/100f)) < 0.5f) {
+            var difference = Quaternion.Angle(transform.localRotation, Quaternion.Euler(rotations[currentTarget]));
+            if (Mathf.Abs(difference * (1f/100f)) < 0.5f && currentTarget < rotations.Count - 1) {
                 currentTarget++;
             }
         }
-        // A negative Lerp factor clamps to zero, so targets with negative z freeze the rotation.
-        transform.localRotation = Quaternion.Euler(Vector3.Lerp(transform.localRotation.eulerAngles, rotations[currentTarget], rotations[currentTarget].z < 0.0f ? -Time.deltaTime : Time.deltaTime));
+        // Turning the short way toward the stop copes with stops whose angles fall below zero.
+        transform.localRotation = Quaternion.Slerp(transform.localRotation, Quaternion.Euler(rotations[currentTarget]), Time.deltaTime);
 	}
 }

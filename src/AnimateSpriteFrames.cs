@@ -33,13 +33,15 @@ public class AnimateSpriteFrames : MonoBehaviour {
 		if (framesPerSecond == 0.0f) framesPerSecond = 30.0f;
 		
 		// Due to the scale of the map splitting a .png into frames, cache the actual size of one frame for easier reference
-		mr.material.mainTextureScale = new Vector2(1.0f / (frames / 2), 1.0f / (frames / 2));
+		// The sheet is a square grid with the square root of frames, rounded up, cells a side.
+		int side = Mathf.CeilToInt(Mathf.Sqrt(frames));
+		mr.material.mainTextureScale = new Vector2(1.0f / side, 1.0f / side);
 		int currentFrameIndex = 0;
-		for (int x = 0; x < (frames / 2); x++) {
-			for (int y = 0; y < (frames / 2); y++) {
-				float size = 1.0f/(frames / 2);
+		for (int x = 0; x < side; x++) {
+			for (int y = 0; y < side; y++) {
+				float size = 1.0f/side;
 				Vector2 offset = new Vector2(x*size, y*size);
-				// The grid holds (frames/2)^2 cells, which can exceed frames, so extra cells are
+				// The grid holds side^2 cells, which can exceed frames, so extra cells are
 				// dropped.
 				if (_frames.Length > currentFrameIndex) {
 					_frames[currentFrameIndex] = offset;

@@ -35,15 +35,16 @@ public class AnimateTintColorAlpha : MonoBehaviour {
             return;
         }
         if (Mathf.Abs(currentAlpha - targetAlpha) < 0.01f && !burnedOut) {
-            // targetAlpha flips between 1 and 0.01 but does not feed the alpha below.
+            // targetAlpha flips between 1 and 0.01; only the burned-out target of 0 feeds the alpha below.
             targetAlpha = (targetAlpha == 1.0f ? 0.01f : 1.0f);
         }
 
         if (burnedOut) {
             targetAlpha = 0;
         }
-        // Alpha comes from nested sin and cos, mapped into 0 to 1 by the 0.5 scale and offset.
-        currentAlpha = 0.5f * Mathf.Sin(Mathf.Cos(Time.time * phase + currentAlpha)) + 0.5f;
+        // Alpha comes from nested sin and cos, mapped into 0 to 1 by the 0.5 scale and offset; once
+        // burned out it fades to targetAlpha instead.
+        currentAlpha = burnedOut ? Mathf.Max(currentAlpha - Time.deltaTime, targetAlpha) : 0.5f * Mathf.Sin(Mathf.Cos(Time.time * phase + currentAlpha)) + 0.5f;
 
         Color currentColor = targetMaterial.GetColor(colorType);
         currentColor.a = currentAlpha;

@@ -59,12 +59,12 @@ public class CameraAnimation : MonoBehaviour
 		{
 			for (int i = 0; i < camPoints.Count - 1; i++)
 			{
-				// Segment i covers the fraction i/N to (i+1)/N of camCurve, so with 5 points
-				// segment 0 samples 0 to 0.2.
-				float start = (i * 1f / camPoints.Count);
-				float end = ((i+1) * 1f / camPoints.Count);
-				// The slice keeps camCurve's own time keys (for example 0.2 to 0.4) while the loop
-				// below evaluates it at 0 to 1, so most samples fall outside the keyed range.
+				// Segment i covers the fraction i/(N-1) to (i+1)/(N-1) of camCurve, so with 5 points
+				// segment 0 samples 0 to 0.25.
+				float start = (i * 1f / (camPoints.Count - 1));
+				float end = ((i+1) * 1f / (camPoints.Count - 1));
+				// The slice rescales that part of camCurve to run from 0 to 1 in time and value, so
+				// each segment goes from its point to the next.
 				AnimationCurve curve = Slice(camCurve, start, end, fidelity);
 
 				Debug.Log (string.Format("pos: {0}", i));
@@ -87,8 +87,8 @@ public class CameraAnimation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Keys are added from start up to but not including end, so an empty range (start &gt;= end)
-	/// gives a curve with no keys.
+	/// Keys are sampled from start up to but not including end and rescaled so the slice runs from
+	/// (0, 0) to a closing key at (1, 1).
 	/// </summary>
 	public static AnimationCurve Slice(AnimationCurve curve, float start, float end, float fidelity)
 	{
@@ -96,8 +96,9 @@ public class CameraAnimation : MonoBehaviour
 
 		for(float t = start; t < end; t += fidelity)
 		{
-			result.AddKey (t,curve.Evaluate(t));
+			result.AddKey ((t - start) / (end - start), (curve.Evaluate(t) - curve.Evaluate(start)) / (curve.Evaluate(end) - curve.Evaluate(start)));
 		}
+		result.AddKey (1f, 1f);
 
 		return result;
 	}

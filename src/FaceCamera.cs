@@ -21,7 +21,9 @@ public class FaceCamera : MonoBehaviour {
                 t = x;
             }
         }
-        t.LookAt(Camera.mainCamera.transform.position);
+        if (t != null && Camera.mainCamera != null) {
+            t.LookAt(Camera.mainCamera.transform.position);
+        }
 	}
 	
 	// Update is called once per frame

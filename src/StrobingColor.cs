@@ -19,7 +19,7 @@ public class StrobingColor : MonoBehaviour {
 	void Start () {
 		// A name left unset uses the first renderer; a name that matches a child then overrides
 		// it.
-		if (meshName == null) {
+		if (string.IsNullOrEmpty(meshName)) {
 			mr = gameObject.GetComponentInChildren<MeshRenderer>();
 		} 
 		

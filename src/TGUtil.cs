@@ -81,8 +81,7 @@ public static class TgHelper
         forward = target.position - looker.transform.position;
         forward.Normalize();
 
-        // This passes a world-space vector into TransformDirection, so up ends up rotated twice.
-        up = looker.transform.TransformDirection(looker.transform.up);
+        up = looker.transform.up;
         up.Normalize();
 
         right = Vector3.Cross(up, forward);

@@ -81,17 +81,16 @@ public class Twink : MonoBehaviour {
 
         if (dot_1 != null) {
             dot_1.RotateAround(this.transform.position, vec_1, Time.deltaTime * rotationSpeed);
-            // Colour is a struct, so UpdateColor never changes clr_1; while the tint is near
-            // neither colour it eases toward this value.
-            UpdateColor(dot_1, clr_1);
+            // UpdateColor keeps the dot's current target colour in clr_1.
+            UpdateColor(dot_1, ref clr_1);
         }
         if (dot_2 != null) {
             dot_2.RotateAround(this.transform.position, vec_2, Time.deltaTime * rotationSpeed);
-            UpdateColor(dot_2, clr_2);
+            UpdateColor(dot_2, ref clr_2);
         }
         if (dot_3 != null) {
             dot_3.RotateAround(this.transform.position, vec_3, Time.deltaTime * rotationSpeed);
-            UpdateColor(dot_3, clr_3);
+            UpdateColor(dot_3, ref clr_3);
         }
 
 
@@ -103,13 +102,13 @@ public class Twink : MonoBehaviour {
     }
 
 
-    private void UpdateColor(Transform t, Color c) {
+    private void UpdateColor(Transform t, ref Color c) {
         Color color = t.gameObject.GetComponent<MeshRenderer>().material.GetColor("_TintColor");
-        // A difference whose grayscale is under 0.1 counts as reached, and the target flips to the
-        // other colour.
-        if ((color - colorA).grayscale < 0.1f)
+        // A difference whose grayscale is within 0.1 of zero counts as reached, and the target
+        // flips to the other colour.
+        if (Mathf.Abs((color - colorA).grayscale) < 0.1f)
             c = colorB;
-        if ((color - colorB).grayscale < 0.1f)
+        if (Mathf.Abs((color - colorB).grayscale) < 0.1f)
             c = colorA;
         // Frame-based easing: colorSpeed 0.5 at 60 fps moves about 0.8% of the gap per frame.
         color = Color.Lerp(color, c, Time.deltaTime * colorSpeed);

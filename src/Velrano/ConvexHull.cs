@@ -80,8 +80,9 @@ namespace Velrano {
 
         private bool AngleCompare(Vector2 pivot, Vector2 p1, Vector2 p2) {
             if (Area(pivot, p1, p2) == 0) {
-                // For points collinear with the pivot, the nearer one counts as smaller.
-                return Vector2.Distance(pivot, p1) < Vector2.Distance(pivot, p2);
+                // For points collinear with the pivot, the farther one counts as smaller, so the
+                // nearer comes first; the pivot itself counts as largest and sorts last.
+                return p1 == pivot || p2 != pivot && Vector2.Distance(pivot, p1) > Vector2.Distance(pivot, p2);
             } else {
                 Vector2 A = p1 - pivot;
                 Vector2 B = p2 - pivot;
@@ -125,6 +126,7 @@ namespace Velrano {
             }
             while (candidate != sorted[0]);
             List<int> convex = new List<int>();
+            System.Array.Resize(ref outPoints, counter);
             foreach (Vector2 hullPoint in outPoints) {
                 int index = points.IndexOf(hullPoint);
                 // Points not found give -1 and are skipped.

@@ -215,7 +215,7 @@ namespace Velrano {
                 }
             }
             else {
-                circle = new Vector2[startDeg - endDeg + 1];
+                circle = new Vector2[startDeg - endDeg];
                 int i;
                 // When end is not above start, the walk runs clockwise from start down to just
                 // above end.

@@ -135,4 +135,102 @@ public class ExtrasTests
         Assert.Same(sender, alerted);
         Assert.Equal(3, gear);
     }
+    static Material Look(string part) { return GameObject.Find(part).GetComponent<MeshRenderer>().material; }
+
+    [Fact]
+    public void BurnedOutLampsAndGlowsGoDark()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Effects/AnimateEmissiveColorAlpha Lamp 0 0 40",
+            "spawn Prefabs/Effects/AnimateTintColorAlpha Glow 0 0 50");
+        Look("Lamp/Window").SetColor("_Emission", Color.white);
+        Play.Do("seconds 1");
+        Assert.NotEqual(Color.black, Look("Lamp/Window").GetColor("_Emission"));
+        Assert.NotEqual(0f, Look("Glow/Glow").GetColor("_TintColor").a);
+        Play.Do("call Lamp AnimateEmissiveColorAlpha.Burnout", "call Glow AnimateTintColorAlpha.Burnout", "seconds 2");
+        Assert.Equal(Color.clear, Look("Lamp/Window").GetColor("_Emission"));
+        Assert.Equal(0f, Look("Glow/Glow").GetColor("_TintColor").a);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ARotationOffsetWithoutLoopSettlesOnItsLastStop()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Effects/AnimateRotationOffset Wobble 0 0 40",
+            "set Wobble AnimateRotationOffset.offset [0, 0, 30]", "set Wobble AnimateRotationOffset.numberOfStops 6",
+            "set Wobble AnimateRotationOffset.loop false", "frames 1");
+        AnimateRotationOffset wobble = GameObject.Find("Wobble").GetComponent<AnimateRotationOffset>();
+        Assert.Contains(wobble.rotations, r => r.z < 0);
+        Play.Do("seconds 5");
+        Assert.True(Quaternion.Angle(wobble.transform.localRotation, Quaternion.Euler(wobble.rotations[5])) < 5f);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ACameraSwoopOverFourPointsRunsSmoothlyToTheLast()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2");
+        for (int i = 0; i < 4; i++) new GameObject("SwoopPoint" + i).transform.position = new Vector3(30 * i, 60, -30);
+        Play.Do("spawn Prefabs/Gibbs/CameraAnimation Swoop 0 0 0",
+            "set Swoop CameraAnimation.camPoints [\"@SwoopPoint0\", \"@SwoopPoint1\", \"@SwoopPoint2\", \"@SwoopPoint3\"]");
+        float last = Camera.main.transform.position.x, jump = 0;
+        for (int f = 0; f < 75; f++)
+        {
+            Play.Do("frames 1");
+            float x = Camera.main.transform.position.x;
+            if (f > 2) jump = Mathf.Max(jump, Mathf.Abs(x - last));
+            last = x;
+        }
+        Assert.True(jump < 5f, "jump " + jump);
+        Assert.True(last > 88f, "end " + last);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ASixteenFrameSpriteSheetShowsAQuarterCellPerFrame()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Effects/AnimateSpriteFrames Sheet 0 0 40",
+            "set Sheet AnimateSpriteFrames.frames 16", "frames 1");
+        Assert.Equal(new Vector2(0.25f, 0.25f), Look("Sheet/Sprite").mainTextureScale);
+        var offsets = new System.Collections.Generic.HashSet<Vector2>();
+        for (int f = 0; f < 60; f++)
+        {
+            Play.Do("frames 1");
+            offsets.Add(Look("Sheet/Sprite").mainTextureOffset);
+        }
+        Assert.Equal(16, offsets.Count);
+        Assert.All(offsets, o => Assert.True(o.x <= 0.75f && o.y <= 0.75f));
+    }
+
+    [Fact]
+    public void AStrobeWithItsMeshNameLeftEmptyFlashesItsFirstRenderer()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Effects/StrobingColor Strobe 0 0 40",
+            "set Strobe StrobingColor.meshName \"\"", "seconds 2");
+        Assert.NotEqual(Color.white, Look("Strobe/Lamp").GetColor("_TintColor"));
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void TwinkDotsSwingBetweenTheirTwoColours()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Effects/Twink Twink 0 0 40",
+            "set Twink Twink.colorA [1, 0.9, 0.2, 1]", "set Twink Twink.colorB [0.1, 0.2, 0.6, 1]");
+        Color a = new Color(1, 0.9f, 0.2f, 1), b = new Color(0.1f, 0.2f, 0.6f, 1);
+        float nearA = 9, nearB = 9;
+        for (int f = 0; f < 90; f++)
+        {
+            Play.Do("frames 1");
+            Color c = Look("Twink/Dot_1").GetColor("_TintColor");
+            nearA = Mathf.Min(nearA, Mathf.Max(Mathf.Abs(c.r - a.r), Mathf.Abs(c.g - a.g), Mathf.Abs(c.b - a.b)));
+            nearB = Mathf.Min(nearB, Mathf.Max(Mathf.Abs(c.r - b.r), Mathf.Abs(c.g - b.g), Mathf.Abs(c.b - b.b)));
+        }
+        Assert.True(nearA < 0.2f && nearB < 0.2f, "A " + nearA + " B " + nearB);
+        Assert.Empty(Engine.errors);
+    }
 }
