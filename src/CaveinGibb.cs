@@ -43,9 +43,9 @@ public class CaveinGibb : MonoBehaviour, IActivatable {
 				// ensure spacing between drops
 				if (i > 0)
 				{
-					// If the bounds are too small for debrisSpacing this loop never ends and the
-					// frame hangs.
-					while (Vector3.Distance(pos, lastPos) < debrisSpacing)
+					// Bounds too small for debrisSpacing give up after 100 tries and keep the last point.
+					int tries = 0;
+					while (Vector3.Distance(pos, lastPos) < debrisSpacing && ++tries < 100)
 						pos = RandomPointInBounds();
 				}
 				lastPos = pos;

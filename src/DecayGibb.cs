@@ -102,9 +102,9 @@ public class DecayGibb : MonoBehaviour, IActivatable {
 	}
 	
 	IEnumerator Pop() {
-		// The loop stops at Count-1, the highest index Decay can reach, so the last piece is never
-		// released by Update's i < decayIndex check.
-		while (decayIndex < affectedTransforms.Count-1) {
+		// The loop stops once decayIndex reaches Count, when Update's i < decayIndex check has
+		// released every piece.
+		while (decayIndex < affectedTransforms.Count) {
 			yield return new WaitForSeconds(Random.Range(0.1f, 0.3f));	
 			Decay();
 		}
@@ -112,17 +112,17 @@ public class DecayGibb : MonoBehaviour, IActivatable {
 	
 	public void Decay() {
 		// Each step releases 1 to 9 more pieces, since Random.Range with ints excludes the upper
-		// bound. The clamp keeps the index valid for the lists.
+		// bound. The clamp stops at the piece count; the dust goes to the last piece released.
 		decayIndex += Random.Range(1, 10);
-		decayIndex = Mathf.Clamp(decayIndex, 0, affectedTransforms.Count-1);
+		decayIndex = Mathf.Clamp(decayIndex, 0, affectedTransforms.Count);
 		
-		Vector3 decayPos = originPositions[decayIndex] + transform.position;
+		Vector3 decayPos = affectedTransforms[decayIndex-1].parent.TransformPoint(originPositions[decayIndex-1]);
 		
 		GameObject prefab = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/JustDecayParticles_Prefab"));
 		
 		// The dust size follows the width of the piece: a piece 2 units wide gives a start size of
 		// 20 to 40.
-		float decaySize = affectedTransforms[decayIndex].gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.x;
+		float decaySize = affectedTransforms[decayIndex-1].gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.x;
 		
 		prefab.transform.position = decayPos;
 		prefab.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(decaySize*10f, decaySize*20f);

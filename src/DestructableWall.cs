@@ -160,8 +160,9 @@ public class DestructableWall : MonoBehaviour, IActivatable {
 	}
 	
 	public void PlayAxleScrape() {
+		// If every scrape source is already playing, no other scrape starts.
+		if (System.Array.TrueForAll(axleScrapeSounds, a => a.isPlaying)) { return; }
 		AudioSource audio = axleScrapeSounds[(int)Random.Range(0, axleScrapeSounds.Length)];
-		// If every scrape source is already playing, this loop never ends.
 		while (audio.isPlaying) {
 			audio = axleScrapeSounds[(int)Random.Range(0, axleScrapeSounds.Length)];
 		}

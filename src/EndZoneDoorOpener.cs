@@ -82,9 +82,8 @@ public class EndZoneDoorOpener : MonoBehaviour {
             if (Vector3.Distance(rDoor.localPosition, rRefTarget) < 0.1f) {
                 audioHasPlayed = false;
             }
-            // The sound plays on the first frame after re-arming, including while closed, not only
-            // when opening.
-            if (endzoneSound != null && !audioHasPlayed) {
+            // The sound plays once when the doors start opening from the closed position.
+            if (endzoneSound != null && !audioHasPlayed && l_target == lEndTarget) {
                 endzoneSound.Play();
                 audioHasPlayed = true;
             }

@@ -81,7 +81,7 @@ public class LineGibb : Gibb, IActivatable {
 					subLine.SetPosition(segments, anchorObjects[1].transform.position);
 				}
 			} else {
-
+				lineRenderer.SetVertexCount(anchorObjects.Count);
 			}
 
 
@@ -136,6 +136,7 @@ public class LineGibb : Gibb, IActivatable {
 				}
 
 				foreach (GameObject anchor in anchorObjects) {
+					if (anchor == null) { continue; }
 					Gibb g = anchor.GetComponent<Gibb>();
 					if (g != null) {
 						g.isConnected = false;
@@ -154,6 +155,7 @@ public class LineGibb : Gibb, IActivatable {
 				}
 
 				foreach (GameObject anchor in anchorObjects) {
+					if (anchor == null) { continue; }
 					Gibb g = anchor.GetComponent<Gibb>();
 					if (g != null) {
 						g.isConnected = true;
@@ -203,7 +205,7 @@ public class LineGibb : Gibb, IActivatable {
 
 		lineRenderer.SetPosition(segments+1, anchorObjects[1].transform.position);
 
-		if (barrierItems.Count > 0) {
+		if (isBarrier || damage > 0) {
 			subLine.SetPosition(segments, anchorObjects[1].transform.position);
 		}
 	}

@@ -164,6 +164,7 @@ public class PullSwitchGibb : MonoBehaviour, IActivatable {
 			
 			// take the tugger back
 			GameController.Instance.playerReference.GetComponentInChildren<TrainBehavior>().RemoveFromTrain(tugger);
+			_ring.GetComponent<Ring>().isActive = true;
 		}
 	}
 

@@ -108,6 +108,7 @@ public class Ring : MonoBehaviour
 	{
 		Vector2 currentMaterialOffset = mr.material.mainTextureScale;
 		currentMaterialOffset.y = Mathf.Lerp(currentMaterialOffset.y, currentScale, Time.deltaTime*scaleLerpSpeed);
+		mr.material.mainTextureScale = currentMaterialOffset;
 	}
 	void RampColor()
 	{

@@ -64,12 +64,12 @@ public class TurretCAnimation : MonoBehaviour {
 		centerPanel.transform.localRotation = Quaternion.Euler(cpRot);
 		
 		// The state is judged on the center panel alone. Reading eulerAngles back gives 0..360
-		// values, so -30 reads as 330 and this distance test may never pass; both flags keep their
-		// last value between the thresholds.
-		if ( Vector3.Distance(centerPanel.transform.localRotation.eulerAngles,cpOpenRot) < 0.1f ) {
+		// values (-30 reads as 330), so the tests compare rotations; the flag keeps its last value
+		// between the thresholds.
+		if ( Quaternion.Angle(centerPanel.transform.localRotation,Quaternion.Euler(cpOpenRot)) < 0.1f ) {
 			_isOpen = true;
 		} 
-		if ( Vector3.Distance(centerPanel.transform.localRotation.eulerAngles,cpClosedRot) < 0.1f ) {
+		if ( Quaternion.Angle(centerPanel.transform.localRotation,Quaternion.Euler(cpClosedRot)) < 0.1f ) {
 			_isOpen = false;
 		}
 	}

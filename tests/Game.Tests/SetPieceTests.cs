@@ -95,6 +95,16 @@ public class SetPieceTests
         // Held at the pull's full length, in line with its slot.
         Assert.Equal(-16 + 12, handle.transform.position.z, 1);
         Assert.Equal(0, handle.transform.position.x, 3);
+        // The grab ring goes out while thrown, and its texture scale pulses toward 2.
+        Ring ring = Part<Ring>("Pull/InteractiveRing_Pull");
+        Assert.False(ring.isActive);
+        Assert.True(Part<MeshRenderer>("Pull/InteractiveRing_Pull/RingMesh").material.mainTextureScale.y > 1.2f);
+
+        // Knocked back to rest, a reusable switch turns off and shows its ring again.
+        Play.Do("set Pull/Handle Rigidbody.velocity [0, 0, -20]", "seconds 1");
+        Assert.False(Part<PullSwitchGibb>("Pull").isActive);
+        Assert.Equal(-16, handle.transform.position.z, 1);
+        Assert.True(ring.isActive);
     }
 
     [Fact]
@@ -118,6 +128,84 @@ public class SetPieceTests
         Assert.True(valve.appliedSignal > 30);
         Assert.Equal(valve.appliedSignal % 360, GameObject.Find("Valve/Wheel").transform.eulerAngles.y, 1);
         Assert.Equal(Part<TranslateAnalog>("Gate").appliedSignal * 0.1f, GameObject.Find("Gate/Gate").transform.position.z, 2);
+    }
+
+    [Fact]
+    public void ACaveInInBoundsTooSmallForItsSpacingStillDropsEveryPiece()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2",
+            "spawn Prefabs/Gibbs/CaveinGibb Cavein 0 0 200", "set Cavein CaveinGibb.bounds [0, 0, 0, 0, 0, 0]",
+            "frames 2", "call Cavein CaveinGibb.Activate", "seconds 1");
+        Assert.Equal(3, Engine.Objects.Count(g => g.name == "CaveinDebris(Clone)"));
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void DecayReleasesEveryPieceEvenALoneOne()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2",
+            "spawn Prefabs/Gibbs/DecayGibb Ruin 0 0 200", "spawn Prefabs/Gibbs/DecayGibb Pillar 100 0 200",
+            "set Pillar DecayGibb.affectedTransformPrefix \"Rubble3\"",
+            "frames 2", "call Ruin DecayGibb.Activate", "call Pillar DecayGibb.Activate", "seconds 2");
+        foreach (string piece in new[] { "Ruin/Rubble1", "Ruin/Rubble3", "Ruin/Rubble5", "Pillar/Rubble3" })
+            Assert.True(GameObject.Find(piece).transform.localPosition.y < 0, piece);
+        Assert.Equal(0, GameObject.Find("Pillar/Rubble5").transform.localPosition.y);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void AWallsAxleScrapeWithEverySourceBusyStartsNoOther()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Gibbs/DestructableWall Wall 80 0 40", "frames 2",
+            "call Wall DestructableWall.PlayAxleScrape", "call Wall DestructableWall.PlayAxleScrape", "call Wall DestructableWall.PlayAxleScrape");
+        Assert.All(Part<DestructableWall>("Wall").axleScrapeSounds, a => Assert.True(a.isPlaying));
+    }
+
+    [Fact]
+    public void ADamagingLineEndsAtItsSecondAnchorAndALongerLineRunsThroughEveryAnchor()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2",
+            "spawn Prefabs/Gibbs/LineGibb Zap 80 0 120", "spawn Prefabs/Gibbs/LineGibb Fence -80 0 120",
+            "spawn Prefabs/Gibbs/DetonatorGibb Post -80 0 160",
+            "set Zap/Line LineGibb.isBarrier false", "set Zap/Line LineGibb.damage 5", "set Zap/Line LineGibb.isActive true",
+            "set Fence/Line LineGibb.isBarrier false", "set Fence/Line LineGibb.isActive true",
+            "set Fence/Line LineGibb.anchorObjects [\"@Fence/AnchorA\", \"@Fence/AnchorB\", \"@Post\"]",
+            "frames 2");
+        LineRenderer overlay = Part<LineGibb>("Zap/Line").subLine;
+        Assert.Equal(GameObject.Find("Zap/AnchorB").transform.position, overlay.positions[overlay.vertexCount - 1]);
+
+        LineRenderer fence = Part<LineRenderer>("Fence/Line");
+        Assert.Equal(3, fence.vertexCount);
+        Assert.Equal(GameObject.Find("Post").transform.position, fence.positions[2]);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void EndZoneDoorsSoundOnceAsTheyOpenAndNotWhileShut()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2",
+            "spawn Prefabs/Gibbs/EndZoneDoorOpener Far 0 0 400", "spawn Prefabs/Gibbs/EndZoneDoorOpener Near 0 0 0", "seconds 0.7");
+        AudioSource shut = Part<AudioSource>("Far/endzone"), opening = Part<AudioSource>("Near/endzone");
+        Assert.True(opening.isPlaying);
+
+        Play.Do("seconds 1.5");
+        Assert.False(shut.isPlaying);
+        Assert.False(opening.isPlaying);
+        Assert.Equal(-10, GameObject.Find("Far/BayDoor_L").transform.localPosition.x, 3);
+    }
+
+    [Fact]
+    public void AHiddenTurretsPanelsReportOpen()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Enemies/HiddenTurret Turret 0 0 400", "frames 2",
+            "call Turret HiddenTurretBehavior.Open", "seconds 6");
+        Assert.True(Part<TurretCAnimation>("Turret").isOpen());
     }
 
     [Fact]
