@@ -25,6 +25,9 @@ public class BossEyeballs : MonoBehaviour {
         }
         // A random smoothing speed per instance keeps eyes from moving in unison.
         lSpeed = Random.Range(0.1f, 5f);
+        if (t == null) {
+            return;
+        }
         t.LookAt(Camera.mainCamera.transform.position);
 	}
 	
@@ -34,6 +37,9 @@ public class BossEyeballs : MonoBehaviour {
             return;
         }
         if (Camera.mainCamera == null) {
+            return;
+        }
+        if (GameObject.FindWithTag("Player") == null) {
             return;
         }
         targetPosition = Camera.mainCamera.transform.position;

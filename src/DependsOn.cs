@@ -32,9 +32,8 @@ public class DependsOn : MonoBehaviour {
         if(dependencies != null && dependencies.Count > 0) {
             for(int i = 0; i < dependencies.Count; i++) {
                 if(dependencies[i] == null) {
-                    // Removing an item moves the next one into index i, and the loop then skips it
-                    // until the next frame.
-                    dependencies.RemoveAt(i);
+                    // Removing an item moves the next one into index i, so i steps back to read it.
+                    dependencies.RemoveAt(i--);
                 } else if (dependencies[i].GetComponent<DamageableBehavior>() != null) {
                     newSumHealth += dependencies[i].GetComponent<DamageableBehavior>().currentHealth;
                 }

@@ -78,14 +78,18 @@ public class EncircleItAnimation : MonoBehaviour {
                 planes.RemoveAt(i);
 			}
 		}
-		// lifespan counts frames, not seconds; the encircler removes itself and frees its slot
-		// once all planes are gone.
+		// lifespan counts frames, not seconds; the encircler removes itself once all planes are
+		// gone.
 		if (planes.Count > 0) {
 			--lifespan;
 		} else {
-			--count;
 			Destroy(gameObject);
 		}
+	}
+
+	// The slot is freed however the encircler goes, a scene load included.
+	private void OnDestroy () {
+		--count;
 	}
 
 	public void GoEncircle(GameObject source, int invocations, float speed, int lifetime, Color bias) {

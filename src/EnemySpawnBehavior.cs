@@ -33,9 +33,9 @@ public class EnemySpawnBehavior : MonoBehaviour, IActivatable {
 		// find the spawn sound effect among the child audio sources
 		AudioSource[] aSources = gameObject.GetComponentsInChildren<AudioSource>();
 		// Every child source whose clip name contains "spawn" replaces the previous one, so the
-		// last match wins. A source with no clip assigned throws here.
+		// last match wins. A source with no clip assigned is passed over.
 		foreach (AudioSource a in aSources)
-			if (a.clip.name.IndexOf("spawn") > -1)
+			if (a.clip != null && a.clip.name.IndexOf("spawn") > -1)
 			{
 				spawnSound = a;
 				spawnSound.volume = Mathf.Clamp(a.volume * au.EnvironmentGroupVolume, 0.0f, 1.0f);
@@ -56,7 +56,7 @@ public class EnemySpawnBehavior : MonoBehaviour, IActivatable {
 			yield return new WaitForSeconds(spawnEverySeconds);
 			// When proximity based, the distance check overwrites any Activate or Deactivate call
 			// on every tick, so those calls matter only when proximityBased is false.
-			if (proximityBased) isActive = (Vector3.Distance(transform.position, player.transform.position) <= visionRange);
+			if (proximityBased) isActive = (player != null && Vector3.Distance(transform.position, player.transform.position) <= visionRange);
 
 			if (isActive)
 			{

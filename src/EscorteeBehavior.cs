@@ -51,6 +51,7 @@ public class EscorteeBehavior : MonoBehaviour, IActivatable {
     }
 
     void RailsMove() {
+        if(_playerRef == null) return;
         // Moves to keep holdVector.z behind the player on z, clamped to maxSpeed.
         float deltaZ = _playerRef.transform.position.z - transform.position.z - holdVector.z;
         this.rigidbody.transform.position = new Vector3(startPosition.x, startPosition.y, transform.position.z);
@@ -58,13 +59,14 @@ public class EscorteeBehavior : MonoBehaviour, IActivatable {
     }
 
     void MoveTowardsPlayer() {
+        if(_playerRef == null) return;
         Vector3 delta = _playerRef.transform.position - transform.position - holdVector;
 
         float deltaZ = delta.z;
 
         this.rigidbody.velocity = new Vector3(
             Mathf.Clamp(delta.x * speed, -maxSpeed, maxSpeed),
-            startPosition.y,
+            0,
             Mathf.Clamp(deltaZ * speed, -maxSpeed, maxSpeed)
         );
 

@@ -29,6 +29,9 @@ public class IKTentacleHead : BaseEnemyBehavior {
 
 	void MoveTowardsTarget() {
 
+		if (target == null) {
+			return;
+		}
 		float distanceToTarget = Vector3.Distance (transform.position, target.transform.position);
 		float distanceToTargetFromRoot = Vector3.Distance (target.transform.position, root.position);
 		float distanceFromRootToMe = Vector3.Distance (transform.position, root.position);

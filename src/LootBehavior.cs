@@ -60,9 +60,8 @@ public class LootBehavior : MonoBehaviour {
 		for(int i = 0; i < dropCount; i ++){
 
 			Vector3 rPos = UnityEngine.Random.insideUnitSphere * dropRadius;
-			// y is set to the object's own height and then added to its position, so drops sit at
-			// twice its height; e.g. y=2 spawns at y=4.
-			rPos.y = transform.position.y;
+			// y is cleared, so drops sit at the object's own height once added to its position.
+			rPos.y = 0;
 
 			//for every drop we might reselect a special, up to maximum
 			//then next drop, if maxSpecials was reached, decision is spent, stop trying for specials until next destroyed enemy

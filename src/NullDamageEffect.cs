@@ -45,8 +45,13 @@ public class NullDamageEffect : MonoBehaviour
 		// The prefab scale is stored before zeroing so Update can grow back toward it.
 		pScale = gameObject.GetComponentInChildren<Transform>().localScale;
 		gameObject.GetComponentInChildren<Transform>().localScale = Vector3.zero;
-		// Every instance keeps spawning a new random effect every 5 seconds until it is destroyed.
-		StartCoroutine("Gen");
+		// Only the first instance keeps spawning a new random effect every 5 seconds until it is
+		// destroyed; the effects it spawns do not spawn more.
+		if(instance == null)
+		{
+			instance = this;
+			StartCoroutine("Gen");
+		}
 	}
 	
 	IEnumerator Gen()

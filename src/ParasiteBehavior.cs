@@ -61,9 +61,8 @@ public class ParasiteBehavior : MonoBehaviour {
 
 	void Move() {
 		Vector3 displacement = attachPosition + host.transform.position - transform.position;
-		// Snaps in place when both x and z offsets are at most speed; large negative offsets also
-		// pass this test.
-		if (displacement.x <= speed && displacement.z <= speed) {
+		// Snaps in place when both x and z offsets are at most speed either way.
+		if (Mathf.Abs(displacement.x) <= speed && Mathf.Abs(displacement.z) <= speed) {
 			transform.position = new Vector3 (host.transform.position.x + attachPosition.x, transform.position.y, host.transform.position.z + attachPosition.z);
 			rigidbody.velocity = Vector3.zero;
 		} else {

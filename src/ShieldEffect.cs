@@ -101,8 +101,8 @@ public class ShieldEffect : MonoBehaviour
 		// A busy source skips playback and does not advance the counter.
 		if(!a.isPlaying)
 		{
-			// Pitch is multiplied on every play, so it drifts from its starting value.
-			a.pitch *= UnityEngine.Random.Range(0.995F, 1.01F);
+			// Pitch is picked afresh on every play, so it jitters around 1.
+			a.pitch = UnityEngine.Random.Range(0.995F, 1.01F);
 			a.volume = v*pcSP;
 			a.volume = Mathf.Clamp(a.volume * AudioUtilities.Instance.CollisionGroupVolume, 0F, 1F);
 			a.Play();

@@ -183,6 +183,8 @@ public class TentacleEnemyBehavior : MonoBehaviour
 			head.rigidbody.velocity = Vector3.Lerp( head.rigidbody.velocity, Vector3.zero, Time.deltaTime );
 		}
 		
+		if (aggro == null) return;
+		
 		// Steps from the anchor toward the player in fractions of i/maxExtendedLength; with max 20
 		// the point stops at most 19/20 of the way.
 		for (int i = 0; i < maxExtendedLength; i++)

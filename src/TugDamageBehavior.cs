@@ -22,6 +22,6 @@ public class TugDamageBehavior : ObjectDamageBehavior
 	public override void DamageAt (Vector3 pos, float damage)
 	{
 		particleEffect.transform.position = pos;
-		particleRef.Emit((int)damage*100);
+		particleRef.Emit((int)(damage*100));
 	}
 }

@@ -119,4 +119,86 @@ public class CombatTests
         Play.Do("clickon Prize", "frames 1");
         Assert.False(Hull("Prize").invulnerable);
     }
+
+    [Fact]
+    public void DamageBurstsPlacedInASceneKeepFewBurstsAlive()
+    {
+        Play.Start();
+        Play.Do("load GUIFeatures", "frames 2");
+        for (int i = 0; i < 3; i++) Play.Do("spawn Prefabs/NullDamageEffect_Prefab Burst" + i + " 0 0 40");
+        Play.Do("seconds 15.5");
+        // One of them spawns a burst every 5 seconds, and a spawned burst spawns none.
+        Assert.InRange(Engine.Objects.Count(g => g.GetComponent<NullDamageEffect>() != null && !g.name.StartsWith("Burst")), 1, 3);
+    }
+
+    [Fact]
+    public void EnemiesInASceneWithNoPlayerWaitWithoutFailing()
+    {
+        Play.Start();
+        Play.Do("load MainMenu", "frames 2",
+            "spawn Prefabs/Enemies/Tentacle Tent 30 0 60", "spawn Prefabs/Enemies/IKTentacle IK -30 0 60",
+            "spawn Prefabs/Effects/BossEyeballs Eyes 0 0 40", "spawn Prefabs/Enemies/Spawner Sp 0 0 50",
+            "spawn Prefabs/Enemies/Escortee Esc 10 5 30", "seconds 2");
+        string[] scripts = { "TentacleEnemyBehavior", "IKTentacleHead", "BossEyeballs", "EnemySpawnBehavior", "EscorteeBehavior" };
+        Assert.DoesNotContain(Engine.errors, e => scripts.Any(s => e.Contains(s + ".")));
+        Assert.Null(GameObject.Find("Pursuer(Clone)"));
+    }
+
+    [Fact]
+    public void ASpawnerWithASourceWithoutAClipStillSpawns()
+    {
+        Level("Prefabs/Enemies/Spawner", "Sp", "add Sp AudioSource");
+        Play.Do("seconds 1.5");
+        Assert.NotNull(GameObject.Find("Pursuer(Clone)"));
+    }
+
+    [Fact]
+    public void LootDropsAtTheHeightOfTheEnemy()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Enemies/Target Target 0 4 30", "frames 2", "set Target DamageableBehavior.currentHealth -1", "frames 1");
+        GameObject[] drops = Engine.Objects.Where(g => g.name == "DefaultCashDrop(Clone)").ToArray();
+        Assert.NotEmpty(drops);
+        Assert.All(drops, d => Assert.InRange(d.transform.position.y, 3.5f, 4.5f));
+    }
+
+    [Fact]
+    public void AnEscorteeFollowingThePlayerKeepsItsHeight()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Enemies/Escortee Esc 10 5 30", "seconds 1");
+        Assert.InRange(GameObject.Find("Esc").transform.position.y, 4.9f, 5.1f);
+        Assert.True(GameObject.Find("Esc").transform.position.z < 30);
+    }
+
+    [Fact]
+    public void AParasiteFliesToATurretBehindItOnBothSides()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Enemies/Turret Gun -40 0 20", "spawn Prefabs/Enemies/Parasite Bug 0 0 60", "frames 10");
+        Assert.Same(GameObject.Find("Gun").GetComponent<TurretBehavior>(), GameObject.Find("Bug").GetComponent<ParasiteBehavior>().host);
+        float d = Vector3.Distance(GameObject.Find("Bug").transform.position, GameObject.Find("Gun").transform.position);
+        Assert.InRange(d, 40f, 57f);
+    }
+
+    [Fact]
+    public void AShieldHitsPitchStaysNearItsBase()
+    {
+        Level("Prefabs/Enemies/Pursuer", "P", "set P DamageableBehavior.shields 20");
+        Play.Do("set ShieldEffect(Clone) ShieldEffect.isGoodGuy true");
+        for (int i = 0; i < 30; i++) Play.Do("call ShieldEffect(Clone) ShieldEffect.PlayShieldCollisionSound", "seconds 0.35");
+        Assert.All(GameObject.Find("SFXPools/ObjectDamageSFXPools/ship/Shields").GetComponents<AudioSource>(), a => Assert.InRange(a.pitch, 0.995f, 1.01f));
+    }
+
+    [Fact]
+    public void EncirclersCutShortByALoadFreeTheirPlaces()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2");
+        int before = EncircleItAnimation.count;
+        Play.Do("spawn Prefabs/Enemies/Target Target 0 0 30", "frames 2", "set Target DamageableBehavior.currentHealth -1", "frames 2");
+        Assert.NotNull(GameObject.Find("Encircler"));
+        Play.Do("load Scene-01.01", "frames 2");
+        Assert.Equal(before, EncircleItAnimation.count);
+    }
 }
