@@ -141,8 +141,7 @@ public class ObjectExplosionBehavior : MonoBehaviour {
 		
 		if (meshReference.gameObject.renderer == null) {
 			Debug.LogWarning("Renderer went away.");
-		}
-		else if (meshReference.gameObject.renderer.enabled) {
+		} else if (meshReference.gameObject.renderer.enabled) {
 			ParticleEmitter emitter = meshReference.gameObject.GetComponent<ParticleEmitter>();
 			if (emitter != null) {
 				emitter.worldVelocity = initialVelocity * 0.75f;
