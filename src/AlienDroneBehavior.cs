@@ -54,12 +54,14 @@ public class AlienDroneBehavior : SmartDroneBehavior {
 	{
 		base.Update();
 		if (queen != null) {
-			// Within twice queenSeparation (20 units by default) the target is cleared. The block
-			// below then picks a random enemy from the queen each frame.
+			// On coming within twice queenSeparation (20 units by default) the target is cleared. The
+			// block below then picks a random enemy from the queen, kept until it is gone.
 			if (Vector3.Distance(transform.position, queen.transform.position) < queenSeparation * 2) {
 				colorRef.attackColor = activeColor;
+				if (!isFriendly) {
+					target = null;
+				}
 				isFriendly = true;
-				target = null;
 			} else {
 				colorRef.attackColor = normalColor;
 				isFriendly = false;

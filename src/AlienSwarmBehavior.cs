@@ -49,7 +49,7 @@ public class AlienSwarmBehavior : SwarmBehavior {
 		}
 
 		// Set queen's reference
-		AlienQueenBehavior queenRef = queen.GetComponent<AlienQueenBehavior>();
+		AlienQueenBehavior queenRef = queen != null ? queen.GetComponent<AlienQueenBehavior>() : null;
 		if (queenRef != null) {
 			queenRef.swarm = this;
 		}

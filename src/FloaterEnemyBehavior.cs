@@ -30,8 +30,10 @@ public class FloaterEnemyBehavior : BaseEnemyBehavior , IEnemyMovement {
 		base.Update();
 		// lookAt trails the aggro target by a slerp step of deltaTime * accuracy, so the turn
 		// eases in and a lower accuracy turns more slowly.
-		lookAt = Vector3.Slerp(lookAt,aggroTarget.transform.position,Time.deltaTime * accuracy);
-		transform.LookAt(lookAt);
+		if( aggroTarget != null){
+			lookAt = Vector3.Slerp(lookAt,aggroTarget.transform.position,Time.deltaTime * accuracy);
+			transform.LookAt(lookAt);
+		}
 		
 		GameObject target = GetHighestAggro();
 		if( target != null){
@@ -47,7 +49,7 @@ public class FloaterEnemyBehavior : BaseEnemyBehavior , IEnemyMovement {
 		if( Vector3.Distance( transform.position, targetPosition ) <= goalThreshold * 2 ){
 			// With maxRange (90,150) the target must be within 90 + 75 = 165 of the home point
 			// before the floater heads toward it, otherwise it wanders its home box.
-			if( Vector3.Distance( origin, aggroTarget.transform.position ) <= maxRange.x + maxRange.y * .5f ){
+			if( aggroTarget != null && Vector3.Distance( origin, aggroTarget.transform.position ) <= maxRange.x + maxRange.y * .5f ){
 				// The new goal is a random point in the box spanned by the floater and the target,
 				// so each hop closes some of the gap.
 				targetPosition = new Vector3( Random.Range( transform.position.x, aggroTarget.transform.position.x ),  0,Random.Range( transform.position.z, aggroTarget.transform.position.z ) );

@@ -40,6 +40,7 @@ public class FormationBehavior : MonoBehaviour {
 	private float _counter;
 	public FormationShape shape;
 	private bool _leaderDead = false;
+	private List<GameObject> _converted = new List<GameObject>();
 
 	void Awake () {
 	
@@ -81,8 +82,11 @@ public class FormationBehavior : MonoBehaviour {
 				_leaderDead = true;
 			}
 			
-			if( remainingMembers == 0 ){
+			// Members turned kamikaze or pursuer count until they die; the connected object is
+			// activated once.
+			if( remainingMembers == 0 && !_converted.Exists( c => c != null ) ){
 				EnemiesCleared();
+				enabled = false;
 			}
 			
 		}else{
@@ -111,8 +115,8 @@ public class FormationBehavior : MonoBehaviour {
 		int e = 0;
 		int i = 0;
 		// Only empty slots are filled, stopping after count spawns; e advances on every slot, so
-		// the enemy prefab type depends on slot index.
-		for( int m = 0; m < memberCount; m++ ){
+		// the enemy prefab type depends on slot index. Removed members take their slot with them.
+		for( int m = 0; m < members.Count; m++ ){
 			//Is there already a member here?
 			if( members[m] == null){
 				//Spawn the next enemy
@@ -146,7 +150,8 @@ public class FormationBehavior : MonoBehaviour {
 	}
 	
 	public void HoldFormation(){
-		if( leader != null){
+		// Manual has no shape to form, so it keeps the slots it has.
+		if( leader != null && shape != FormationShape.Manual){
 			positions = GetFormationPositions( formCallback );
 		}
 	}
@@ -351,6 +356,7 @@ public class FormationBehavior : MonoBehaviour {
 			if( members[i] == null){
 				continue;
 			}
+			_converted.Add( members[i].gameObject );
 			PursuingBehavior p = members[i].gameObject.AddComponent<PursuingBehavior>();
 			p.rigidbody.velocity = Vector3.zero;				
 			p.target = GameController.Instance.playerReference;
@@ -377,6 +383,7 @@ public class FormationBehavior : MonoBehaviour {
 			if( members[i] == null){
 				continue;
 			}
+			_converted.Add( members[i].gameObject );
 			PursuingBehavior p = members[i].gameObject.AddComponent<PursuingBehavior>();
 			p.rigidbody.velocity = Vector3.zero;				
 			p.target = GameController.Instance.playerReference;

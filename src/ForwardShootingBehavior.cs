@@ -15,6 +15,9 @@ public class ForwardShootingBehavior : MonoBehaviour {
 	}
 	
 	void Update () {
+		if( target == null){
+			return;
+		}
 		Vector3 m = target.transform.position - transform.position;
 		float a = Vector3.Angle( m, transform.forward);
 		// The angle is signed by side, but only its magnitude is compared against maxAngleDiff.
@@ -22,7 +25,7 @@ public class ForwardShootingBehavior : MonoBehaviour {
 		
 		// Two rays offset by half the aperture on each side check that the path is clear across
 		// the shot's width.
-		Vector3 v = new Vector3( aperture / 2, 0, 0);
+		Vector3 v = transform.right * (aperture / 2);
 		if( Vector3.Distance( transform.position, target.transform.position ) <= range && Mathf.Abs( a ) <= maxAngleDiff){
 			RaycastHit hit;
 			bool obj1 = Physics.Raycast(transform.position - v, m, out hit, range );
@@ -52,7 +55,7 @@ public class ForwardShootingBehavior : MonoBehaviour {
 	}
 	
 	void OnDrawGizmosSelected() {
-		Vector3 v = new Vector3( aperture / 2, 0, 0);
+		Vector3 v = transform.right * (aperture / 2);
 		Gizmos.DrawRay(transform.position + v, transform.forward*range);
 		Gizmos.DrawRay(transform.position - v, transform.forward*range);
 	}

@@ -52,6 +52,7 @@ public class JackknifeBehavior : MonoBehaviour {
 				startVector = Vector3.back;
 			}
 			gameObject.rigidbody.AddForce(startVector * startForce);
+			didStart = true;
 		}
 	}
 

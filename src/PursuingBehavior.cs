@@ -45,8 +45,8 @@ public class PursuingBehavior : BaseEnemyBehavior {
 		float speed;
 		Vector3 unitVector = disp.normalized;
 
-		// If we're too close to the target
-		if (distToTarget < 0) {
+		// If we're too close to the target; a kamikaze keeps diving at it
+		if (distToTarget < 0 && !kamikaze) {
 			unitVector *= -1;			// Flip the direction of the unit vector
 		}
 

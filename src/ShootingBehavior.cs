@@ -39,10 +39,9 @@ public class ShootingBehavior : MonoBehaviour, ITargeting {
 					// initial facing matters.
 					if(!(angleToInitTarget > aperture || angleToInitTarget < -aperture)) {
 						// LeftRight signs the angle so the turret turns the right way; rotateSpeed
-						// is a per-frame fraction.
+						// is a per-frame fraction of it.
 						angleToTarget *= TgHelper.LeftRight(transform.forward, toTarget, transform.up);
-						angleToTarget = Mathf.Lerp(0, angleToTarget, rotateSpeed);
-						transform.Rotate(new Vector3(0, angleToTarget, 0));
+						transform.Rotate(new Vector3(0, Mathf.Lerp(0, angleToTarget, rotateSpeed), 0));
 					}
 
 					if(verticalAperture > 0f) {

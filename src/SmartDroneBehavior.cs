@@ -12,7 +12,7 @@ public class SmartDroneBehavior : DroneBehavior {
 	{
 		// Remembers a push away from what was hit for collisionMemory Flock calls, fading
 		// linearly. With 3 calls the weights are 1, 2/3, then 1/3.
-		collisionVector = -(transform.position - c.transform.position).normalized;
+		collisionVector = (transform.position - c.transform.position).normalized;
 		currentMemory = collisionMemory;
 		decayDelta = 1f / collisionMemory;
 	}

@@ -55,6 +55,8 @@ public class SnatcherBehavior : MonoBehaviour {
 	private IEnumerator<WaitForSeconds> LookForNewTarget()
 	{
 		lookingForNewTarget = true;
+		// A target out of vision range is dropped, so the search below runs.
+		target = null;
 		while (target == null) {
 			yield return new WaitForSeconds(1f);
 

@@ -65,11 +65,11 @@ public class TargetingEnemyBehavior : MonoBehaviour, IEnemyMovement, ITargeting
 			// away with hold 30 gives a point 70 from this enemy.
 			targetPos = target.transform.position - (target.transform.position - gameObject.transform.position).normalized * holdDistance;
 			
-			// slight randomness in aim
-			targetPos = new Vector3(
-					targetPos.x * Random.Range( minAccuracy, maxAccuracy ),
-					targetPos.y,
-					targetPos.z * Random.Range( minAccuracy, maxAccuracy ) );
+			// slight randomness in aim, scaling the offset from this enemy
+			targetPos = gameObject.transform.position + new Vector3(
+					(targetPos.x - gameObject.transform.position.x) * Random.Range( minAccuracy, maxAccuracy ),
+					targetPos.y - gameObject.transform.position.y,
+					(targetPos.z - gameObject.transform.position.z) * Random.Range( minAccuracy, maxAccuracy ) );
 			
 			Vector3 shootDirection = (targetPos - gameObject.transform.position)
 				.normalized;
@@ -90,9 +90,8 @@ public class TargetingEnemyBehavior : MonoBehaviour, IEnemyMovement, ITargeting
 			yield return new WaitForSeconds(1.0f);
 			
 			GameObject player = GameObject.FindWithTag("Player");
-			Vector3 playerDiff = gameObject.transform.position - player.transform.position;
 			
-			if ( playerDiff.magnitude <= visionRange )
+			if ( player != null && (gameObject.transform.position - player.transform.position).magnitude <= visionRange )
 			{
 				target = player;
 			}

@@ -100,8 +100,8 @@ public class WaveController : MonoBehaviour {
 
 	public static List<Vector3> CalculateSlices(Transform transform, float width, int sliceCount, float sliceWidth, float waveAmplitude, WavePatternType wavePattern, float gutter){
 		// Slices are spread evenly between the gutters. Width 500, slice 5, gutter 10 and 5 slices
-		// give (500-5-20)/4 = 118.75 apart. One slice divides by zero.
-		float spacer = (width - sliceWidth - (2 * gutter)) / (sliceCount - 1);
+		// give (500-5-20)/4 = 118.75 apart. One slice sits at the first position.
+		float spacer = (width - sliceWidth - (2 * gutter)) / Mathf.Max(sliceCount - 1, 1);
 		List<Vector3> spawnPositions = new List<Vector3> (sliceCount);
 		switch (wavePattern) {
 		case WavePatternType.Straight:

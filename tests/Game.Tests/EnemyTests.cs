@@ -238,4 +238,155 @@ public class EnemyTests
         Assert.Equal(4, GameObject.FindWithTag("Wave").GetComponent<WaveController>().waveCount);
         Assert.Empty(Engine.errors);
     }
+
+    [Fact]
+    public void ADroneNearItsQueenKeepsOneOfTheQueensEnemiesAndASwarmNeedsNoQueen()
+    {
+        Level("spawn Prefabs/Enemies/AlienSwarm Swarm 0 0 80", "spawn Prefabs/Enemies/Grunt G1 30 0 150", "spawn Prefabs/Enemies/Grunt G2 -30 0 150",
+            "spawn Prefabs/Enemies/Grunt G3 0 0 180", "spawn Prefabs/Enemies/Grunt G4 30 0 180", "frames 2");
+        GameObject queen = GameObject.Find("Queen");
+        AlienDroneBehavior drone = GameObject.Find("Swarm").GetComponent<AlienSwarmBehavior>().drones[0].GetComponent<AlienDroneBehavior>();
+        var targets = new List<GameObject>();
+        for (int i = 0; i < 10; i++)
+        {
+            drone.transform.position = queen.transform.position + new Vector3(5, 0, 0);
+            Play.Do("frames 1");
+            targets.Add(drone.target);
+        }
+        Assert.True(drone.isFriendly);
+        Assert.Equal("Enemy", targets[0].tag);
+        Assert.All(targets, t => Assert.Same(targets[0], t));
+
+        // A swarm placed without a queen still makes its drones.
+        Play.Do("spawn Prefabs/Enemies/AlienSwarm Loose -60 0 80", "set Loose AlienSwarmBehavior.queen null", "frames 3");
+        Assert.Equal(30, GameObject.Find("Loose").GetComponent<AlienSwarmBehavior>().drones.Count);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ADroneThatHitsSomethingIsPushedAwayFromIt()
+    {
+        GameObject pod = null;
+        Level();
+        pod = Named("Pod").First(p => p.transform.position.x > 5);
+        Play.Do(string.Format("spawn Prefabs/Enemies/Drone Drone {0} 0 {1}", pod.transform.position.x + 3.5f, pod.transform.position.z), "frames 2");
+        SmartDroneBehavior drone = GameObject.Find("Drone").GetComponent<SmartDroneBehavior>();
+        Assert.True(Vector3.Dot(drone.collisionVector, drone.transform.position - pod.transform.position) > 0);
+    }
+
+    [Fact]
+    public void AJackknifePushesSidewaysOnceBeforeItBreaks()
+    {
+        Level("spawn Prefabs/Enemies/Jackknife Jackknife 0 0 70", "seconds 1");
+        Rigidbody jackknife = GameObject.Find("Jackknife").rigidbody;
+        Assert.True(jackknife.velocity.magnitude > 0 && jackknife.velocity.magnitude < 5);
+        Assert.True(Mathf.Abs(jackknife.velocity.x) > Mathf.Abs(jackknife.velocity.z));
+    }
+
+    [Fact]
+    public void AKamikazeInsideItsHoldDistanceStillStrikes()
+    {
+        Level("spawn Prefabs/Enemies/Kamikaze Kamikaze 0 0 -30", "set Kamikaze PursuingBehavior.holdDistance 20", "seconds 3");
+        Assert.True(GameObject.Find("Kamikaze") == null);
+        Assert.True(Tug.GetComponent<DamageableBehavior>().currentShields < 100);
+    }
+
+    [Fact]
+    public void ASlowTurningHelperFiresOnlyOnceItIsAimed()
+    {
+        Level("spawn Prefabs/Enemies/Helper Helper 200 0 0", "set Helper ShootingBehavior.rotateSpeed 0.05",
+            "spawn Prefabs/Enemies/Turret Mark 210 0 -60", "seconds 1.3");
+        Assert.Same(GameObject.Find("Mark"), GameObject.Find("Helper").GetComponent<ShootingBehavior>().target);
+        Assert.Empty(Named("Bullet(Clone)"));
+        Play.Do("seconds 2.5");
+        Assert.NotEmpty(Named("Bullet(Clone)"));
+    }
+
+    [Fact]
+    public void AForwardShooterFacingAlongXHoldsFireWhenSomethingBlocksTheSideOfItsShot()
+    {
+        Level("spawn Prefabs/Enemies/ForwardShooter Shooter -40 0 0");
+        GameObject.Find("Shooter").transform.rotation = Quaternion.Euler(0, 90, 0);
+        GameObject pod = Named("Pod").First(p => p.transform.position.x > 5);
+        pod.transform.position = new Vector3(-20, 0, 3.5f);
+        Play.Do("seconds 1");
+        Assert.Equal(100f, Tug.GetComponent<DamageableBehavior>().currentShields);
+        pod.transform.position = new Vector3(-20, 0, 40);
+        Play.Do("seconds 1");
+        Assert.True(Tug.GetComponent<DamageableBehavior>().currentShields < 100);
+    }
+
+    [Fact]
+    public void EnemiesCarryOnWhenTheTugIsGone()
+    {
+        Level("spawn Prefabs/Enemies/Targeting Targeting 0 0 60", "spawn Prefabs/Enemies/Floater Floater 30 0 40", "frames 5",
+            "set Tug DamageableBehavior.deathDelay 0.1", "set Tug DamageableBehavior.currentHealth -1", "seconds 2",
+            "spawn Prefabs/Enemies/ForwardShooter Shooter -40 0 80", "frames 5");
+        Assert.True(Tug == null);
+        Assert.Contains(GameObject.Find("Targeting").GetComponent<TargetingEnemyBehavior>().target, Named("Pod"));
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ATargetingEnemyFarFromTheOriginHeadsForItsTarget()
+    {
+        Level();
+        Tug.transform.position = new Vector3(460, 0, 400);
+        Play.Do("spawn Prefabs/Enemies/Targeting Targeting 400 0 400", "seconds 2");
+        Assert.True(ToTug("Targeting") < 50);
+    }
+
+    [Fact]
+    public void ASnatcherWhoseTargetLeavesItsRangeLooksForAnother()
+    {
+        Level("spawn Prefabs/Enemies/Snatcher Snatcher 40 0 100", "seconds 1.2");
+        SnatcherBehavior snatcher = GameObject.Find("Snatcher").GetComponent<SnatcherBehavior>();
+        GameObject gone = snatcher.target;
+        Assert.NotNull(gone);
+        gone.transform.position = new Vector3(400, 0, 400);
+        Play.Do("seconds 3");
+        Assert.False(snatcher.target == gone || snatcher.GetComponentInChildren<TrainBehavior>().pods.Contains(gone));
+        Assert.Contains(Named("Pod").First(p => p != gone), snatcher.GetComponentInChildren<TrainBehavior>().pods.Concat(new[] { snatcher.target }));
+    }
+
+    [Fact]
+    public void AFormationSignalsOnceWhenAllItsEnemiesAreGone()
+    {
+        Level("spawn Prefabs/Enemies/Formation Formation 0 0 140", "spawn Prefabs/Gibbs/SignalBankGibb Bank",
+            "set Formation FormationBehavior.connectedObject \"@Bank\"", "seconds 2",
+            "set FormationLeader(Clone) DamageableBehavior.currentHealth -1", "seconds 1.5");
+        SignalBankGibb bank = GameObject.Find("Bank").GetComponent<SignalBankGibb>();
+        List<GameObject> wings = Named("FormationWing(Clone)");
+        Assert.NotEmpty(wings);
+        Assert.Equal(0, bank.activationCount);
+        foreach (GameObject w in wings) w.GetComponent<DamageableBehavior>().currentHealth = -1;
+        Play.Do("seconds 2");
+        Assert.Empty(Named("FormationWing(Clone)"));
+        Assert.Equal(1, bank.activationCount);
+    }
+
+    [Fact]
+    public void AFormationRespawnsAfterLosingAMemberAndAManualOneCycles()
+    {
+        Level("spawn Prefabs/Enemies/Formation Formation 0 0 140", "set Formation FormationBehavior.respawnDelay 0.5", "seconds 1");
+        FormationBehavior formation = GameObject.Find("Formation").GetComponent<FormationBehavior>();
+        formation.RemoveMember(formation.members[1]);
+        Play.Do("seconds 1");
+        Assert.Equal(3, formation.CountRemainingMembers());
+
+        Play.Do("spawn Prefabs/Enemies/Formation Manual -60 0 140", "set Manual FormationBehavior.shape \"Manual\"",
+            "set Manual FormationBehavior.cycleDelay 0.5", "set Manual FormationBehavior.respawnDelay 0.5", "seconds 2");
+        Assert.Equal(4, GameObject.Find("Manual").GetComponent<FormationBehavior>().CountRemainingMembers());
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void AWaveOfOneSliceSpawnsAtAPlace()
+    {
+        Level("spawn Prefabs/Enemies/PlayingField Field", "spawn Prefabs/Enemies/WaveController Waves", "set Waves WaveController.sliceCount 1", "key up");
+        for (int i = 0; i < 150 && Named("Grunt(Clone)").Count == 0; i++) Play.Do("frames 1");
+        GameObject grunt = Named("Grunt(Clone)").Single();
+        Assert.False(float.IsNaN(grunt.transform.position.x));
+        Assert.Empty(Engine.errors);
+    }
 }
