@@ -28,6 +28,9 @@ public class JackknifeBehavior : MonoBehaviour {
 	}
 	
 	void Update() {
+		if (target == null) {
+			return;
+		}
 		Vector3 disp = transform.position - target.transform.position;
 		// Once broken, the break force keeps being applied every frame even if the target moves
 		// away again.

@@ -29,6 +29,9 @@ public class PursuingBehavior : BaseEnemyBehavior {
 
 	public override void Update () {
 		base.Update ();
+		if (target == null) {
+			return;
+		}
 
 		timer += Time.deltaTime;
 		if(timer >= delay) {

@@ -93,6 +93,7 @@ public class SnatcherBehavior : MonoBehaviour {
 		if (obj == gameObject) {
 			train.Clear();
 			enabled = false;
+			GameController.Instance.ObjectDestroyed -= HandleDestruction;
 		}
 	}
 

@@ -309,8 +309,11 @@ public class EnemyTests
         GameObject.Find("Shooter").transform.rotation = Quaternion.Euler(0, 90, 0);
         GameObject pod = Named("Pod").First(p => p.transform.position.x > 5);
         pod.transform.position = new Vector3(-20, 0, 3.5f);
-        Play.Do("seconds 1");
-        Assert.Equal(100f, Tug.GetComponent<DamageableBehavior>().currentShields);
+        for (int i = 0; i < 30; i++)
+        {
+            Play.Do("frames 1");
+            Assert.Empty(Named("Bullet(Clone)"));
+        }
         pod.transform.position = new Vector3(-20, 0, 40);
         Play.Do("seconds 1");
         Assert.True(Tug.GetComponent<DamageableBehavior>().currentShields < 100);
@@ -321,7 +324,7 @@ public class EnemyTests
     {
         Level("spawn Prefabs/Enemies/Targeting Targeting 0 0 60", "spawn Prefabs/Enemies/Floater Floater 30 0 40", "frames 5",
             "set Tug DamageableBehavior.deathDelay 0.1", "set Tug DamageableBehavior.currentHealth -1", "seconds 2",
-            "spawn Prefabs/Enemies/ForwardShooter Shooter -40 0 80", "frames 5");
+            "spawn Prefabs/Enemies/ForwardShooter Shooter -40 0 80", "spawn Prefabs/Enemies/Jackknife Jackknife 40 0 80", "frames 5");
         Assert.True(Tug == null);
         Assert.Contains(GameObject.Find("Targeting").GetComponent<TargetingEnemyBehavior>().target, Named("Pod"));
         Assert.Empty(Engine.errors);
@@ -373,6 +376,7 @@ public class EnemyTests
         formation.RemoveMember(formation.members[1]);
         Play.Do("seconds 1");
         Assert.Equal(3, formation.CountRemainingMembers());
+        Assert.Empty(Engine.errors);
 
         Play.Do("spawn Prefabs/Enemies/Formation Manual -60 0 140", "set Manual FormationBehavior.shape \"Manual\"",
             "set Manual FormationBehavior.cycleDelay 0.5", "set Manual FormationBehavior.respawnDelay 0.5", "seconds 2");
