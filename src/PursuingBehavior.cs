@@ -29,6 +29,9 @@ public class PursuingBehavior : BaseEnemyBehavior {
 
 	public override void Update () {
 		base.Update ();
+		if (target == null) {
+			return;
+		}
 
 		timer += Time.deltaTime;
 		if(timer >= delay) {
@@ -45,8 +48,8 @@ public class PursuingBehavior : BaseEnemyBehavior {
 		float speed;
 		Vector3 unitVector = disp.normalized;
 
-		// If we're too close to the target
-		if (distToTarget < 0) {
+		// If we're too close to the target; a kamikaze keeps diving at it
+		if (distToTarget < 0 && !kamikaze) {
 			unitVector *= -1;			// Flip the direction of the unit vector
 		}
 
