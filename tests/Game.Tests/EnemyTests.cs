@@ -61,7 +61,7 @@ public class EnemyTests
         }
         // A parasite takes over a friendly turret and turns it on the player.
         Play.Do("spawn Prefabs/Enemies/Turret Friend 100 0 100", "set Friend TurretBehavior.targetTag \"Enemy\"",
-            "spawn Prefabs/Enemies/Parasite Parasite 120 0 120", "seconds 3");
+            "spawn Prefabs/Enemies/Parasite Parasite 104 0 104", "seconds 3");
 
         foreach (string m in movers)
             Assert.True(Vector3.Distance(GameObject.Find(m).transform.position, start[m]) > 3, m + " did not move");
