@@ -39,8 +39,8 @@ public class AstronautBehavior : PointDropBehavior {
 			// The lower bound of 1 skips database entry 0.
 			int characterIndex = Random.Range(1,CharacterText.database.Count);
 			Hashtable table = (Hashtable)CharacterText.database[characterIndex];
-			// The max is exclusive and Count-1 is passed, so the last pickup line is never chosen.
-			int voiceIndex = Random.Range(0,((System.Collections.Generic.List<string>)table["Pickup"]).Count-1);
+			// The max is exclusive, so any pickup line can be chosen.
+			int voiceIndex = Random.Range(0,((System.Collections.Generic.List<string>)table["Pickup"]).Count);
 			string voiceLine = ((System.Collections.Generic.List<string>)table["Pickup"])[voiceIndex];
 			// Display time is 1 second plus 0.1 seconds per character; a 40-character line shows
 			// for 5 seconds.

@@ -63,7 +63,7 @@ public class FatboyPodBehavior : PodBehavior {
 		}
 		
 		foreach(FaceCamera fc in _faces) {
-			fc.enabled = false;
+			fc.enabled = true;
 		}
 		
 		foreach (StrobingColor sc in _strobes) {

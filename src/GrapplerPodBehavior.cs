@@ -153,6 +153,7 @@ public class GrapplerPodBehavior : PodBehavior
 			{ // pod no longer exists
 				if( src.isPlaying )
 					src.Stop();
+				pods.Remove(pod);
 			}
 		}
 		

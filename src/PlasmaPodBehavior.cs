@@ -108,8 +108,8 @@ public class PlasmaPodBehavior : PodBehavior
 		while( true )
 		{
 			// Targets are collected first and removed afterwards, so removing them does not shift
-			// the indices still being walked. DamageTargets then reassigns beams by index on the
-			// next frame.
+			// the indices still being walked. Each removal frees the last beam in use, and
+			// DamageTargets then reassigns beams by index on the next frame.
 			List<GameObject> toDelete = new List<GameObject>();
 			for( int i = 0; i < targets.Count; i ++ )
 			{
@@ -124,6 +124,7 @@ public class PlasmaPodBehavior : PodBehavior
 			foreach( var o in toDelete )
 			{
 				targets.Remove( o );
+				_vamps[targets.Count].target = null;
 			}
 			
 			// New targets are only sought while in a train, not cooling down, and with a free

@@ -298,7 +298,7 @@ public class PodBehavior : MonoBehaviour
 			{
 				GameObject g = manIndicators[i];
 				// lerp them to slide into position
-				float lerpAmt = (float)manIndicators.Count / (float)(i+1);
+				float lerpAmt = Time.deltaTime * (float)manIndicators.Count / (float)(i+1);
 				
 				// Targets start at z = 15 for i = 0 and step back 3 units per indicator.
 				Vector3 targetPos = transform.localPosition + (Vector3.left * mOffsets.x) +

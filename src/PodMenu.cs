@@ -163,10 +163,10 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 	}
 	
 	void Update() {
-		// Once the target is gone, the menu keeps closing and shrinking every frame instead of
-		// following it.
+		// Once the target is gone, the menu closes if it was open and keeps shrinking every frame
+		// instead of following it.
 		if (target == null) {
-			Close ();
+			if (open) Close ();
 			transform.localScale = Vector3.Lerp(transform.localScale, Vector3.zero, Time.deltaTime * 6);
 			return;
 		}

@@ -49,6 +49,7 @@ public class PointDropMagnetPodBehavior : PodBehavior
 		base.RemovedFromTrain(train);
 		isActive = false;
 		pointDrops.Clear();
+		this.audio.volume = 0.0f;
 	}
 	
 	void MagneticPull()

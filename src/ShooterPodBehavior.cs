@@ -39,8 +39,11 @@ public class ShooterPodBehavior : PodBehavior
 			}
 			Debug.Log( a.shotDelay );
 			// update to new values
-			a.shotDelay = a.shotDelay * (1.0f - rofIncrease * (astronautCount - 1));
-			a.damageModifier = a.damageModifier * (1.0f + damageIncrease * (astronautCount - 1));
+			if( astronautCount > 0 )
+			{
+				a.shotDelay = a.shotDelay * (1.0f - rofIncrease * (astronautCount - 1));
+				a.damageModifier = a.damageModifier * (1.0f + damageIncrease * (astronautCount - 1));
+			}
 		}
 	}
 }

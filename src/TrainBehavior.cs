@@ -557,9 +557,9 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 		int trainPos = podIndex + delta;
 		int destIndex = delta > 0 ? trainPos - 1 : trainPos;
 		Vector3 destination = pods[destIndex].transform.position + new Vector3(0,yDelta,0);
-		// This loop runs only while the pod is above the target, yet it moves the pod further up.
+		// This loop runs only while the pod is above the target, and lowers it in steps toward it.
 		while (obj.transform.position.y - destination.y > yStep) {
-			obj.transform.position += new Vector3(0, yStep,0);
+			obj.transform.position -= new Vector3(0, yStep,0);
 			yield return new WaitForSeconds(0.1f);
 		}
 		obj.transform.position = new Vector3(obj.transform.position.x, destination.y, obj.transform.position.z);

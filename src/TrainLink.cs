@@ -158,14 +158,14 @@ public class TrainLink : MonoBehaviour
 		if (mc != null) {
 			float lengthFactor = mc.mesh.bounds.size.y * obj.transform.localScale.y;
 			Vector3 rearPos = -obj.transform.forward * lengthFactor + obj.transform.position;
-			float mag = 0;
+			float mag = float.MaxValue;
 			int index = 0;
 			for (int i=0;i<mc.mesh.vertices.Length;i++) {
 				float lmag = Mathf.Abs(Vector3.Distance(rearPos, mc.mesh.vertices[i]));
 				if (lmag < mag) {
 					mag = lmag;
+					index = i;
 				}
-				index = i;
 			}
 			Debug.Log(index);
 			return index;

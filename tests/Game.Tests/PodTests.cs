@@ -49,6 +49,13 @@ public class PodTests
         Assert.Equal(1.25f, gun.damageModifier, 4);
         Play.Do("key space", "keyup space");
         Assert.Contains(Shots, a => a.owner.name == "Shooter");
+
+        // Emptied and manned again, the gun is back to its one-crew rate and damage.
+        Menu("Shooter", "Eject");
+        Menu("Shooter", "Eject");
+        Crew("Shooter", 1);
+        Assert.Equal(0.4f, gun.shotDelay, 4);
+        Assert.Equal(1f, gun.damageModifier, 4);
     }
 
     [Fact]
@@ -70,6 +77,21 @@ public class PodTests
         Play.Do("spawn Prefabs/Enemies/Target Target -15 0 5", "seconds 2");
         Assert.Contains(GameObject.Find("Target"), GameObject.Find("Plasma").GetComponent<PlasmaPodBehavior>().targets);
         Assert.True(Hull("Target").currentHealth < 30);
+    }
+
+    [Fact]
+    public void APlasmaBeamLetsGoOfATargetThatLeavesRange()
+    {
+        PlasmaPodBehavior plasma = Tow<PlasmaPodBehavior>("PlasmaPod", "Plasma");
+        Play.Do("spawn Prefabs/Enemies/Target A -15 0 5", "spawn Prefabs/Enemies/Target B -5 0 5", "seconds 1");
+        Assert.Equal(2, plasma.targets.Count);
+        GameObject gone = plasma.targets[0], kept = plasma.targets[1];
+        gone.transform.position += Vector3.right * 200;
+        Play.Do("seconds 1");
+        VampireBehavior[] beams = plasma.GetComponentsInChildren<VampireBehavior>();
+        Assert.Equal(new[] { kept }, plasma.targets);
+        Assert.Single(beams, b => b.target == kept);
+        Assert.DoesNotContain(beams, b => b.target == gone);
     }
 
     [Fact]
@@ -121,6 +143,17 @@ public class PodTests
     }
 
     [Fact]
+    public void AMagnetPodTakenOffTheTrainMidPullFallsSilent()
+    {
+        PointDropMagnetPodBehavior magnet = Tow<PointDropMagnetPodBehavior>("PointDropMagnetPod", "Magnet");
+        Play.Do("set Magnet PointDropMagnetPodBehavior.force 0.01", "spawn Prefabs/DefaultCashDrop Coin -20 0 -20", "seconds 1.5");
+        Assert.True(magnet.audio.volume > 0);
+        Menu("Magnet", "Remove");
+        Assert.False(magnet.inTrain);
+        Assert.Equal(0, magnet.audio.volume);
+    }
+
+    [Fact]
     public void AGrapplerPodPullsALoosePodIntoTheTrain()
     {
         Tow<GrapplerPodBehavior>("GrapplerPod", "Grappler");
@@ -130,10 +163,28 @@ public class PodTests
     }
 
     [Fact]
+    public void AGrapplerWhosePodIsDestroyedMidPullGoesOnToTheNext()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "spawn Prefabs/Pods/GrapplerPod Grappler -10 0 -5", "frames 2", "clickon Grappler", "seconds 0.7");
+        GrapplerPodBehavior grappler = GameObject.Find("Grappler").GetComponent<GrapplerPodBehavior>();
+        GameObject pulled = grappler.pods.Single();
+        DamageableBehavior hull = pulled.GetComponent<DamageableBehavior>();
+        hull.deathDelay = 0;
+        hull.currentHealth = 0;
+        Play.Do("seconds 6");
+        Assert.True(pulled == null);
+        Assert.True(grappler.inTrain);
+        Assert.Contains(Tug.GetComponentInChildren<TrainBehavior>().pods, p => p != null && p.name == "Pod");
+    }
+
+    [Fact]
     public void AnArmedFatboyBlowsUpEnemiesAndSparesTheTrain()
     {
         Tow<FatboyPodBehavior>("FatboyPod", "Fatboy");
         Menu("Fatboy", "Arm");
+        Assert.All(GameObject.Find("Fatboy").GetComponents<FaceCamera>(), f => Assert.True(f.enabled));
+        Assert.All(GameObject.Find("Fatboy").GetComponents<StrobingColor>(), s => Assert.True(s.enabled));
         Play.Do("seconds 3", "spawn Prefabs/Enemies/Target Target -5 0 -12", "frames 3");
         Assert.True(Hull("Target").IsDead);
         Assert.Equal(100, Hull("Tug").currentHealth);
@@ -208,5 +259,45 @@ public class PodTests
         Assert.DoesNotContain(pod, train.pods);
         Play.Do("seconds 1.5");
         Assert.False(pod);
+    }
+
+    [Fact]
+    public void APodDestroyedInTheTrainLeavesAnotherPodsOpenMenuOpen()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "seconds 2");
+        Play.Do("spawn Prefabs/Pods/PlasmaPod Doomed -10 0 -5", "frames 2", "clickon Doomed", "seconds 2");
+        Play.Do("clickon Pod", "seconds 1");
+        PodMenu open = Engine.Objects.Select(g => g.GetComponent<PodMenu>()).Single(m => m != null && m.open);
+        Assert.Equal("Pod", open.target.name);
+        Play.Do("set Doomed DamageableBehavior.deathDelay 0", "set Doomed DamageableBehavior.currentHealth 0", "frames 5");
+        Assert.Null(GameObject.Find("Doomed"));
+        Assert.True(open.open);
+        Assert.True(GameObject.Find("GUIText_Elements").GetComponent<UIOverlay>().menuOpen);
+    }
+
+    [Fact]
+    public void ThePodsCrewIndicatorsSlideIntoPlace()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "frames 1");
+        GameObject pod = Tug.GetComponentInChildren<TrainBehavior>().pods[1];
+        GameObject last = Engine.Objects.Last(g => g.name == "USphere(Clone)");
+        // Made 3 behind their places (the last one's is 12 behind the pod), they ease in over a few frames.
+        Assert.True(pod.transform.position.z - last.transform.position.z > 13);
+        Play.Do("seconds 4");
+        Assert.InRange(pod.transform.position.z - last.transform.position.z, 11, 13);
+    }
+
+    [Fact]
+    public void RescuedAstronautsSayAnyOfTheirPickupLines()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2");
+        for (int i = 0; i < 60; i++) Play.Do("spawn Prefabs/Astronaut-01-A_Prefab A" + i + " " + (i * 10 - 300) + " 0 300");
+        Play.Do("frames 2");
+        string[] said = Engine.Objects.Select(g => g.GetComponent<AstronautBehavior>()).Where(a => a != null && a.characterText1 != null).Select(a => a.characterText1.characterText).ToArray();
+        string[] lastLines = CharacterText.database.Select(t => ((System.Collections.Generic.List<string>)t["Pickup"]).LastOrDefault()).Where(l => l != null).ToArray();
+        Assert.Contains(said, lastLines.Contains);
     }
 }

@@ -95,4 +95,25 @@ public class TugTests
         Assert.DoesNotContain(pod.gameObject, Tug.GetComponentInChildren<TrainBehavior>().pods);
         Assert.Equal(0, GameController.Instance.podsAdded);
     }
+
+    [Fact]
+    public void APodBumpedFromAboveThePodAheadComesDownAndGoesBackInFrontOfIt()
+    {
+        Play.Start();
+        Play.Do("load Scene-01.01", "frames 2", "clickon Pod", "seconds 2", "spawn Prefabs/Pods/ShooterPod Shooter 10 0 -5", "frames 2", "clickon Shooter", "seconds 2");
+        TrainBehavior train = Tug.GetComponentInChildren<TrainBehavior>();
+        GameObject pod = GameObject.Find("Shooter");
+        Assert.Equal(2, train.pods.IndexOf(pod));
+        Play.Do("clickon Shooter", "seconds 1");
+        PodMenu menu = Engine.Objects.Select(g => g.GetComponent<PodMenu>()).Single(m => m != null && m.target == pod);
+        Vector3 at = menu.parametrics.WorldToScreenPoint(menu.GetButton("Bump").transform.position);
+        // The pod ahead well below this one, as when the train comes down a ramp.
+        train.pods[1].transform.position -= Vector3.up * 30;
+        Play.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", at.x, at.y), "seconds 1");
+        Assert.True(Play.Logged("bump 2 / -1"));
+        Play.Do("seconds 6");
+        Assert.Equal(1, train.pods.IndexOf(pod));
+        Assert.False(train.isBumping);
+        Assert.True(pod.transform.position.y < 1);
+    }
 }
