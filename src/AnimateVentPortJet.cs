@@ -14,9 +14,9 @@ public class AnimateVentPortJet : MonoBehaviour {
     private Transform upperDoor;
     private Transform lowerDoor;
     private Transform vent;
-    private Vector3 upperDoorK;
-    private Vector3 lowerDoorK;
-    private Vector3 ventK;
+    private Vector3 upperDoorGoal;
+    private Vector3 lowerDoorGoal;
+    private Vector3 ventGoal;
 
 	// Use this for initialization
 	private void Start () {
@@ -35,43 +35,43 @@ public class AnimateVentPortJet : MonoBehaviour {
 
         // The start pose is both the closed target and the initial goal, so nothing moves until
         // the opening target is picked.
-        upperDoorClosedTarget = upperDoorK = upperDoor.transform.localRotation.eulerAngles;
-        lowerDoorClosedTarget = lowerDoorK = lowerDoor.transform.localRotation.eulerAngles;
-        ventClosedTarget = ventK = vent.transform.localPosition;
+        upperDoorClosedTarget = upperDoorGoal = upperDoor.transform.localRotation.eulerAngles;
+        lowerDoorClosedTarget = lowerDoorGoal = lowerDoor.transform.localRotation.eulerAngles;
+        ventClosedTarget = ventGoal = vent.transform.localPosition;
 	}
 	
 	// Update is called once per frame
 	private void Update () {
         // Each frame covers roughly deltaTime of the remaining gap, so motion slows as parts near
         // their goal.
-        upperDoor.localRotation = Quaternion.Slerp(upperDoor.localRotation, Quaternion.Euler(upperDoorK), Time.deltaTime);
-        lowerDoor.localRotation = Quaternion.Slerp(lowerDoor.localRotation, Quaternion.Euler(lowerDoorK), Time.deltaTime);
-        vent.localPosition = Vector3.Lerp(vent.localPosition, ventK, Time.deltaTime);
+        upperDoor.localRotation = Quaternion.Slerp(upperDoor.localRotation, Quaternion.Euler(upperDoorGoal), Time.deltaTime);
+        lowerDoor.localRotation = Quaternion.Slerp(lowerDoor.localRotation, Quaternion.Euler(lowerDoorGoal), Time.deltaTime);
+        vent.localPosition = Vector3.Lerp(vent.localPosition, ventGoal, Time.deltaTime);
 
         // Reaching the open pose swaps the goal to closed.
-        if (Vector3.Distance(upperDoor.localRotation.eulerAngles, upperDoorOpenTarget) < 0.1f) { upperDoorK = upperDoorClosedTarget; }
-        if (Vector3.Distance(lowerDoor.localRotation.eulerAngles, lowerDoorOpenTarget) < 0.1f) { lowerDoorK = lowerDoorClosedTarget; }
-        if (Vector3.Distance(vent.localPosition, ventOpenTarget) < 0.01f) { ventK = ventClosedTarget; }
+        if (Vector3.Distance(upperDoor.localRotation.eulerAngles, upperDoorOpenTarget) < 0.1f) { upperDoorGoal = upperDoorClosedTarget; }
+        if (Vector3.Distance(lowerDoor.localRotation.eulerAngles, lowerDoorOpenTarget) < 0.1f) { lowerDoorGoal = lowerDoorClosedTarget; }
+        if (Vector3.Distance(vent.localPosition, ventOpenTarget) < 0.01f) { ventGoal = ventClosedTarget; }
 
         // Reaching the closed pose swaps back to open, so the vent cycles on its own; these checks
         // run after the open checks.
-        if (Vector3.Distance(upperDoor.localRotation.eulerAngles, upperDoorClosedTarget) < 0.1f) { upperDoorK = upperDoorOpenTarget; }
-        if (Vector3.Distance(lowerDoor.localRotation.eulerAngles, lowerDoorClosedTarget) < 0.1f) { lowerDoorK = lowerDoorOpenTarget; }
-        if (Vector3.Distance(vent.localPosition, ventClosedTarget) < 0.01f) { ventK = ventOpenTarget; }
+        if (Vector3.Distance(upperDoor.localRotation.eulerAngles, upperDoorClosedTarget) < 0.1f) { upperDoorGoal = upperDoorOpenTarget; }
+        if (Vector3.Distance(lowerDoor.localRotation.eulerAngles, lowerDoorClosedTarget) < 0.1f) { lowerDoorGoal = lowerDoorOpenTarget; }
+        if (Vector3.Distance(vent.localPosition, ventClosedTarget) < 0.01f) { ventGoal = ventOpenTarget; }
 	}
 
     /// <summary>
     /// Sets the goal to open; the cycling in Update continues afterward.
     /// </summary>
     public void OpenVent() {
-        upperDoorK = upperDoorOpenTarget; 
-        lowerDoorK = lowerDoorOpenTarget; 
-        ventK = ventOpenTarget;
+        upperDoorGoal = upperDoorOpenTarget; 
+        lowerDoorGoal = lowerDoorOpenTarget; 
+        ventGoal = ventOpenTarget;
     }
 
     public void CloseVent() {
-        upperDoorK = upperDoorClosedTarget;
-        lowerDoorK = lowerDoorClosedTarget;
-        ventK = ventClosedTarget;
+        upperDoorGoal = upperDoorClosedTarget;
+        lowerDoorGoal = lowerDoorClosedTarget;
+        ventGoal = ventClosedTarget;
     }
 }
