@@ -9,7 +9,7 @@ public class AnimateCameraProperties : MonoBehaviour {
 	
 	float actualInSeconds;
 	public float tickerInSeconds;
-	Color cf;
+	Color targetColor;
 	
 	void Start() {
 		actualInSeconds = changeInSeconds;
@@ -25,12 +25,12 @@ public class AnimateCameraProperties : MonoBehaviour {
 				actualInSeconds = Random.Range(0.0f, changeInSeconds * 2.0f);
 			}
 			// Throws if backgroundcolors is empty.
-			cf = backgroundcolors[Random.Range(0, backgroundcolors.Count)];
+			targetColor = backgroundcolors[Random.Range(0, backgroundcolors.Count)];
 		}
 		
 		// Eases toward the target by deltaTime each frame, so the colour approaches it without a
 		// fixed arrival time.
-		camera.backgroundColor = Color.Lerp(camera.backgroundColor, cf, Time.deltaTime);
+		camera.backgroundColor = Color.Lerp(camera.backgroundColor, targetColor, Time.deltaTime);
 		
 		tickerInSeconds -= Time.deltaTime;
 	}
