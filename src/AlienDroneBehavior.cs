@@ -72,8 +72,8 @@ public class AlienDroneBehavior : SmartDroneBehavior {
 				// If friendly, get target from queen
 				AlienQueenBehavior queenRef = queen.GetComponent<AlienQueenBehavior>();
 				if (queenRef != null && queenRef.enemies.Count > 0) {
-					int randomTarget = Random.Range(0, queenRef.enemies.Count);
-					target = queenRef.enemies[randomTarget];
+					int targetIndex = Random.Range(0, queenRef.enemies.Count);
+					target = queenRef.enemies[targetIndex];
 				}
 			}
 		} else {
