@@ -59,9 +59,7 @@ public class AnimateEmissiveColorAlpha : MonoBehaviour {
 		// once burned out the lamp fades to targetAlpha instead.
 		currentAlpha = burnedOut ? Mathf.Max(currentAlpha - Time.deltaTime, targetAlpha) : 0.5f * Mathf.Sin(Mathf.Cos(Time.time * phase + currentAlpha)) + 0.5f;
 		
-		Color _clr = Color.black;
-		_clr = startColor * currentAlpha;
-		targetMaterial.SetColor(colorType, _clr);
+		targetMaterial.SetColor(colorType, startColor * currentAlpha);
 	}
 	
 	public void Burnout() {

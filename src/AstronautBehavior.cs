@@ -44,7 +44,7 @@ public class AstronautBehavior : PointDropBehavior {
 			string voiceLine = ((System.Collections.Generic.List<string>)table["Pickup"])[voiceIndex];
 			// Display time is 1 second plus 0.1 seconds per character; a 40-character line shows
 			// for 5 seconds.
-			GameObject t = CharacterText.Generate((string)table["Character"],voiceLine,((float)1+voiceLine.Length*0.1f),string.Empty);
+			GameObject t = CharacterText.Generate((string)table["Character"],voiceLine,(1f+voiceLine.Length*0.1f),string.Empty);
 			characterText1 = t.GetComponent<CharacterText>();
 		} 
 		
