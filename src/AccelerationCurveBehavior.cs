@@ -31,7 +31,7 @@ public class AccelerationCurveBehavior : MonoBehaviour {
         }
 
         // Go get all the movement-like behaviors
-        movements = Velrano.Helper.GetInterfacesFromBehaviors<IEnemyMovement>(gameObject);
+        movements = Helper.GetInterfacesFromBehaviors<IEnemyMovement>(gameObject);
     }
 
     // Update is called once per frame

@@ -8,7 +8,7 @@ public class AlienSwarmBehavior : SwarmBehavior {
 	public float transformRadius = 50f;
 	public bool isTransformed;
 
-	public Velrano.Polyhedra.Shapes shape = Velrano.Polyhedra.Shapes.Cube;
+	public Polyhedra.Shapes shape = Polyhedra.Shapes.Cube;
 	public Color color;
 	public Material material;
 	public float edgeLength;

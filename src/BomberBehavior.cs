@@ -47,7 +47,7 @@ public class BomberBehavior : MonoBehaviour {
 
     public void OnDrawGizmosSelected() {
         Gizmos.color = Color.yellow;
-        Velrano.Helper.GizmoCircle(transform.position, dropRange, 0f, 360f, 50);
+        Helper.GizmoCircle(transform.position, dropRange, 0f, 360f, 50);
     }
 
 }
