@@ -183,12 +183,12 @@ public class DamageableBehavior : MonoBehaviour {
     /// not fire.
     /// </summary>
     void OnTriggerEnter(Collider c) {
-        PointDropBehavior pb = c.gameObject.GetComponent<PointDropBehavior>();
-        if (pb != null) {
+        PointDropBehavior pointDrop = c.gameObject.GetComponent<PointDropBehavior>();
+        if (pointDrop != null) {
             return; // Stop, we don't care about those
         }
-        RestoreDropBehavior rb = c.gameObject.GetComponent<RestoreDropBehavior>();
-        if (rb != null) {
+        RestoreDropBehavior restoreDrop = c.gameObject.GetComponent<RestoreDropBehavior>();
+        if (restoreDrop != null) {
             return;
         }
         
@@ -205,7 +205,7 @@ public class DamageableBehavior : MonoBehaviour {
 				// 1 or 2 spinners, and a miss always gives 1.
 				if (f > 0) {
 					ammo.lifetime = 0;
-					spinnerColor = new Color(0.1f, 0.3f, 0.6f, 1.0f);;
+					spinnerColor = new Color(0.1f, 0.3f, 0.6f, 1.0f);
 					numSpinners = 3;
 				}
                 damageEffect.DamageAt(c.gameObject.transform.position, f);
@@ -262,7 +262,7 @@ public class DamageableBehavior : MonoBehaviour {
 				int numSpinners = 1;
 				if (f > 0) {
 					ammo.lifetime = 0;
-					spinnerColor = new Color(0.1f, 0.3f, 0.6f, 1.0f);;
+					spinnerColor = new Color(0.1f, 0.3f, 0.6f, 1.0f);
 					numSpinners = 3;
 				}
                 damageEffect.DamageAt(c.gameObject.transform.position, f);
@@ -311,10 +311,10 @@ public class DamageableBehavior : MonoBehaviour {
 
         // Two parts
         // Part One: Am i attacking myself from train? Either I am fired from the train or I'm a Train
-        PodBehavior pod = ammo.owner.GetComponent<PodBehavior>();
-        PodBehavior pod2 = this.GetComponent<PodBehavior>();
+        PodBehavior ownerPod = ammo.owner.GetComponent<PodBehavior>();
+        PodBehavior ownPod = this.GetComponent<PodBehavior>();
 
-        if(pod != null && pod.trainRef != null) {
+        if(ownerPod != null && ownerPod.trainRef != null) {
             // Owner is a pod
             
             if (gameObject.tag == "Player") {
@@ -323,7 +323,7 @@ public class DamageableBehavior : MonoBehaviour {
                 return true;
             }
 
-            if(pod2 != null && pod2.trainRef == pod.trainRef) {
+            if(ownPod != null && ownPod.trainRef == ownerPod.trainRef) {
                 // We are in the same train. Prevent friendly fire
                 return true;
             }
