@@ -56,8 +56,6 @@ public class DecayGibb : MonoBehaviour, IActivatable {
 	}
 	
 	void SetupTransform (Transform t) {
-		GameObject parent = t.gameObject;
-		
 		// Each target lies 400 to 500 units below the piece and within 50 units sideways, so every
 		// piece sinks past the -250 cutoff in Update.
 		targetPositions.Add(new Vector3(
@@ -118,16 +116,16 @@ public class DecayGibb : MonoBehaviour, IActivatable {
 		
 		Vector3 decayPos = affectedTransforms[decayIndex-1].parent.TransformPoint(originPositions[decayIndex-1]);
 		
-		GameObject prefab = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/JustDecayParticles_Prefab"));
+		GameObject dust = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/JustDecayParticles_Prefab"));
 		
 		// The dust size follows the width of the piece: a piece 2 units wide gives a start size of
 		// 20 to 40.
 		float decaySize = affectedTransforms[decayIndex-1].gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.x;
 		
-		prefab.transform.position = decayPos;
-		prefab.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(decaySize*10f, decaySize*20f);
-		prefab.GetComponentInChildren<ParticleSystem>().enableEmission = true;
-		prefab.GetComponentInChildren<ParticleSystem>().Emit(1);
+		dust.transform.position = decayPos;
+		dust.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(decaySize*10f, decaySize*20f);
+		dust.GetComponentInChildren<ParticleSystem>().enableEmission = true;
+		dust.GetComponentInChildren<ParticleSystem>().Emit(1);
 	}
 	
 	public void Activate() {
