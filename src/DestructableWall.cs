@@ -16,7 +16,7 @@ public class DestructableWall : MonoBehaviour, IActivatable {
 	public int chunksInMotion;
 	
 	private Transform group;
-	private Transform under;
+	private Transform remainder;
 	public AudioSource wallDemo;
 	public AudioSource[] axleScrapeSounds;
 	private int axleScrapeSoundCounter;
@@ -34,15 +34,15 @@ public class DestructableWall : MonoBehaviour, IActivatable {
 				chunks = new List<Transform>();
 				// GetComponentsInChildren also returns the group itself, so the group counts as a
 				// chunk if it has a MeshRenderer.
-				foreach (Transform t_ in t.gameObject.GetComponentsInChildren<Transform>()) {
-					if (t_.gameObject.GetComponent<MeshRenderer>() != null) {
-						chunks.Add(t_);
+				foreach (Transform child in t.gameObject.GetComponentsInChildren<Transform>()) {
+					if (child.gameObject.GetComponent<MeshRenderer>() != null) {
+						chunks.Add(child);
 					}
 				}
 			}
 			
 			if (t.gameObject.name == remainderGroupName) {
-				under = t;
+				remainder = t;
 			}
 			
 		}
@@ -95,8 +95,8 @@ public class DestructableWall : MonoBehaviour, IActivatable {
 			}	
 		}
 		
-		float hpRep = (float)currentHealth / health;
-		float chunkRep = (float)chunksInMotion / (float)chunks.Count;
+		float hpRep = currentHealth / health;
+		float chunkRep = (float)chunksInMotion / chunks.Count;
 		
 		// Chunks are released from the end of the list until their share matches health. With 100
 		// chunks, 80 still in place and health at 50%, (0.8 - 0.5) * 100 = 30 chunks are released
@@ -122,15 +122,15 @@ public class DestructableWall : MonoBehaviour, IActivatable {
 		// Turning the collider into a trigger below makes this burst run only once, on the first
 		// frame health reaches 0.
 		if (hpRep == 0f) {
-			if (!((BoxCollider)gameObject.GetComponent<BoxCollider>()).isTrigger) {
+			if (!gameObject.GetComponent<BoxCollider>().isTrigger) {
 				GameObject prefab = (GameObject)Resources.Load("Prefabs/DecayParticles_Prefab");
-				GameObject pfab = (GameObject)Instantiate(prefab, transform.position + Vector3.up * 5f, Quaternion.identity);
+				GameObject dust = (GameObject)Instantiate(prefab, transform.position + Vector3.up * 5f, Quaternion.identity);
 				
-				float containerScale = under.gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.z;
+				float containerScale = remainder.gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.z;
 				
-				pfab.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(containerScale, containerScale*Random.Range(5f, 10f));
-				pfab.GetComponentInChildren<ParticleSystem>().enableEmission = true;
-				pfab.GetComponentInChildren<ParticleSystem>().Emit(Random.Range(15, 30));
+				dust.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(containerScale, containerScale*Random.Range(5f, 10f));
+				dust.GetComponentInChildren<ParticleSystem>().enableEmission = true;
+				dust.GetComponentInChildren<ParticleSystem>().Emit(Random.Range(15, 30));
 			}
 			
 			gameObject.GetComponent<BoxCollider>().isTrigger = true;
@@ -162,9 +162,9 @@ public class DestructableWall : MonoBehaviour, IActivatable {
 	public void PlayAxleScrape() {
 		// If every scrape source is already playing, no other scrape starts.
 		if (System.Array.TrueForAll(axleScrapeSounds, a => a.isPlaying)) { return; }
-		AudioSource audio = axleScrapeSounds[(int)Random.Range(0, axleScrapeSounds.Length)];
+		AudioSource audio = axleScrapeSounds[Random.Range(0, axleScrapeSounds.Length)];
 		while (audio.isPlaying) {
-			audio = axleScrapeSounds[(int)Random.Range(0, axleScrapeSounds.Length)];
+			audio = axleScrapeSounds[Random.Range(0, axleScrapeSounds.Length)];
 		}
 		audio.pitch = Random.Range(0.8f, 1.2f);
 		audio.Play();
