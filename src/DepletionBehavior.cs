@@ -37,10 +37,10 @@ public class DepletionBehavior : MonoBehaviour {
 		if (inventoryCurrent > 0) {
 			// Number of lit ticks, truncated. For example, 3 of 10 with 8 ticks gives (int)2.4 =
 			// 2.
-			int num = (int)((inventoryCurrent / inventoryMax) * (float)ticks.Count);
+			int litCount = (int)((inventoryCurrent / inventoryMax) * ticks.Count);
 			for(int i = 0; i < ticks.Count; i ++) {
 				Color c = ticks[i].material.GetColor("_Emission");
-				if (i < num) {
+				if (i < litCount) {
 					ticks[i].material.SetColor("_Emission", Color.Lerp(c, glowColor, Time.deltaTime));
 				}
 				else {
