@@ -27,9 +27,9 @@ public class DestructionSwitchGibb : MonoBehaviour {
 		{
 			if (connectedObject != null)
 			{
-				IActivatable m = Helper.GetInterfaceFromBehaviors<IActivatable>(connectedObject);
-				if (m != null)
-					m.Activate();
+				IActivatable activatable = Helper.GetInterfaceFromBehaviors<IActivatable>(connectedObject);
+				if (activatable != null)
+					activatable.Activate();
 			}
 		}
 	}

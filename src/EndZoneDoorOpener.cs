@@ -23,14 +23,13 @@ public class EndZoneDoorOpener : MonoBehaviour {
 	private void Start () {
         // The first door check waits delay seconds after start.
         timer = delay;
-        Transform[] t = gameObject.GetComponentsInChildren<Transform>();
-        foreach (Transform tx in t) {
-            if (tx.name == "BayDoor_L") {
-                lDoor = tx;
+        foreach (Transform child in gameObject.GetComponentsInChildren<Transform>()) {
+            if (child.name == "BayDoor_L") {
+                lDoor = child;
                 lRefTarget = lDoor.localPosition;
             }
-            if (tx.name == "BayDoor_R") {
-                rDoor = tx;
+            if (child.name == "BayDoor_R") {
+                rDoor = child;
                 rRefTarget = rDoor.localPosition;
             }
         }

@@ -35,9 +35,9 @@ public class EnemyEncounter : MonoBehaviour {
 
         // Child objects are hidden and tracked as well, so an enemy that is both a child and
         // inside the sphere is added twice; reactivating it twice is harmless.
-        foreach (Transform go in transform) {
-        	go.gameObject.active = false;
-        	enemies.Add(go.gameObject);
+        foreach (Transform child in transform) {
+        	child.gameObject.active = false;
+        	enemies.Add(child.gameObject);
         }
 
 	}
