@@ -98,7 +98,6 @@ public class EncircleItAnimation : MonoBehaviour {
 		prototype = (GameObject)Resources.Load("Prefabs/CirclePlane_Prefab");
 		planes = new List<GameObject>();
 		Vector3 location = source.transform.position;
-		planes = new List<GameObject>();
 		rots = new float[invocations];
 		rotationSpeed = speed;
 		baseLifespan = lifetime;
@@ -120,8 +119,8 @@ public class EncircleItAnimation : MonoBehaviour {
 				r.material.SetColor("_TintColor", new Color(Random.Range(0.1f, 0.75f) * colorBias.r, Random.Range(0.1f, 0.75f) * colorBias.g, Random.Range(0.1f, 0.75f) * colorBias.b, Random.Range(0.5f, 0.75f)));
 			}
 			MeshFilter f = plane.GetComponentInChildren<MeshFilter>();
-			float val = Random.Range(0.75f, 1.25f);
-			f.transform.localScale = new Vector3(val, val, val);
+			float meshScale = Random.Range(0.75f, 1.25f);
+			f.transform.localScale = new Vector3(meshScale, meshScale, meshScale);
 			// Plane size runs from 1 to 1.25 times the source mesh depth along z.
 			plane.transform.localScale = Vector3.one * Random.Range(source.GetComponentInChildren<MeshFilter>().mesh.bounds.size.z, source.GetComponentInChildren<MeshFilter>().mesh.bounds.size.z * 1.25f);
 			rots[i] = Random.Range(-360f, 360f);
