@@ -62,12 +62,10 @@ public class EscorteeBehavior : MonoBehaviour, IActivatable {
         if(_playerRef == null) return;
         Vector3 delta = _playerRef.transform.position - transform.position - holdVector;
 
-        float deltaZ = delta.z;
-
         this.rigidbody.velocity = new Vector3(
             Mathf.Clamp(delta.x * speed, -maxSpeed, maxSpeed),
             0,
-            Mathf.Clamp(deltaZ * speed, -maxSpeed, maxSpeed)
+            Mathf.Clamp(delta.z * speed, -maxSpeed, maxSpeed)
         );
 
 
@@ -75,9 +73,9 @@ public class EscorteeBehavior : MonoBehaviour, IActivatable {
         float zRot = -rigidbody.velocity.x;
         // Yaw is a fifth of the sideways speed, roll is the negated speed, and each is clamped to
         // its maximum angle.
-        float xRot = rigidbody.velocity.x / 5;
+        float yRot = rigidbody.velocity.x / 5;
 
-        transform.eulerAngles = new Vector3(0, Mathf.Clamp(xRot, -maxNoseAngle, maxNoseAngle), Mathf.Clamp(zRot, -maxTiltAngle, maxTiltAngle));
+        transform.eulerAngles = new Vector3(0, Mathf.Clamp(yRot, -maxNoseAngle, maxNoseAngle), Mathf.Clamp(zRot, -maxTiltAngle, maxTiltAngle));
     }
     
     public void Activate() {
