@@ -113,7 +113,7 @@ public class FMController : MonoBehaviour {
 	public delegate void GearChangeHandler(GameObject sender, int gear);
 	public delegate void DidPostCharacterHandler(GameObject sender, string character);
 	public delegate void DoorOpenHandler(GameObject sender, string openType);
-	public delegate void LevelLoadHandler(UnityEngine.GameObject sender, UnityEngine.GameObject tug, int spawnPointId);
+	public delegate void LevelLoadHandler(GameObject sender, GameObject tug, int spawnPointId);
 
 
 	// control events
@@ -182,20 +182,20 @@ public class FMController : MonoBehaviour {
 	public event LevelLoadHandler LevelLoaded;
 	
 	// slightly more specialized events
-	public delegate void CinemaZoneEventHandler(UnityEngine.GameObject sender, 
-	                                            UnityEngine.Collider collider);
+	public delegate void CinemaZoneEventHandler(GameObject sender, 
+	                                            Collider collider);
 	public event CinemaZoneEventHandler TugEnteredCinemaZone;
 	public event CinemaZoneEventHandler TugExitedCinemaZone;
 
-	public delegate void ActionFireEventHandler(UnityEngine.GameObject sender, bool state);
+	public delegate void ActionFireEventHandler(GameObject sender, bool state);
 	public event ActionFireEventHandler ActionWillFire;
 
-	public delegate void AnimationSyncPointHandler(UnityEngine.GameObject sender, string eventLabel);
-	public delegate void AnimationKeyframeHandler(UnityEngine.GameObject sender, int keyFrame);
+	public delegate void AnimationSyncPointHandler(GameObject sender, string eventLabel);
+	public delegate void AnimationKeyframeHandler(GameObject sender, int keyFrame);
 	public event AnimationSyncPointHandler AnimationReachedSyncPoint;
 	public event AnimationKeyframeHandler AnimationReachedKeyframe;
 
-	public delegate void TeleporterEventHandler(UnityEngine.GameObject teleporter, UnityEngine.GameObject triggerer);
+	public delegate void TeleporterEventHandler(GameObject teleporter, GameObject triggerer);
 	public event TeleporterEventHandler BeginTeleport;
 	public event TeleporterEventHandler EndTeleport;
 
@@ -261,7 +261,7 @@ public class FMController : MonoBehaviour {
 		if (SceneExitReached != null && sender.transform.tag == "Player") {
 			Debug.Log ("Subscribe to SceneExitReached to end this level.");
 			SceneExitReached(sender);
-		} else { }
+		}
 	}
 	public void OnPushButtonSwitchedBack(GameObject sender) {
 		if (PushButtonSwitchedBack != null && sender != null)
@@ -395,39 +395,39 @@ public class FMController : MonoBehaviour {
 		if (AnimationReachedKeyframe != null) AnimationReachedKeyframe(sender, kf);
 	}
 	
-	public void OnTugEnteredCinemaZone(UnityEngine.GameObject sender, UnityEngine.Collider collider)
+	public void OnTugEnteredCinemaZone(GameObject sender, Collider collider)
 	{
 		if (TugEnteredCinemaZone != null) TugEnteredCinemaZone(sender, collider);
 	}
 	
-	public void OnTugExitedCinemaZone(UnityEngine.GameObject sender, UnityEngine.Collider collider)
+	public void OnTugExitedCinemaZone(GameObject sender, Collider collider)
 	{
 		if (TugExitedCinemaZone != null) TugExitedCinemaZone(sender, collider);
 	}
 
-	public void OnActionWillFire(UnityEngine.GameObject sender, bool state)
+	public void OnActionWillFire(GameObject sender, bool state)
 	{
 		if (ActionWillFire != null) ActionWillFire(sender, state);
 	}
 
-	public void OnBeginTeleport(UnityEngine.GameObject teleporter, UnityEngine.GameObject triggerer)
+	public void OnBeginTeleport(GameObject teleporter, GameObject triggerer)
 	{
 		if(BeginTeleport != null) BeginTeleport(teleporter, triggerer);
 	}
 	
-	public void OnEndTeleport(UnityEngine.GameObject teleporter, UnityEngine.GameObject triggerer)
+	public void OnEndTeleport(GameObject teleporter, GameObject triggerer)
 	{
 		if(EndTeleport != null) EndTeleport(teleporter, triggerer);
 	}
 	
 
-	public void OnTextItemWillIn(UnityEngine.GameObject sender) 
+	public void OnTextItemWillIn(GameObject sender) 
 	{ if (TextItemWillIn != null) TextItemWillIn(sender); }
-	public void OnTextItemDidIn(UnityEngine.GameObject sender) 
+	public void OnTextItemDidIn(GameObject sender) 
 	{ if (TextItemDidIn != null) TextItemDidIn(sender); }
-	public void OnTextItemWillOut(UnityEngine.GameObject sender) 
+	public void OnTextItemWillOut(GameObject sender) 
 	{ if (TextItemWillOut != null) TextItemWillOut(sender); }
-	public void OnTextItemDidOut(UnityEngine.GameObject sender) 
+	public void OnTextItemDidOut(GameObject sender) 
 	{ if (TextItemDidOut != null) TextItemDidOut(sender); }
 
 	/// <summary>
