@@ -61,18 +61,17 @@ public class FlockController : MonoBehaviour {
     {
         Vector3 startOrigin = transform.position;
         Vector3 endOrigin = transform.position;
-        Vector3 o3 = transform.position;
+        Vector3 origin = transform.position;
 
         startOrigin += (Vector3.up * -5f);
         endOrigin += (Vector3.up * -2.5f);
-        o3 = o3;
 
         Gizmos.DrawLine(startOrigin, startOrigin + Vector3.right);
         Gizmos.DrawLine(endOrigin, endOrigin + Vector3.right * 3);
-        Gizmos.DrawLine(o3, o3 + Vector3.right * 5);
+        Gizmos.DrawLine(origin, origin + Vector3.right * 5);
 
         Gizmos.DrawLine(startOrigin, startOrigin + Vector3.up * 10);
-        Gizmos.DrawLine(o3 + Vector3.right * 5, startOrigin + Vector3.right);
+        Gizmos.DrawLine(origin + Vector3.right * 5, startOrigin + Vector3.right);
     }
 
     private bool HasReferenceInstantiated()
