@@ -112,15 +112,15 @@ public class FormationBehavior : MonoBehaviour {
 		if( leader == null ){
 			return;
 		}
-		int e = 0;
-		int i = 0;
-		// Only empty slots are filled, stopping after count spawns; e advances on every slot, so
+		int enemyIndex = 0;
+		int spawned = 0;
+		// Only empty slots are filled, stopping after count spawns; enemyIndex advances on every slot, so
 		// the enemy prefab type depends on slot index. Removed members take their slot with them.
 		for( int m = 0; m < members.Count; m++ ){
 			//Is there already a member here?
 			if( members[m] == null){
 				//Spawn the next enemy
-				GameObject newGuy =(GameObject) Instantiate( enemies[e]);
+				GameObject newGuy =(GameObject) Instantiate( enemies[enemyIndex]);
 			
 				FormationMemberBehavior mem = newGuy.AddComponent<FormationMemberBehavior>();
 				mem.minSpeed = minSpeed;
@@ -129,14 +129,14 @@ public class FormationBehavior : MonoBehaviour {
 				mem.formationVector = positions[m];
 				newGuy.transform.position = transform.position;
 				members[m] = mem;
-				i++;
+				spawned++;
 			}
 			//If we have a list of enemies, cycle through them before spawning another
-			e++;
-			if( e == enemies.Count){
-				e = 0;
+			enemyIndex++;
+			if( enemyIndex == enemies.Count){
+				enemyIndex = 0;
 			}
-			if( i == count ){
+			if( spawned == count ){
 				break;
 			}
 		}
@@ -268,9 +268,9 @@ public class FormationBehavior : MonoBehaviour {
 	public List<Vector3> FormRing( FormCallback formCallback){
 		// The ring radius is twice memberSize with memberCount points evenly spread over 360
 		// degrees.
-		Vector2[] tempPos = Helper.GenerateCircle( memberSize*2, 0,360, memberCount);
+		Vector2[] circle = Helper.GenerateCircle( memberSize*2, 0,360, memberCount);
 		List<Vector3> pos = new List<Vector3>();
-		foreach( Vector2 v in tempPos){
+		foreach( Vector2 v in circle){
 			Vector3 v2 = new Vector3( v.x, 0, v.y );
 			if( formCallback != null ){
 				// pos.Count is the current point's index, which matches the member slot being
@@ -283,7 +283,6 @@ public class FormationBehavior : MonoBehaviour {
 	}
 	
 	public void FindNewLeader(){
-		List<FormationMemberBehavior> newMemberList = new List<FormationMemberBehavior>();
 		//Check if any of our formation members have died
 		for( int i = members.Count-1; i >=0; i-- ){
 			// Walks backwards so RemoveAt does not skip the element after a removed one.
@@ -370,7 +369,7 @@ public class FormationBehavior : MonoBehaviour {
 			k.dieOnCollision = true;
 			// Damage scales with the level through the weaponDamage curve, reaching curve time 1
 			// at level 30.
-			k.damage = (200) * GameController.weaponDamage.Evaluate( (float) GameController.LevelFloat() / 30f);
+			k.damage = 200 * GameController.weaponDamage.Evaluate( GameController.LevelFloat() / 30f);
 			// Removing the member component ends formation steering; the list is then cleared
 			// because those members are no longer in formation.
 			Destroy(members[i]);
@@ -432,9 +431,9 @@ public class FormationBehavior : MonoBehaviour {
 	
 	public void EnemiesCleared(){
 		if( connectedObject != null){
-			IActivatable i = Helper.GetInterfaceFromBehaviors<IActivatable>( connectedObject );
-			if( i != null){
-				i.Activate();
+			IActivatable activatable = Helper.GetInterfaceFromBehaviors<IActivatable>( connectedObject );
+			if( activatable != null){
+				activatable.Activate();
 			}
 		}
 	}
