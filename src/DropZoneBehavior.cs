@@ -58,7 +58,7 @@ public class DropZoneBehavior : MonoBehaviour {
     IEnumerator RemoveFromScene(GameObject obj) {
         Debug.Log("removing pod: " + obj.name);
         if(obj != null) {
-            Vector3 torqueAxis = new Vector3(UnityEngine.Random.Range(0F, 1F), UnityEngine.Random.Range(0F, 1F), UnityEngine.Random.Range(0F, 1F));
+            Vector3 torqueAxis = new Vector3(Random.Range(0F, 1F), Random.Range(0F, 1F), Random.Range(0F, 1F));
             obj.rigidbody.AddTorque(torqueAxis * 500);
 
             yield return new WaitForSeconds(1);

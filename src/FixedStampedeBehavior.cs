@@ -30,7 +30,7 @@ public class FixedStampedeBehavior : MonoBehaviour, IEnemyMovement {
         stampedeVector = stampedeVector.normalized;
 
         if(randomFactor > 0) {
-            stampedeVector += new Vector3(UnityEngine.Random.Range(0, randomFactor), 0, UnityEngine.Random.Range(0, randomFactor));
+            stampedeVector += new Vector3(Random.Range(0, randomFactor), 0, Random.Range(0, randomFactor));
             stampedeVector = stampedeVector.normalized;
         }
 
@@ -53,7 +53,7 @@ public class FixedStampedeBehavior : MonoBehaviour, IEnemyMovement {
 
         if(hasTriggered) {
             // A new random force is chosen every frame, so the push depends on frame rate.
-            float totalForce = UnityEngine.Random.Range(MinForce, MaxForce);
+            float totalForce = Random.Range(MinForce, MaxForce);
             gameObject.rigidbody.AddForce(stampedeVector * totalForce);
         }
     }
