@@ -140,7 +140,7 @@ public class GameController : MonoBehaviour {
 
             // If no section qualified, total_levels is 0 and the float division returns NaN rather
             // than throwing.
-            return ((float) level / (float) total_levels);
+            return ((float) level / total_levels);
 		}
 		catch (FileNotFoundException ex)
 		{

@@ -20,7 +20,7 @@ public class GameOverScreenRoot : MonoBehaviour {
 
         // Scales the horizontal offset with aspect ratio. For example, at 16:9 the ratio is about
         // 1.78 and x is about 0.62.
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
 
         gameOver.transform.localPosition = new Vector3(0.35f * ratio, 0f, 0f);
     }

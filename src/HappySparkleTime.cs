@@ -26,7 +26,7 @@ public class HappySparkleTime : MonoBehaviour, ILaserAnimation {
         colors = new List<Color>();
         // Ten hues from 0.1 to 1.0 at full saturation with random brightness.
         for (int i = 1; i <= 10; ++i) {
-            float value = (float)i / 10f;
+            float value = i / 10f;
             var hsb = new HSBColor(value, 1f, Random.Range(0.5f, 1f), 1f);
             colors.Add(hsb.ToColor());
         }

@@ -58,18 +58,18 @@ public class JunkMakerGibb : MonoBehaviour {
 				
 				switch(orientation) {
 					case Orientation.VERTICAL:
-						AddVerticalJunk((GameObject)pfab);
+						AddVerticalJunk(pfab);
 						break;
 					case Orientation.HORIZONTAL:
-						AddHorizontalJunk((GameObject)pfab);
+						AddHorizontalJunk(pfab);
 						break;
 					case Orientation.BOTH:
 						if (Random.Range(0, 2) > 0) {
-							AddVerticalJunk((GameObject)pfab);
+							AddVerticalJunk(pfab);
 						}
 						
 						else {
-							AddHorizontalJunk((GameObject)pfab);
+							AddHorizontalJunk(pfab);
 						}
 						break;
 				}

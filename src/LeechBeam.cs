@@ -52,7 +52,7 @@ public class LeechBeam : MonoBehaviour {
 		// Assumes this object has a parent. A "Boss" great-grandparent gets an extra looping
 		// plasma sound.
 		if (transform.parent.parent != null && transform.parent.parent.parent != null && transform.parent.parent.parent.name.Contains("Boss")) {
-			AudioSource aS = gameObject.AddComponent<AudioSource>() as AudioSource;
+			AudioSource aS = gameObject.AddComponent<AudioSource>();
 			aS.clip = (AudioClip)Resources.Load("sfx/pods/weapons/plasmaPod");
 			aS.pitch = Random.Range(0.59f, 0.77f);
 			aS.volume = 1f;

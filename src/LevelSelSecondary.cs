@@ -23,7 +23,7 @@ public class LevelSelSecondary : MonoBehaviour, KNKVC.KNKVOObserver
         tm = gameObject.GetComponentInChildren<TextMesh>();
         IC = InputController.Instance;
         // Only new values of ClickState are observed, so each click transition reports once.
-        IC.addObserverToKeyPathWithOptions((KNKVC.KNKVOObserver)this, "ClickState", (KNKVC.KNKeyValueObservingOptions)KNKVC.KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null);
+        IC.addObserverToKeyPathWithOptions(this, "ClickState", KNKVC.KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null);
     }
 
     public void observeValueForKeyPathOfObject(string keyPath, object obj, System.Collections.Generic.Dictionary<string, object> change, object context)
@@ -70,7 +70,7 @@ public class LevelSelSecondary : MonoBehaviour, KNKVC.KNKVOObserver
 		}
 		
 		// Deeper entries move faster when opening, e.g. menuIndex 3 gives speed 4.
-		float speed = 1.0f + (float)menuIndex;
+		float speed = 1.0f + menuIndex;
 		
 		if(container.open)
 		{
@@ -79,7 +79,7 @@ public class LevelSelSecondary : MonoBehaviour, KNKVC.KNKVOObserver
 
 			// Drifts the goal x toward the container's floating target; the division assumes
 			// menuIndex is at least 1, which the manager guarantees by starting at 1.
-			goalPosition.x = Mathf.Lerp(this.goalPosition.x, this.container.gameObject.GetComponent<MaintainElevation>().targetPosition.x, (Time.deltaTime / (float)this.menuIndex));
+			goalPosition.x = Mathf.Lerp(this.goalPosition.x, this.container.gameObject.GetComponent<MaintainElevation>().targetPosition.x, (Time.deltaTime / this.menuIndex));
 			transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one * 1.1f, Time.deltaTime * 5.0f);
 		}
 		else

@@ -30,7 +30,7 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 	void Start ()
 	{
 		IC = InputController.Instance;
-        IC.addObserverToKeyPathWithOptions((KNKVC.KNKVOObserver)this, "ClickState", (KNKVC.KNKeyValueObservingOptions)KNKVC.KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null);
+        IC.addObserverToKeyPathWithOptions(this, "ClickState", KNKVC.KNKeyValueObservingOptions.KNKeyValueObservingOptionNew, null);
 
 		this.levels = new List<string>();
 		this.data = new List<Hashtable>();

@@ -222,7 +222,7 @@ public class Lightning : MonoBehaviour {
 					// Interior points sit evenly along the straight path, e.g. with childStreaks 3
 					// and j 1 the point is a third of the way to end, then jittered by up to 10%
 					// of maxRadius.
-					Vector3 midSubEnd = Vector3.Lerp(Vector3.zero, end, (float)j / (float)childStreaks);
+					Vector3 midSubEnd = Vector3.Lerp(Vector3.zero, end, (float)j / childStreaks);
 					subEnd = new Vector3(
 						midSubEnd.x + UnityEngine.Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag)),
 						0,
@@ -251,7 +251,7 @@ public class Lightning : MonoBehaviour {
 							if (k == 0) {
 								leafPoint = midSubEnd;
 							} else {
-								Vector3 midLeafPoint = Vector3.Lerp(midSubEnd, leafEnd, (float)j / (float)childStreaks);
+								Vector3 midLeafPoint = Vector3.Lerp(midSubEnd, leafEnd, (float)j / childStreaks);
 								leafPoint = new Vector3(
 									midLeafPoint.x + UnityEngine.Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag)),
 									0,

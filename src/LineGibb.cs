@@ -50,7 +50,7 @@ public class LineGibb : Gibb, IActivatable {
 
 				lineRenderer.SetPosition(0, anchorObjects[0].transform.position);
 				for (int i = 0; i < segments; i++) {
-					Vector3 barrierPosition = Vector3.Slerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / (float)segments);
+					Vector3 barrierPosition = Vector3.Slerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / segments);
 					
 					if (isBarrier) {
 						GameObject o = new GameObject();
@@ -180,8 +180,8 @@ public class LineGibb : Gibb, IActivatable {
 		for (int i = 0; i < segments; i++) {
 			// The 0.01 added to each step offsets the points slightly toward the second anchor;
 			// each point averages the Slerp and Lerp positions.
-			Vector3 first = Vector3.Slerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / (float)segments + 0.01f);
-			Vector3 second = Vector3.Lerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / (float)segments + 0.01f);
+			Vector3 first = Vector3.Slerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / segments + 0.01f);
+			Vector3 second = Vector3.Lerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / segments + 0.01f);
 			lineRenderer.SetPosition(i+1, ((second + first) * 0.5f));
 			Vector3 barrierPosition = Vector3.zero;
 
@@ -225,7 +225,7 @@ public class LineGibb : Gibb, IActivatable {
 		if (anchorObjects.Count > 0) {
 			int segments = anchorObjects.Count + slack;
 			for (int i = 0; i < segments; i++) {
-				Vector3 barrierPosition = Vector3.Slerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / (float)segments);
+				Vector3 barrierPosition = Vector3.Slerp(anchorObjects[0].transform.position, anchorObjects[1].transform.position, (float)i / segments);
 				Gizmos.DrawCube(barrierPosition, Vector3.one * 1.25f);
 			}
 		}
