@@ -106,8 +106,8 @@ public class InputController : MonoBehaviour {
 		// Looked up by name each frame until found; without it the parametrics raycast and the
 		// Menu check are skipped.
 		if (parametricsCam == null) {
-			GameObject _p = GameObject.Find("parametricsCamera");
-				parametricsCam = _p != null ? _p.camera : null;
+			GameObject parametricsCamObject = GameObject.Find("parametricsCamera");
+				parametricsCam = parametricsCamObject != null ? parametricsCamObject.camera : null;
 		}
 
 		//Check if running on a mobile device

@@ -54,22 +54,22 @@ public class JunkMakerGibb : MonoBehaviour {
 			if (Random.Range(0f, 1f) < spawnProbability) {
 				// junkTypes must not be empty; Random.Range(0, 0) returns 0 and the index would be
 				// out of range.
-				GameObject pfab = (GameObject)Instantiate(junkTypes[Random.Range(0, junkTypes.Count)]);
+				GameObject junk = (GameObject)Instantiate(junkTypes[Random.Range(0, junkTypes.Count)]);
 				
 				switch(orientation) {
 					case Orientation.VERTICAL:
-						AddVerticalJunk(pfab);
+						AddVerticalJunk(junk);
 						break;
 					case Orientation.HORIZONTAL:
-						AddHorizontalJunk(pfab);
+						AddHorizontalJunk(junk);
 						break;
 					case Orientation.BOTH:
 						if (Random.Range(0, 2) > 0) {
-							AddVerticalJunk(pfab);
+							AddVerticalJunk(junk);
 						}
 						
 						else {
-							AddHorizontalJunk(pfab);
+							AddHorizontalJunk(junk);
 						}
 						break;
 				}

@@ -156,16 +156,16 @@ public class LeechBeam : MonoBehaviour {
 		Vector3 firstControlPoint = start + (direction * 0.33333f);
 		Vector3 secondControlPoint = start + (direction * 0.66666f);
 		
-		Vector2 start0 = Velrano.Helper.PointOnUnitCircle();
-		firstControlPoint += new Vector3(start0.x, 0, start0.y) * pointShift;	
+		Vector2 firstOffset = Velrano.Helper.PointOnUnitCircle();
+		firstControlPoint += new Vector3(firstOffset.x, 0, firstOffset.y) * pointShift;	
 		
-		Vector2 start1 = Velrano.Helper.PointOnUnitCircle();
-		secondControlPoint += new Vector3(start1.x, 0, start1.y) * pointShift;
+		Vector2 secondOffset = Velrano.Helper.PointOnUnitCircle();
+		secondControlPoint += new Vector3(secondOffset.x, 0, secondOffset.y) * pointShift;
 		
-		Vector2 start2 = Velrano.Helper.PointOnUnitCircle();
-		Vector3 startSphere = start + new Vector3(start2.x, 0f, start2.y) * pointShift;
-		Vector2 end2 = Velrano.Helper.PointOnUnitCircle();
-		Vector3 endSphere = end + new Vector3(end2.x, 0f, end2.y) * pointShift;
+		Vector2 startOffset = Velrano.Helper.PointOnUnitCircle();
+		Vector3 startSphere = start + new Vector3(startOffset.x, 0f, startOffset.y) * pointShift;
+		Vector2 endOffset = Velrano.Helper.PointOnUnitCircle();
+		Vector3 endSphere = end + new Vector3(endOffset.x, 0f, endOffset.y) * pointShift;
 
 		Vector3[] points = new Vector3[] {
 			startSphere, start, firstControlPoint, secondControlPoint, end, endSphere
@@ -177,11 +177,11 @@ public class LeechBeam : MonoBehaviour {
 		// Samples t from 0 in steps of 1/fidelity while t < 1. Fidelity 20 gives about 20 points,
 		// and float drift can add one more.
 		float delta = 1.0f / fidelity;
-		float concurrency = 0.0f;
+		float t = 0.0f;
 		
-		while (concurrency < 1) {
-			segments.Add(spline.Evaluate(concurrency));
-			concurrency += delta;
+		while (t < 1) {
+			segments.Add(spline.Evaluate(t));
+			t += delta;
 		}
 		
 		return segments;

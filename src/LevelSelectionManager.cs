@@ -66,25 +66,25 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 					string key = string.Format(((GameController.isDemo) ? "Demo" : "Scene") + "-{0:00}.{1:00}", i+1, o+1);
 					Debug.Log(key);
 	
-					var play = iniContent.GetString("name", key, string.Empty);
+					var levelName = iniContent.GetString("name", key, string.Empty);
 					var title = iniContent.GetString("title", key, string.Empty);
 					var stage = iniContent.GetString("stage", key, string.Empty);
 					var sceneIndex = iniContent.GetInt("sceneIndex", key, -1);
 					var initialScene = iniContent.GetBool("initialScene", key, false);
 
-					Debug.Log("name: " + play);
+					Debug.Log("name: " + levelName);
 					
 					// Entries missing a name or title are skipped; several stages may share one
 					// name and are grouped under it.
-					if(play != string.Empty && title != string.Empty)
+					if(levelName != string.Empty && title != string.Empty)
 					{
-						if(!this.levels.Contains(play))
+						if(!this.levels.Contains(levelName))
 						{
-							this.levels.Add(play);
+							this.levels.Add(levelName);
 						}
 						
 						Hashtable t= new Hashtable();
-						t.Add("name", play);
+						t.Add("name", levelName);
 						t.Add("stage", stage);
 						t.Add("title", title);
 						t.Add("id", key);
@@ -125,9 +125,9 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 			
 			foreach(string level in this.levels)
 			{
-				List<Hashtable> lev = this.GetStageData(level);
+				List<Hashtable> stages = this.GetStageData(level);
 				
-				if(lev.Count > 0)
+				if(stages.Count > 0)
 				{
 					GameObject primarySphere = (GameObject)Instantiate(Resources.Load("Prefabs/User Interface/LevelSelPrimary"));
 					primarySphere.GetComponent<LevelSelPrimary>().text = level;
@@ -144,7 +144,7 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 					
 					int yOffset = 1;
 					
-					foreach(Hashtable h in lev)
+					foreach(Hashtable h in stages)
 					{
 						//load LevelSelSecondary prefab
 						

@@ -29,12 +29,12 @@ public class LineBetweenMeshItems : MonoBehaviour {
 
 		if(meshItems.Count > 0){
 
-			Vector3 p3 = meshItems[0].transform.position;
+			Vector3 firstPosition = meshItems[0].transform.position;
 
 			for(int i = 1; i < meshItems.Count; i ++){
 				// Editor gizmo draws a fan from the first mesh to each other one, not the chain
 				// the LineRenderer draws.
-				Gizmos.DrawLine(p3, meshItems[i].transform.position);
+				Gizmos.DrawLine(firstPosition, meshItems[i].transform.position);
 			}
 		}
 	}

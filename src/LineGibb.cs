@@ -56,10 +56,10 @@ public class LineGibb : Gibb, IActivatable {
 						GameObject o = new GameObject();
 						o.transform.parent = transform;
 						o.transform.position = barrierPosition;
-						float scale = Mathf.Abs(Vector3.Distance(anchorObjects[0].transform.position, anchorObjects[1].transform.position));
+						float anchorDistance = Mathf.Abs(Vector3.Distance(anchorObjects[0].transform.position, anchorObjects[1].transform.position));
 						// Each box is as long as the anchor distance divided by the segment count,
 						// e.g. 70 apart and 7 segments gives 10 units; height is fixed at 20.
-						Vector3 newScale = Vector3.one * (scale / (anchorObjects.Count + slack));
+						Vector3 newScale = Vector3.one * (anchorDistance / (anchorObjects.Count + slack));
 						newScale.y = 20;
 						o.transform.localScale = newScale;
 						o.AddComponent<BoxCollider>();

@@ -53,7 +53,7 @@ public class LootBehavior : MonoBehaviour {
 			dropRadius = (meshRef.bounds.extents.x > meshRef.bounds.extents.z ? meshRef.bounds.extents.x : meshRef.bounds.extents.z);
 		}
 
-		int drops = 0;
+		int specialsDropped = 0;
 
 		bool allowSpecials = specialItemCount > 0;
 
@@ -75,11 +75,11 @@ public class LootBehavior : MonoBehaviour {
 						s.rigidbody.velocity = rPos.normalized * dropForce;
 					}
 
-					drops ++;
+					specialsDropped ++;
 
 					// Once maxSpecials specials have dropped, the rest are cash; maxSpecials of
 					// zero or less means no limit.
-					if(maxSpecials > 0 && drops == maxSpecials){
+					if(maxSpecials > 0 && specialsDropped == maxSpecials){
 						allowSpecials = false;
 					}
 

@@ -33,22 +33,22 @@ public class MagneticGibb : Gibb, IActivatable {
 		}
 
 		// Pieces in the player's train are pulled with a much lower factor.
-		float damping = 0.75f;
+		float pullFactor = 0.75f;
 		if (playerTrain == null) {
 			Debug.LogWarning("Cannot find player train, quitting simulation.");
 			return;
 		}
 
 		if (playerTrain.pods.Contains(this.gameObject)) {
-			damping = 0.1f;
+			pullFactor = 0.1f;
 		}
 
 		Vector3 path = (targetObject.transform.position + targetOffset) - transform.position;
 		float magnitude = Mathf.Abs(Vector3.Distance(targetObject.transform.position + targetOffset, transform.position));
 		magnitude = Mathf.Min(visionRange, magnitude);
 		// Force grows as the piece nears the target: at distance 20 with visionRange 100 the pull
-		// is path times 80 times damping, and is zero at or beyond visionRange.
-		gameObject.rigidbody.AddForce(path * (visionRange - magnitude) * damping);
+		// is path times 80 times pullFactor, and is zero at or beyond visionRange.
+		gameObject.rigidbody.AddForce(path * (visionRange - magnitude) * pullFactor);
 
 		if (magnitude < targetObjectScale) {
 			isConnected = true;
@@ -94,13 +94,13 @@ public class MagneticGibb : Gibb, IActivatable {
 			GameObject[] results = GameObject.FindGameObjectsWithTag("Scenery");
 			int closestSelection = -1;
 			// Only scenery closer than visionRange can be chosen.
-			float lastDistance = visionRange;
-			for (int cl = 0; cl < results.Length; cl++) {
-				GameObject g = results[cl];
+			float closestDistance = visionRange;
+			for (int i = 0; i < results.Length; i++) {
+				GameObject g = results[i];
 				float distance = Mathf.Abs(Vector3.Distance(g.transform.position, transform.position));
-				if (distance < lastDistance) {
-					lastDistance = distance;
-					closestSelection = cl;
+				if (distance < closestDistance) {
+					closestDistance = distance;
+					closestSelection = i;
 				}
 			}
 			if (closestSelection > -1) {

@@ -221,7 +221,7 @@ public class MailChimpUI : MonoBehaviour {
         return valid;
     }
 
-    private void Field(string label, string name)
+    private void Field(string label, string key)
     {
         // Do Field Adding Work
         GUILayout.BeginHorizontal();
@@ -229,13 +229,13 @@ public class MailChimpUI : MonoBehaviour {
         GUILayout.Label(label, GUILayout.Width(Screen.width * 0.2f));
 
         // Seeded empty so ToString below never runs on a missing entry during the first frame.
-        if(!options.Contains(name))
+        if(!options.Contains(key))
         {
-            options[name] = string.Empty;
+            options[key] = string.Empty;
         }
         
         // TextField returns the edited text, and storing it back each frame keeps what was typed.
-        options[name] = GUILayout.TextField(options[name].ToString());
+        options[key] = GUILayout.TextField(options[key].ToString());
 
         GUILayout.EndHorizontal();
 
