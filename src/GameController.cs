@@ -64,9 +64,7 @@ public class GameController : MonoBehaviour {
                 {
                     file.Add(line.Trim());
                 }
-				string[] fileLines = file.ToArray();
-
-				ini = INIFile.ParseFile(fileLines);
+				ini = INIFile.ParseFile(file.ToArray());
 
 				List<string> level_list = new List<string>();
 				int stages = 100;

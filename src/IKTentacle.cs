@@ -38,8 +38,6 @@ public class IKTentacle : MonoBehaviour {
 		}
 		// The head is joint 0, so every spawned joint follows the one before it.
 		joints.Add(head);
-		float x = 0;
-		float z = 0;
 		for(int i = 0; i < jointCount; i++ ){
 			// Spawn points lie on an arc of spawnRadius; with spawnFactor 5 each joint sits 36
 			// degrees past the last.

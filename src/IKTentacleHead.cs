@@ -34,7 +34,6 @@ public class IKTentacleHead : BaseEnemyBehavior {
 		}
 		float distanceToTarget = Vector3.Distance (transform.position, target.transform.position);
 		float distanceToTargetFromRoot = Vector3.Distance (target.transform.position, root.position);
-		float distanceFromRootToMe = Vector3.Distance (transform.position, root.position);
 		if (distanceToTargetFromRoot < maxDistance) {
 			Vector3 targetDir = (target.transform.position - transform.position).normalized;
 			// Within holdDistance the previous pos is kept, so the head eases toward its last goal

@@ -42,17 +42,13 @@ public class LevelSelectionManager : MonoBehaviour, KNKVC.KNKVOObserver
 			List<string> lines = new List<string>();
 			
 			// Lines are trimmed so a stray carriage return does not leak into keys or values.
-			string[] splt = levelText.text.Split('\n');
-			
-			foreach(string line in splt)
+			foreach(string line in levelText.text.Split('\n'))
 			{
 				Debug.Log(line);
 				lines.Add(line.Trim());
 			}
 			
-			string[] theLines = lines.ToArray();
-			
-			iniContent = INIFile.ParseFile(theLines);
+			iniContent = INIFile.ParseFile(lines.ToArray());
 			
 			int major = 15;
 			int minor = 5;
