@@ -160,7 +160,7 @@ public class Lightning : MonoBehaviour {
 		if (Random.Range(0f, 1f) > 0.75f) {
 			sphere.gameObject.GetComponentInChildren<MeshRenderer>().material.SetColor(
 				"_TintColor",  
-				new Color(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f))
+				new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f))
 			);
 		}
 
@@ -193,9 +193,9 @@ public class Lightning : MonoBehaviour {
 		// the counts differ.
 		for (int i = 0; i < originStreaks; i++) {
 			Vector3 end = new Vector3(
-				UnityEngine.Random.Range(-maxRadius, maxRadius),
+				Random.Range(-maxRadius, maxRadius),
 				0,
-				UnityEngine.Random.Range(-maxRadius, maxRadius)
+				Random.Range(-maxRadius, maxRadius)
 			);
 
 			if (children.Count != originStreaks || children[i] == null) {
@@ -224,9 +224,9 @@ public class Lightning : MonoBehaviour {
 					// of maxRadius.
 					Vector3 midSubEnd = Vector3.Lerp(Vector3.zero, end, (float)j / childStreaks);
 					subEnd = new Vector3(
-						midSubEnd.x + UnityEngine.Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag)),
+						midSubEnd.x + Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag)),
 						0,
-						midSubEnd.z + UnityEngine.Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag))
+						midSubEnd.z + Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag))
 					);
 
 					// Assumes the j-th LineRenderer found under the streak is its j-th branch;
@@ -241,9 +241,9 @@ public class Lightning : MonoBehaviour {
 						subLine.SetColors(startColors[Random.Range(0, startColors.Count-1)], endColors[Random.Range(0, endColors.Count-1)]);
 
 						Vector3 leafEnd = new Vector3(
-							midSubEnd.x + UnityEngine.Random.Range(-1 * (maxRadius * 0.25f), (maxRadius * 0.25f)),
+							midSubEnd.x + Random.Range(-1 * (maxRadius * 0.25f), (maxRadius * 0.25f)),
 							0,
-							midSubEnd.z + UnityEngine.Random.Range(-1 * (maxRadius * 0.25f), (maxRadius * 0.25f))
+							midSubEnd.z + Random.Range(-1 * (maxRadius * 0.25f), (maxRadius * 0.25f))
 						);
 
 						for (int k = 0; k < leafStreaks; k++) {
@@ -253,9 +253,9 @@ public class Lightning : MonoBehaviour {
 							} else {
 								Vector3 midLeafPoint = Vector3.Lerp(midSubEnd, leafEnd, (float)j / childStreaks);
 								leafPoint = new Vector3(
-									midLeafPoint.x + UnityEngine.Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag)),
+									midLeafPoint.x + Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag)),
 									0,
-									midLeafPoint.z + UnityEngine.Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag))
+									midLeafPoint.z + Random.Range(-1 * (maxRadius * randomOffsetMag), (maxRadius * randomOffsetMag))
 								);
 							}
 

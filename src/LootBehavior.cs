@@ -59,16 +59,16 @@ public class LootBehavior : MonoBehaviour {
 
 		for(int i = 0; i < dropCount; i ++){
 
-			Vector3 rPos = UnityEngine.Random.insideUnitSphere * dropRadius;
+			Vector3 rPos = Random.insideUnitSphere * dropRadius;
 			// y is cleared, so drops sit at the object's own height once added to its position.
 			rPos.y = 0;
 
 			//for every drop we might reselect a special, up to maximum
 			//then next drop, if maxSpecials was reached, decision is spent, stop trying for specials until next destroyed enemy
 
-			if(allowSpecials && UnityEngine.Random.value < specialChance ){
+			if(allowSpecials && Random.value < specialChance ){
 
-					GameObject s = (GameObject)GameObject.Instantiate(specialItems[UnityEngine.Random.Range(0, specialItemCount)], transform.position + rPos, transform.rotation);
+					GameObject s = (GameObject)GameObject.Instantiate(specialItems[Random.Range(0, specialItemCount)], transform.position + rPos, transform.rotation);
 
 					//a bit of a hack or them to fall back to earth or whatever
 					if(s.rigidbody != null){
@@ -86,7 +86,7 @@ public class LootBehavior : MonoBehaviour {
 				} else {
 					// Range is re-rolled on each loop test and its upper bound is exclusive, so
 					// the pile size is not one fixed pick from moneyMin to moneyMax-1.
-					for(int i2 = 0 ; i2 < UnityEngine.Random.Range(moneyMin, moneyMax); i2 ++){
+					for(int i2 = 0 ; i2 < Random.Range(moneyMin, moneyMax); i2 ++){
 						GameObject c = (GameObject)Resources.Load("Prefabs/DefaultCashDrop");
 						
 						GameObject.Instantiate(c, transform.position + rPos, transform.rotation);
