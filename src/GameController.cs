@@ -64,9 +64,7 @@ public class GameController : MonoBehaviour {
                 {
                     file.Add(line.Trim());
                 }
-				string[] fileLines = file.ToArray();
-
-				ini = INIFile.ParseFile(fileLines);
+				ini = INIFile.ParseFile(file.ToArray());
 
 				List<string> level_list = new List<string>();
 				int stages = 100;
@@ -140,7 +138,7 @@ public class GameController : MonoBehaviour {
 
             // If no section qualified, total_levels is 0 and the float division returns NaN rather
             // than throwing.
-            return ((float) level / (float) total_levels);
+            return ((float) level / total_levels);
 		}
 		catch (FileNotFoundException ex)
 		{
