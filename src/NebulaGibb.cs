@@ -59,9 +59,9 @@ public class NebulaGibb : MonoBehaviour {
 
 		// A damaging nebula overrides the preventsDescent tint with a reddish range.
 		if (damage > 0) {
-			colorMod.x = (float) UnityEngine.Random.Range(0.75f, 0.1f);
-			colorMod.y = (float) UnityEngine.Random.Range(0.01f, 0.25f);
-			colorMod.z = (float) UnityEngine.Random.Range(0.01f, 0.25f);
+			colorMod.x = UnityEngine.Random.Range(0.75f, 0.1f);
+			colorMod.y = UnityEngine.Random.Range(0.01f, 0.25f);
+			colorMod.z = UnityEngine.Random.Range(0.01f, 0.25f);
 		}
 
 		baseTopColor = new Color(

@@ -120,7 +120,7 @@ public class ObjectExplosionSFXPool : MonoBehaviour
 				// Counters cycle through the pool in order using modulo. For example, with 3
 				// sources the calls use indices 0, 1, 2, 0, and so on. A source that is still
 				// playing is restarted.
-				AudioSource myExplosion = (AudioSource)asteroidExplosionSounds[asteroidExplosionSoundCounter % asteroidExplosionSounds.Length].audio;
+				AudioSource myExplosion = asteroidExplosionSounds[asteroidExplosionSoundCounter % asteroidExplosionSounds.Length].audio;
 				myExplosion.pitch = Random.Range(0.8f,1.2f);
 				myExplosion.gameObject.transform.position = go.transform.position;
 				myExplosion.Play();
@@ -128,7 +128,7 @@ public class ObjectExplosionSFXPool : MonoBehaviour
 			}
 			else
 			{
-				AudioSource myExplosion = (AudioSource)genericExplosionSounds[genericExplosionSoundCounter % genericExplosionSounds.Length].audio;
+				AudioSource myExplosion = genericExplosionSounds[genericExplosionSoundCounter % genericExplosionSounds.Length].audio;
 				myExplosion.pitch = Random.Range(0.8f,1.2f);
 				myExplosion.minDistance = 20;
 				myExplosion.maxDistance = 100;

@@ -262,7 +262,7 @@ public class PodBehavior : MonoBehaviour
 		if( inTrain )
 		{
 			// lazy instantiation
-			if( manIndicators as object == null )
+			if( manIndicators == null )
 				manIndicators = new List<GameObject>();
 			
 			// create new indicator objects
@@ -298,7 +298,7 @@ public class PodBehavior : MonoBehaviour
 			{
 				GameObject g = manIndicators[i];
 				// lerp them to slide into position
-				float lerpAmt = Time.deltaTime * (float)manIndicators.Count / (float)(i+1);
+				float lerpAmt = Time.deltaTime * manIndicators.Count / (i+1);
 				
 				// Targets start at z = 15 for i = 0 and step back 3 units per indicator.
 				Vector3 targetPos = transform.localPosition + (Vector3.left * mOffsets.x) +
@@ -309,7 +309,7 @@ public class PodBehavior : MonoBehaviour
 				g.transform.localPosition = Vector3.Lerp(g.transform.localPosition, targetPos, lerpAmt);
 			}
 		}
-		else if( manIndicators as object != null )
+		else if( manIndicators != null )
 		{
 			// remove and destroy
 			foreach( var g in manIndicators )
@@ -323,7 +323,7 @@ public class PodBehavior : MonoBehaviour
 	
 	void UpdateManIndicatorColor()
 	{
-		if( manIndicators as object == null ) return;
+		if( manIndicators == null ) return;
 		
 		for( int i = 0; i < manIndicators.Count; i ++)
 		{

@@ -149,11 +149,11 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 		
 		foreach (AudioSource src in gameObject.GetComponentsInChildren< AudioSource >()) {
 			if (src.clip != null) {
-                if ((src.clip).name.IndexOf("podMenuOpen") > -1) {
+                if (src.clip.name.IndexOf("podMenuOpen") > -1) {
                     podMenuOpen = src;
                     podMenuOpen.volume = Mathf.Clamp(src.volume * au.UIGroupVolume, 0.0f, 1.0f);
                 }
-                if ((src.clip).name.IndexOf("podMenuClose") > -1) {
+                if (src.clip.name.IndexOf("podMenuClose") > -1) {
                     podMenuClose = src;
                     podMenuClose.volume = Mathf.Clamp(src.volume * au.UIGroupVolume, 0.0f, 1.0f);
                 }
