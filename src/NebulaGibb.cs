@@ -47,36 +47,36 @@ public class NebulaGibb : MonoBehaviour {
 			gameObject.GetComponent<Collider>().enabled = preventsDescent;
 		}
 
-		rotationTimingTop = UnityEngine.Random.Range(1.0f, 2.0f);
-		rotationTimingBottom = UnityEngine.Random.Range(1.0f, 2.0f);
+		rotationTimingTop = Random.Range(1.0f, 2.0f);
+		rotationTimingBottom = Random.Range(1.0f, 2.0f);
 
 		Vector3 colorMod = new Vector3(0,0,0);
 		if (preventsDescent) {
-			colorMod.x = UnityEngine.Random.Range(0.01f, 0.1f);
-			colorMod.y = UnityEngine.Random.Range(0.125f, 0.3f);
-			colorMod.z = UnityEngine.Random.Range(0.3f, 0.6f);
+			colorMod.x = Random.Range(0.01f, 0.1f);
+			colorMod.y = Random.Range(0.125f, 0.3f);
+			colorMod.z = Random.Range(0.3f, 0.6f);
 		}
 
 		// A damaging nebula overrides the preventsDescent tint with a reddish range.
 		if (damage > 0) {
-			colorMod.x = UnityEngine.Random.Range(0.75f, 0.1f);
-			colorMod.y = UnityEngine.Random.Range(0.01f, 0.25f);
-			colorMod.z = UnityEngine.Random.Range(0.01f, 0.25f);
+			colorMod.x = Random.Range(0.75f, 0.1f);
+			colorMod.y = Random.Range(0.01f, 0.25f);
+			colorMod.z = Random.Range(0.01f, 0.25f);
 		}
 
 		baseTopColor = new Color(
-			UnityEngine.Random.Range(0.01f, 1.0f) * colorMod.x, 
-			UnityEngine.Random.Range(0.01f, 1.0f) * colorMod.y, 
-			UnityEngine.Random.Range(0.01f, 1.0f) * colorMod.z, 
-			UnityEngine.Random.Range(0.1f, 0.2f)
+			Random.Range(0.01f, 1.0f) * colorMod.x, 
+			Random.Range(0.01f, 1.0f) * colorMod.y, 
+			Random.Range(0.01f, 1.0f) * colorMod.z, 
+			Random.Range(0.1f, 0.2f)
 		);
 
 		baseTopColor *= biasColor;
 		baseBottomColor = new Color(
-			UnityEngine.Random.Range(0.25f, 1.0f) * colorMod.x, 
-			UnityEngine.Random.Range(0.25f, 1.0f) * colorMod.y, 
-			UnityEngine.Random.Range(0.25f, 1.0f) * colorMod.z, 
-			UnityEngine.Random.Range(0.1f, 0.4f)
+			Random.Range(0.25f, 1.0f) * colorMod.x, 
+			Random.Range(0.25f, 1.0f) * colorMod.y, 
+			Random.Range(0.25f, 1.0f) * colorMod.z, 
+			Random.Range(0.1f, 0.4f)
 		);
 		
 		baseBottomColor *= biasColor;
@@ -91,8 +91,8 @@ public class NebulaGibb : MonoBehaviour {
 		} else {
 			sceneRotationPoint = Vector3.zero;
 		}
-		top.transform.localScale = top.transform.localScale * UnityEngine.Random.Range(0.9f, 2.0f);
-		bottom.transform.localScale = bottom.transform.localScale * UnityEngine.Random.Range(0.9f, 3.0f);
+		top.transform.localScale = top.transform.localScale * Random.Range(0.9f, 2.0f);
+		bottom.transform.localScale = bottom.transform.localScale * Random.Range(0.9f, 3.0f);
 	}
 	
 	void Update () {
@@ -116,13 +116,13 @@ public class NebulaGibb : MonoBehaviour {
 		if (hasLightning) {
 			// Fires when the roll lands in the top 0.1% of the range, so about once per thousand
 			// frames whatever lightningFrequency is.
-			if (UnityEngine.Random.Range(0.0f, lightningFrequency) > lightningFrequency * 0.999f) {
-				topColor = topLightningColor * UnityEngine.Random.Range(0.9f, 1.1f);
+			if (Random.Range(0.0f, lightningFrequency) > lightningFrequency * 0.999f) {
+				topColor = topLightningColor * Random.Range(0.9f, 1.1f);
 			}
 			// Bottom flashes about ten times as often, each calling Rumble on a NebulaSFX that
 			// must be on this object.
-			if (UnityEngine.Random.Range(0.0f, lightningFrequency) > lightningFrequency * 0.99f) {
-				bottomColor = bottomLightningColor * UnityEngine.Random.Range(0.9f, 1.1f);
+			if (Random.Range(0.0f, lightningFrequency) > lightningFrequency * 0.99f) {
+				bottomColor = bottomLightningColor * Random.Range(0.9f, 1.1f);
 				gameObject.GetComponent<NebulaSFX>().Rumble();
 			}
 			// Lerping by deltaTime eases the flash back to the base tint over roughly a second.

@@ -8,7 +8,7 @@ using Velrano;
 /// LineRenderer child.
 /// </summary>
 public class PolyhedronBehavior : MonoBehaviour {
-    public Velrano.Polyhedra.Shapes shape;
+    public Polyhedra.Shapes shape;
     public float edgeLength = 10;
     public bool showVertices;
     public bool createOnStart = true;
@@ -19,7 +19,7 @@ public class PolyhedronBehavior : MonoBehaviour {
     public Color lineEndColor;
     public float lineWidth;
 
-    public Velrano.Polyhedron poly;
+    public Polyhedron poly;
     public List<LineRenderer> lineRenderers;
 	// Use this for initialization
 	void Start () {

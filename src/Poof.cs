@@ -23,9 +23,9 @@ public class Poof : MonoBehaviour
 		GameObject ng = (GameObject)GameObject.Instantiate(wr, transform.position+Vector3.up*5, Quaternion.identity);
 		float size = gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.z;
 		// Particle start size lies between the mesh depth and 5 to 10 times it.
-		ng.GetComponentInChildren<ParticleSystem>().startSize = UnityEngine.Random.Range(size, size*UnityEngine.Random.Range(5F, 10F));
+		ng.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(size, size*Random.Range(5F, 10F));
 		ng.GetComponentInChildren<ParticleSystem>().enableEmission = true;
-		ng.GetComponentInChildren<ParticleSystem>().Emit(UnityEngine.Random.Range(15, 30));
+		ng.GetComponentInChildren<ParticleSystem>().Emit(Random.Range(15, 30));
 		
 		foreach(MeshRenderer mr in gameObject.GetComponentsInChildren<MeshRenderer>())
 			mr.enabled = false;
