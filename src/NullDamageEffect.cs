@@ -17,27 +17,27 @@ public class NullDamageEffect : MonoBehaviour
 	public static string[] bursts = new string[]{"SquareBurst", "TriangleBurst"};
 	public static void Generate(Vector3 atPosition, float speed, float hold, float size)
 	{	
-		GameObject go = (GameObject)Resources.Load("Prefabs/NullDamageEffect_Prefab");
+		GameObject effect = (GameObject)Resources.Load("Prefabs/NullDamageEffect_Prefab");
 		
 		// Picks one of the names in bursts at random; the int overload of Random.Range excludes
 		// the upper bound, so every index is valid.
 		GameObject burst = (GameObject)Resources.Load("Prefabs/SimpleBursts/"+bursts[Random.Range(0, bursts.Length)]);
-		GameObject ng = (GameObject)GameObject.Instantiate(go);
+		GameObject newEffect = (GameObject)GameObject.Instantiate(effect);
 		GameObject newBurst = (GameObject)GameObject.Instantiate(burst);
 		
-		newBurst.transform.parent = ng.transform;
+		newBurst.transform.parent = newEffect.transform;
 		// GetComponentInChildren includes the root, so this scales the root transform of the new
 		// object by size.
-		ng.GetComponentInChildren<Transform>().localScale = ng.GetComponentInChildren<Transform>().localScale * size;
-		ng.transform.localPosition = atPosition;
+		newEffect.GetComponentInChildren<Transform>().localScale = newEffect.GetComponentInChildren<Transform>().localScale * size;
+		newEffect.transform.localPosition = atPosition;
 		
-		ng.GetComponent<NullDamageEffect>().rampSpeed = speed;
-		ng.GetComponent<NullDamageEffect>().ticker = hold;
+		newEffect.GetComponent<NullDamageEffect>().rampSpeed = speed;
+		newEffect.GetComponent<NullDamageEffect>().ticker = hold;
 		
 		newBurst.GetComponentInChildren<ParticleSystem>().Emit(20);
 		// The object is destroyed at five times speed in seconds whatever the ramp state, e.g.
 		// speed 2 gives 10 seconds.
-		ng.GetComponent<NullDamageEffect>().DestroyAfter(speed*5F);
+		newEffect.GetComponent<NullDamageEffect>().DestroyAfter(speed*5F);
 	}
 	
 	void Start () {

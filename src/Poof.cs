@@ -19,13 +19,13 @@ public class Poof : MonoBehaviour
 	/// </summary>
 	public void DoPoof()
 	{
-		GameObject wr = (GameObject)Resources.Load("Prefabs/DecayParticles_Prefab");
-		GameObject ng = (GameObject)GameObject.Instantiate(wr, transform.position+Vector3.up*5, Quaternion.identity);
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/DecayParticles_Prefab");
+		GameObject particles = (GameObject)GameObject.Instantiate(prefab, transform.position+Vector3.up*5, Quaternion.identity);
 		float size = gameObject.GetComponentInChildren<MeshRenderer>().bounds.size.z;
 		// Particle start size lies between the mesh depth and 5 to 10 times it.
-		ng.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(size, size*Random.Range(5F, 10F));
-		ng.GetComponentInChildren<ParticleSystem>().enableEmission = true;
-		ng.GetComponentInChildren<ParticleSystem>().Emit(Random.Range(15, 30));
+		particles.GetComponentInChildren<ParticleSystem>().startSize = Random.Range(size, size*Random.Range(5F, 10F));
+		particles.GetComponentInChildren<ParticleSystem>().enableEmission = true;
+		particles.GetComponentInChildren<ParticleSystem>().Emit(Random.Range(15, 30));
 		
 		foreach(MeshRenderer mr in gameObject.GetComponentsInChildren<MeshRenderer>())
 			mr.enabled = false;
