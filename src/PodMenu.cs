@@ -55,12 +55,12 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 		int j = 0;
 		foreach(string label in buttonLabels) {
 			Debug.Log("Building " + label);
-			GameObject go2 = Instantiate(Resources.Load("Prefabs/PodMenu-Button_Prefab")) as GameObject;
-			go2.transform.parent = go.transform;
-			go2.transform.localPosition = Vector3.zero;
-			go2.transform.localScale = Vector3.zero;
+			GameObject buttonObject = Instantiate(Resources.Load("Prefabs/PodMenu-Button_Prefab")) as GameObject;
+			buttonObject.transform.parent = go.transform;
+			buttonObject.transform.localPosition = Vector3.zero;
+			buttonObject.transform.localScale = Vector3.zero;
 			
-			PodMenuButton pmb = go2.GetComponent<PodMenuButton>();
+			PodMenuButton pmb = buttonObject.GetComponent<PodMenuButton>();
 			string iconImagePath = "Images/podmenu-icon-" + label.ToLower();
 			pmb.icon = (Texture2D)Resources.Load(iconImagePath);
 			pmb.buttonLabel = label;
@@ -70,7 +70,7 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 			
 			j++;
 			
-			podMenu.buttons.Add(go2);
+			podMenu.buttons.Add(buttonObject);
 		}
 		
 		podMenu.open = false;
@@ -113,12 +113,12 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 	/// </summary>
 	public PodMenuButton AddButton(string label, PodMenuButton.Handler handler) {
 		
-		GameObject go2 = Instantiate(Resources.Load("Prefabs/PodMenu-Button_Prefab")) as GameObject;
-		go2.transform.parent = gameObject.transform;
-		go2.transform.localPosition = Vector3.zero;
-		go2.transform.localScale = Vector3.zero;
+		GameObject buttonObject = Instantiate(Resources.Load("Prefabs/PodMenu-Button_Prefab")) as GameObject;
+		buttonObject.transform.parent = gameObject.transform;
+		buttonObject.transform.localPosition = Vector3.zero;
+		buttonObject.transform.localScale = Vector3.zero;
 		
-		PodMenuButton pmb = go2.GetComponent<PodMenuButton>();
+		PodMenuButton pmb = buttonObject.GetComponent<PodMenuButton>();
 		pmb.buttonLabel = label;
 		string iconImagePath = "Images/podmenu-icon-" + label.ToLower();
 		pmb.icon = (Texture2D)Resources.Load(iconImagePath);
@@ -127,7 +127,7 @@ public class PodMenu : MonoBehaviour, KNKVOObserver {
 		
 		pmb.Verb = handler;
 		
-		buttons.Add(go2);
+		buttons.Add(buttonObject);
 		return pmb;
 	}
 	

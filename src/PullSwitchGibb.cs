@@ -125,9 +125,9 @@ public class PullSwitchGibb : MonoBehaviour, IActivatable {
 			isActive = true;
 			Debug.Log("pull switch activated");
 			
-		    IActivatable m = Helper.GetInterfaceFromBehaviors<IActivatable>(connectedObject);
-		    if (m != null)
-		        m.Activate();
+		    IActivatable connected = Helper.GetInterfaceFromBehaviors<IActivatable>(connectedObject);
+		    if (connected != null)
+		        connected.Activate();
 			
 			// A single-use switch locks once on; CheckIfActivated then skips everything, so
 			// TurnOff is never reached afterwards.
@@ -150,9 +150,9 @@ public class PullSwitchGibb : MonoBehaviour, IActivatable {
 			isActive = false;
 			Debug.Log("pull switch deactivated");
 			
-		    IActivatable m = Helper.GetInterfaceFromBehaviors<IActivatable>(connectedObject);
-		    if (m != null)
-		        m.Deactivate();
+		    IActivatable connected = Helper.GetInterfaceFromBehaviors<IActivatable>(connectedObject);
+		    if (connected != null)
+		        connected.Deactivate();
 			
 			// lock it up if single use
 			if (singleUse)
