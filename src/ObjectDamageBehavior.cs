@@ -4,7 +4,7 @@ public class ObjectDamageBehavior : MonoBehaviour {
 
 	private GameObject particleEffect;
 	private ParticleSystem particleRef;
-    private float damageCount;
+    private float damageParticleCount;
 
     public ObjectDamageSFXPool damageSFX;
 
@@ -31,9 +31,9 @@ public class ObjectDamageBehavior : MonoBehaviour {
 
         // damageParticleCount is used both as the emission rate and as the per-damage particle
         // multiplier.
-        damageCount = gameObject.GetComponent<DamageableBehavior>().damageParticleCount;
+        damageParticleCount = gameObject.GetComponent<DamageableBehavior>().damageParticleCount;
 
-        particleRef.emissionRate = damageCount;
+        particleRef.emissionRate = damageParticleCount;
 
         // Starts hidden and is only shown on the first hit.
         particleEffect.SetActiveRecursively(false);
@@ -53,9 +53,9 @@ public class ObjectDamageBehavior : MonoBehaviour {
 			particleEffect.SetActiveRecursively(true);
 			particleEffect.transform.position = pos;
 			
-            // Truncated toward zero: damage 0.5 with damageCount 20 emits 10 particles, and 0.04
+            // Truncated toward zero: damage 0.5 with damageParticleCount 20 emits 10 particles, and 0.04
             // emits none.
-            int count = (int)(damage * damageCount);
+            int count = (int)(damage * damageParticleCount);
 
 			particleRef.Emit(count);
 		}

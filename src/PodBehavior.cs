@@ -118,8 +118,8 @@ public class PodBehavior : MonoBehaviour
 		for( int i = 0; i < count; i ++ )
 		{
 			// Each astronaut spawns at that distance from the pod in the XZ plane.
-			Vector2 temp = Helper.PointOnUnitCircle(0.5f) * radius;
-			Vector3 randPos = new Vector3(temp.x, 0.0f, temp.y);
+			Vector2 circlePoint = Helper.PointOnUnitCircle(0.5f) * radius;
+			Vector3 randPos = new Vector3(circlePoint.x, 0.0f, circlePoint.y);
 			
 			// spawn astronaut, set to not drift.
 			GameObject newAstro = Instantiate(Resources.Load("Prefabs/Astronaut-01-A_Prefab"), transform.position + randPos, Quaternion.identity) as GameObject;
@@ -268,9 +268,9 @@ public class PodBehavior : MonoBehaviour
 			// create new indicator objects
 			for( int i = manIndicators.Count; i < maxCapacity; i ++ )
 			{
-				GameObject temp;
-				temp = Resources.Load("Prefabs/USphere") as GameObject;
-				GameObject man = Instantiate( temp, transform.localPosition, Quaternion.identity ) as GameObject;
+				GameObject prefab;
+				prefab = Resources.Load("Prefabs/USphere") as GameObject;
+				GameObject man = Instantiate( prefab, transform.localPosition, Quaternion.identity ) as GameObject;
 				
 				if( manText == null )
 					manText = Resources.Load("Materials/CashTextMaterial") as Material;
@@ -335,10 +335,10 @@ public class PodBehavior : MonoBehaviour
 	
 	public void HandleDamage( GameObject attacker, float damage )
 	{
-		DamageableBehavior dmg = GetComponent<DamageableBehavior>();
+		DamageableBehavior damageable = GetComponent<DamageableBehavior>();
 		
 		// Fraction of health lost: max 100 with 75 left gives 0.25.
-		damageIndicator.amount = (dmg.health - dmg.currentHealth) / dmg.health;
+		damageIndicator.amount = (damageable.health - damageable.currentHealth) / damageable.health;
 	}
 	
 	public void HandleDeath()
