@@ -173,9 +173,9 @@ public class MainMenuController : MonoBehaviour
 	{
 		Vector3 targetPos = animateIn ? menuItemsIn : menuItemsOut;
 		// Panels leave five times faster than they arrive.
-		float slerpSpd = animateIn ? 2 : 10;
+		float lerpSpeed = animateIn ? 2 : 10;
 		
-		menuItems.localPosition = Vector3.Lerp(menuItems.localPosition, targetPos, Time.deltaTime * slerpSpd);
+		menuItems.localPosition = Vector3.Lerp(menuItems.localPosition, targetPos, Time.deltaTime * lerpSpeed);
 		
 		// achievedDestination is set only once the panel is within 0.1 of its in position, so the
 		// GUI waits for arrival.
@@ -216,9 +216,9 @@ public class MainMenuController : MonoBehaviour
 	void AnimateOptions(bool animateIn)
 	{
 		Vector3 targetPos = animateIn ? optionsItemsIn : optionsItemsOut;
-		float slerpSpd = animateIn ? 2 : 10;
+		float lerpSpeed = animateIn ? 2 : 10;
 		
-		optionsItems.localPosition = Vector3.Lerp(optionsItems.localPosition, targetPos, Time.deltaTime * slerpSpd);
+		optionsItems.localPosition = Vector3.Lerp(optionsItems.localPosition, targetPos, Time.deltaTime * lerpSpeed);
 		
 		if((optionsItems.localPosition - optionsItemsIn).magnitude < 0.1f)
 		{
@@ -229,9 +229,9 @@ public class MainMenuController : MonoBehaviour
 	void AnimateCredits(bool animateIn)
 	{
 		Vector3 targetPos = animateIn ? creditsItemsIn : creditsItemsOut;
-		float slerpSpd = animateIn ? 2 : 10;
+		float lerpSpeed = animateIn ? 2 : 10;
 		
-		creditsItems.localPosition = Vector3.Lerp(creditsItems.localPosition, targetPos, Time.deltaTime * slerpSpd);
+		creditsItems.localPosition = Vector3.Lerp(creditsItems.localPosition, targetPos, Time.deltaTime * lerpSpeed);
 		
 		if((creditsItems.localPosition - creditsItemsIn).magnitude < 0.1f)
 		{
@@ -242,9 +242,9 @@ public class MainMenuController : MonoBehaviour
 	void AnimateLevelSelection(bool animateIn)
 	{
 		Vector3 targetPos = animateIn ? levelsItemsIn : levelsItemsOut;
-		float slerpSpd = animateIn ? 2 : 10;
+		float lerpSpeed = animateIn ? 2 : 10;
 		
-		levelsItems.localPosition = Vector3.Lerp(levelsItems.localPosition, targetPos, Time.deltaTime * slerpSpd);
+		levelsItems.localPosition = Vector3.Lerp(levelsItems.localPosition, targetPos, Time.deltaTime * lerpSpeed);
 		
 		if((levelsItems.localPosition - levelsItemsIn).magnitude < 0.1f)
 		{

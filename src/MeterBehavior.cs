@@ -81,10 +81,10 @@ public class MeterBehavior : MonoBehaviour {
         if (meterCurrent > 0)
         {
             // Truncated: 6.5 of 10 with 10 ticks lights 6.
-            int indexPtick = (int)(meterCurrent / meterMax * ticks.Count);
+            int litTickCount = (int)(meterCurrent / meterMax * ticks.Count);
             for (int i = 0; i < ticks.Count; i++)
             {
-                if (i < indexPtick)
+                if (i < litTickCount)
                 {
                     if (!ticks[i].GetComponent<MeshRenderer>().enabled)
                     {

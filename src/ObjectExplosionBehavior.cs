@@ -55,10 +55,10 @@ public class ObjectExplosionBehavior : MonoBehaviour {
 			// Automatic emission is off; particles appear only through the Emit call in ExplodeAt.
 			meshEmitter.emit = false;
 			string selectedParticle = particleMaterialNames[Random.Range(0,particleMaterialNames.Length)];
-			Material[] pMats = new Material[] { (Material)Resources.Load ("Materials/" + selectedParticle, typeof(Material)) };
+			Material[] particleMaterials = new Material[] { (Material)Resources.Load ("Materials/" + selectedParticle, typeof(Material)) };
 			meshRenderer.particleRenderMode = ParticleRenderMode.Stretch;
 			meshRenderer.lengthScale = 10f;
-			meshRenderer.materials = pMats;
+			meshRenderer.materials = particleMaterials;
 			meshRenderer.uvAnimationXTile = 2;
 			meshRenderer.uvAnimationYTile = 2;
 			meshRenderer.uvAnimationCycles = 2f;
