@@ -20,9 +20,6 @@ public class MainMenuController : MonoBehaviour
 	public ButtonDestination currentDestination;
 	public ButtonDestination achievedDestination;
 	
-	/// <summary>
-	/// Not read by the code shown.
-	/// </summary>
 	public int levelSceneIndex = 2;
 	
 	public GUISkin skin;
