@@ -118,8 +118,8 @@ public class PodBehavior : MonoBehaviour
 		for( int i = 0; i < count; i ++ )
 		{
 			// Each astronaut spawns at that distance from the pod in the XZ plane.
-			Vector2 temp = Helper.PointOnUnitCircle(0.5f) * radius;
-			Vector3 randPos = new Vector3(temp.x, 0.0f, temp.y);
+			Vector2 circlePoint = Helper.PointOnUnitCircle(0.5f) * radius;
+			Vector3 randPos = new Vector3(circlePoint.x, 0.0f, circlePoint.y);
 			
 			// spawn astronaut, set to not drift.
 			GameObject newAstro = Instantiate(Resources.Load("Prefabs/Astronaut-01-A_Prefab"), transform.position + randPos, Quaternion.identity) as GameObject;
@@ -262,15 +262,15 @@ public class PodBehavior : MonoBehaviour
 		if( inTrain )
 		{
 			// lazy instantiation
-			if( manIndicators as object == null )
+			if( manIndicators == null )
 				manIndicators = new List<GameObject>();
 			
 			// create new indicator objects
 			for( int i = manIndicators.Count; i < maxCapacity; i ++ )
 			{
-				GameObject temp;
-				temp = Resources.Load("Prefabs/USphere") as GameObject;
-				GameObject man = Instantiate( temp, transform.localPosition, Quaternion.identity ) as GameObject;
+				GameObject prefab;
+				prefab = Resources.Load("Prefabs/USphere") as GameObject;
+				GameObject man = Instantiate( prefab, transform.localPosition, Quaternion.identity ) as GameObject;
 				
 				if( manText == null )
 					manText = Resources.Load("Materials/CashTextMaterial") as Material;
@@ -298,7 +298,7 @@ public class PodBehavior : MonoBehaviour
 			{
 				GameObject g = manIndicators[i];
 				// lerp them to slide into position
-				float lerpAmt = Time.deltaTime * (float)manIndicators.Count / (float)(i+1);
+				float lerpAmt = Time.deltaTime * manIndicators.Count / (i+1);
 				
 				// Targets start at z = 15 for i = 0 and step back 3 units per indicator.
 				Vector3 targetPos = transform.localPosition + (Vector3.left * mOffsets.x) +
@@ -309,7 +309,7 @@ public class PodBehavior : MonoBehaviour
 				g.transform.localPosition = Vector3.Lerp(g.transform.localPosition, targetPos, lerpAmt);
 			}
 		}
-		else if( manIndicators as object != null )
+		else if( manIndicators != null )
 		{
 			// remove and destroy
 			foreach( var g in manIndicators )
@@ -323,7 +323,7 @@ public class PodBehavior : MonoBehaviour
 	
 	void UpdateManIndicatorColor()
 	{
-		if( manIndicators as object == null ) return;
+		if( manIndicators == null ) return;
 		
 		for( int i = 0; i < manIndicators.Count; i ++)
 		{
@@ -335,10 +335,10 @@ public class PodBehavior : MonoBehaviour
 	
 	public void HandleDamage( GameObject attacker, float damage )
 	{
-		DamageableBehavior dmg = GetComponent<DamageableBehavior>();
+		DamageableBehavior damageable = GetComponent<DamageableBehavior>();
 		
 		// Fraction of health lost: max 100 with 75 left gives 0.25.
-		damageIndicator.amount = (dmg.health - dmg.currentHealth) / dmg.health;
+		damageIndicator.amount = (damageable.health - damageable.currentHealth) / damageable.health;
 	}
 	
 	public void HandleDeath()
