@@ -35,9 +35,6 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	}
 	private float maxYpull = 20f;
 	private float maxPull = 50f;
-	/// <summary>
-	/// Static and never read within this class.
-	/// </summary>
 	private static Dictionary<string, int> em;
 
 	private void Awake()

@@ -149,9 +149,6 @@ public class TrainLink : MonoBehaviour
 		anchor = rear - front;
 	}
 
-	/// <summary>
-	/// Not called within these files.
-	/// </summary>
 	public static int FindRearVertIndex(GameObject obj)
 	{
 		MeshFilter mc = obj.GetComponent<MeshFilter>();
