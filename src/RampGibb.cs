@@ -78,11 +78,11 @@ public class RampGibb : MonoBehaviour, IActivatable
 		if(Vector3.Distance(GameController.Instance.playerReference.transform.position, transform.position) < 100F)
 			forceThreshold += 100 - (int)(Vector3.Distance(GameController.Instance.playerReference.transform.position, transform.position) * .1F);
 		
-		if(UnityEngine.Random.Range(0, forceThreshold) > (int)(forceThreshold*.5F))
+		if(Random.Range(0, forceThreshold) > (int)(forceThreshold*.5F))
 		{
 			// With threshold 15 this gives 6 to 14 points; past 10 points the line widens toward
 			// 15.
-			pointCount = UnityEngine.Random.Range(3+(int)(forceThreshold*.25F), forceThreshold);
+			pointCount = Random.Range(3+(int)(forceThreshold*.25F), forceThreshold);
 			
 			if(pointCount > 10)
 				width = Mathf.Lerp(width, 15, Time.deltaTime);
@@ -90,7 +90,7 @@ public class RampGibb : MonoBehaviour, IActivatable
 		
 		lr.SetVertexCount(pointCount+1);
 		
-		if(UnityEngine.Random.Range(0, 10) > 3)
+		if(Random.Range(0, 10) > 3)
 		{
 			// In about 60% of frames the line is redrawn with random jitter between the couplers.
 			for(int i = 0; i <= pointCount; i++)
@@ -103,13 +103,13 @@ public class RampGibb : MonoBehaviour, IActivatable
 				
 				float xPos = Mathf.Lerp(leftCoupler.localPosition.x, rightCoupler.localPosition.x, x);
 				
-				float yPos = UnityEngine.Random.Range(-15F, 15F);
+				float yPos = Random.Range(-15F, 15F);
 				
 				// End points stay at y 0 so the line stays attached to both couplers.
 				if(i == 0 || i == pointCount)
 					yPos = 0F;
 				
-				lr.SetPosition(i, new Vector3(xPos, yPos, UnityEngine.Random.Range(-1F, 1F)));
+				lr.SetPosition(i, new Vector3(xPos, yPos, Random.Range(-1F, 1F)));
 			}
 		}
 		

@@ -102,7 +102,7 @@ public class ShieldEffect : MonoBehaviour
 		if(!a.isPlaying)
 		{
 			// Pitch is picked afresh on every play, so it jitters around 1.
-			a.pitch = UnityEngine.Random.Range(0.995F, 1.01F);
+			a.pitch = Random.Range(0.995F, 1.01F);
 			a.volume = v*pcSP;
 			a.volume = Mathf.Clamp(a.volume * AudioUtilities.Instance.CollisionGroupVolume, 0F, 1F);
 			a.Play();

@@ -14,7 +14,7 @@ public class SineLaser : MonoBehaviour, ILaserAnimation {
 		colors = new List<Color>();
 		// Ten fully saturated hues are built at 0.1 through 1.0; hues 1.0 and 0 are the same red.
 		for(int i=1;i<=10;i++) {
-			float f = (float)i / 10f;
+			float f = i / 10f;
 			HSBColor c = new HSBColor(f,1.0f,1.0f,1.0f);
 			colors.Add(c.ToColor());
 		}

@@ -21,8 +21,8 @@ public class TentacleBossBehavior : BaseEnemyBehavior
 	/// x represents a delay before the spawner becomes active, 
 	/// y represents the active time of the spawner
 	/// </summary>
-	public UnityEngine.Vector2[] spawnerIntervals;
-	public UnityEngine.Vector2[] _spawnerCounters;
+	public Vector2[] spawnerIntervals;
+	public Vector2[] _spawnerCounters;
 	
 	
 	// Use this for initialization
@@ -109,9 +109,9 @@ public class TentacleBossBehavior : BaseEnemyBehavior
 		for (int i = 0; i < _spawners.Length; i++)
 		{
 			
-			if (_spawnerCounters[i].x >= spawnerIntervals[(int)ilookup].x)
+			if (_spawnerCounters[i].x >= spawnerIntervals[ilookup].x)
 			{
-				if (_spawnerCounters[i].y >= spawnerIntervals[(int)ilookup].y)
+				if (_spawnerCounters[i].y >= spawnerIntervals[ilookup].y)
 				{
 					_spawners[i].isActive = false;
 					_spawnerCounters[i] = Vector2.zero;

@@ -122,11 +122,11 @@ public class TentacleEnemyBehavior : MonoBehaviour
 			
 			// Segments nearer the head follow faster, as the rate scales with (i+1)*1.5.
 			segment.transform.position = Vector3.Slerp( segment.transform.position, target, Time.deltaTime * ((i+1) * 1.5f) );
-			segment.transform.LookAt( i == 0 ? head.transform.position : segments[(i)-1].transform.position );
+			segment.transform.LookAt( i == 0 ? head.transform.position : segments[i-1].transform.position );
 			Vector3 lastTarget = i == 0 ? transform.position : segment.transform.position;
 			// Each cable piece ends at the midpoint toward the next segment, or toward the head
 			// for the last one.
-			Vector3 nextTarget = i < numberOfSegments-1 ? Vector3.Slerp ( segment.transform.position, segments[(i)+1].transform.position, 0.5f ) :
+			Vector3 nextTarget = i < numberOfSegments-1 ? Vector3.Slerp ( segment.transform.position, segments[i+1].transform.position, 0.5f ) :
 				Vector3.Slerp( segment.transform.position, head.transform.position, 0.5f );
 			length += Vector3.Distance( lastTarget, nextTarget );
 			cable.SetPosition( count++, lastTarget );

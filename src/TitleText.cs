@@ -118,7 +118,7 @@ public class TitleText : MonoBehaviour
 				// title gives roughly 5 to 14 digits.
 				for (int i = 0; i < titleText.Length + Random.Range(-5, 5); i++)
 				{
-					randomText = randomText + string.Empty + Random.Range(0, 2);
+					randomText = randomText + Random.Range(0, 2);
 				}
 			}
 			
@@ -129,7 +129,7 @@ public class TitleText : MonoBehaviour
 				transform.localPosition = Vector3.Lerp(transform.localPosition, Vector3.zero, animSpeed);
 				gameObject.GetComponentInChildren<MeshRenderer>().material.color = Color.Lerp(gameObject.GetComponentInChildren<MeshRenderer>().material.color, endColor, animSpeed * 2);		
 				textMeshObject.text = randomText;
-				textMeshObject.fontSize = (int)Mathf.Lerp((float)textMeshObject.fontSize, size, animSpeed * 2);	
+				textMeshObject.fontSize = (int)Mathf.Lerp(textMeshObject.fontSize, size, animSpeed * 2);	
 				
 				if(!titleTextSound.isPlaying)
 				{
@@ -143,7 +143,7 @@ public class TitleText : MonoBehaviour
 				transform.localPosition = Vector3.Lerp(transform.localPosition, endPosition, animSpeed * 2);
 				gameObject.GetComponentInChildren<MeshRenderer>().material.color = Color.Lerp(gameObject.GetComponentInChildren<MeshRenderer>().material.color, startColor, animSpeed * 3);		
 				textMeshObject.text = randomText;
-				textMeshObject.fontSize = (int)Mathf.Lerp((float)textMeshObject.fontSize, pSize, animSpeed * 1);	
+				textMeshObject.fontSize = (int)Mathf.Lerp(textMeshObject.fontSize, pSize, animSpeed * 1);	
 				
 				// Pops once within two units of endPosition; this branch keeps running each frame
 				// until the object is removed.
@@ -163,7 +163,7 @@ public class TitleText : MonoBehaviour
 			else if(ticker > 0.0f)
 			{
 				textMeshObject.text = titleText;
-				textMeshObject.fontSize = (int)Mathf.Lerp((float)textMeshObject.fontSize, size, animSpeed *2);	
+				textMeshObject.fontSize = (int)Mathf.Lerp(textMeshObject.fontSize, size, animSpeed *2);	
 				
 				if(!revealHasPlayed)
 				{
