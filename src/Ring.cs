@@ -63,7 +63,7 @@ public class Ring : MonoBehaviour
 		mr.transform.localScale = Vector3.Lerp(mr.transform.localScale, Vector3.one*scale, Time.deltaTime);
 		transform.position = Vector3.Lerp(transform.position, target.transform.position, Time.deltaTime*5);
 		RampAlpha();
-		RampOffset();
+		RampScale();
 		RampColor();
 		
 		// These assignments run after the ramps, so this frame's ramps used the previous targets.
@@ -71,7 +71,7 @@ public class Ring : MonoBehaviour
 		else currentAlpha = 0F;
 		
 		Color currentMaterialColor = mr.material.GetColor("_TintColor");
-		Vector2 currentMaterialOffset = mr.material.mainTextureScale;
+		Vector2 currentMaterialScale = mr.material.mainTextureScale;
 		
 		// Once the material is near one tint the target switches to the other, so the colour keeps
 		// swinging between them.
@@ -81,8 +81,8 @@ public class Ring : MonoBehaviour
 		// end.
 		if(currentMaterialColor.a == 0F) currentAlpha = 1F;
 		if(currentMaterialColor.a == 1F) currentAlpha = 0F;
-		if(currentMaterialOffset.y == 1F) currentScale = 2F;
-		if(currentMaterialOffset.y == 2F) currentScale = 1F;
+		if(currentMaterialScale.y == 1F) currentScale = 2F;
+		if(currentMaterialScale.y == 2F) currentScale = 1F;
 	}
 	void RampAlpha()
 	{
@@ -104,11 +104,11 @@ public class Ring : MonoBehaviour
 			mr.enabled = false;
 		}
 	}
-	void RampOffset()
+	void RampScale()
 	{
-		Vector2 currentMaterialOffset = mr.material.mainTextureScale;
-		currentMaterialOffset.y = Mathf.Lerp(currentMaterialOffset.y, currentScale, Time.deltaTime*scaleLerpSpeed);
-		mr.material.mainTextureScale = currentMaterialOffset;
+		Vector2 currentMaterialScale = mr.material.mainTextureScale;
+		currentMaterialScale.y = Mathf.Lerp(currentMaterialScale.y, currentScale, Time.deltaTime*scaleLerpSpeed);
+		mr.material.mainTextureScale = currentMaterialScale;
 	}
 	void RampColor()
 	{

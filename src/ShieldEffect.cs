@@ -94,7 +94,7 @@ public class ShieldEffect : MonoBehaviour
 	{
 		// Volume follows the parent's current shields, e.g. 40 shields gives 0.4 before the group
 		// volume.
-		float pcSP = gameObject.transform.parent.gameObject.GetComponentInChildren<DamageableBehavior>().currentShields/100F;
+		float shieldFraction = gameObject.transform.parent.gameObject.GetComponentInChildren<DamageableBehavior>().currentShields/100F;
 		float v = 1F;
 		// With no matching sources shieldColls is empty and the modulo divides by zero.
 		AudioSource a = shieldColls[shieldCollCounter%shieldColls.Length];
@@ -103,7 +103,7 @@ public class ShieldEffect : MonoBehaviour
 		{
 			// Pitch is picked afresh on every play, so it jitters around 1.
 			a.pitch = Random.Range(0.995F, 1.01F);
-			a.volume = v*pcSP;
+			a.volume = v*shieldFraction;
 			a.volume = Mathf.Clamp(a.volume * AudioUtilities.Instance.CollisionGroupVolume, 0F, 1F);
 			a.Play();
 			shieldCollCounter++;

@@ -16,7 +16,7 @@ public class StarfieldGibb : Gibb {
     public float maxOcclusionRange = 150.0f;
 
     private GameObject player;
-    private Material plane;
+    private Material planeMaterial;
     private Transform planeTransform;
     void Start() {
         fields = new List<Transform>();
@@ -25,7 +25,7 @@ public class StarfieldGibb : Gibb {
         foreach (Transform t in children) {
             if(t.name == "Stars") fields.Add(t);
             if (t.name == "Low-Plane") {
-                plane = t.gameObject.GetComponentInChildren<MeshRenderer>().material;
+                planeMaterial = t.gameObject.GetComponentInChildren<MeshRenderer>().material;
                 planeTransform = t;
             }
         }
@@ -86,9 +86,9 @@ public class StarfieldGibb : Gibb {
         }
 
 
-        plane.mainTextureOffset = new Vector2(
-            Mathf.Lerp(plane.mainTextureOffset.x, player.transform.position.x*-0.001f, Time.deltaTime),
-            Mathf.Lerp(plane.mainTextureOffset.y, player.transform.position.z*-0.001f, Time.deltaTime)
+        planeMaterial.mainTextureOffset = new Vector2(
+            Mathf.Lerp(planeMaterial.mainTextureOffset.x, player.transform.position.x*-0.001f, Time.deltaTime),
+            Mathf.Lerp(planeMaterial.mainTextureOffset.y, player.transform.position.z*-0.001f, Time.deltaTime)
             );
 
         // The plane follows the player's x and z but moves down by twice the player's height.

@@ -25,7 +25,7 @@ public class TitleText : MonoBehaviour
 	private Camera parametrics;
 	private string randomText;
 	
-	private int pSize;
+	private int prefabFontSize;
 	
 	/* Audio Crap */
 	private AudioUtilities au;
@@ -43,7 +43,7 @@ public class TitleText : MonoBehaviour
 		titleTextInstance.GetComponent<TitleText>().titleText = text;
 		// Remembers the prefab's original font size so the exit phase can shrink back to it; this
 		// must be read before size is overwritten.
-		titleTextInstance.GetComponent<TitleText>().pSize = titleTextInstance.GetComponent<TextMesh>().fontSize;
+		titleTextInstance.GetComponent<TitleText>().prefabFontSize = titleTextInstance.GetComponent<TextMesh>().fontSize;
 		titleTextInstance.GetComponent<TitleText>().size = size;
 		titleTextInstance.GetComponent<TitleText>().speed = speed;
 		titleTextInstance.GetComponent<TitleText>().holdDuration = duration;
@@ -96,14 +96,14 @@ public class TitleText : MonoBehaviour
 	void Update () 
 	{
 		float animSpeed = Time.deltaTime * speed;
-		float floater = 1.0f;
+		float arrivalDistance = 1.0f;
 		
 		if(textActive == false) // It's dummied, don't bother
 			return;
 		
 		// The hold starts once the banner is within one unit of the centre; ticker doubles as the
 		// phase flag (0 = flying in, >0 = holding, <0 = leaving).
-		if(Vector3.Distance (transform.localPosition, Vector3.zero) < floater && ticker == 0.0f) // Initialize the hold down
+		if(Vector3.Distance (transform.localPosition, Vector3.zero) < arrivalDistance && ticker == 0.0f) // Initialize the hold down
 		{
 			Debug.Log("Set ticker to: " + holdDuration);
 			ticker = (holdDuration > 0.0f) ? holdDuration : -1.0f;
@@ -143,11 +143,11 @@ public class TitleText : MonoBehaviour
 				transform.localPosition = Vector3.Lerp(transform.localPosition, endPosition, animSpeed * 2);
 				gameObject.GetComponentInChildren<MeshRenderer>().material.color = Color.Lerp(gameObject.GetComponentInChildren<MeshRenderer>().material.color, startColor, animSpeed * 3);		
 				textMeshObject.text = randomText;
-				textMeshObject.fontSize = (int)Mathf.Lerp(textMeshObject.fontSize, pSize, animSpeed * 1);	
+				textMeshObject.fontSize = (int)Mathf.Lerp(textMeshObject.fontSize, prefabFontSize, animSpeed * 1);	
 				
 				// Pops once within two units of endPosition; this branch keeps running each frame
 				// until the object is removed.
-				if(!popped && Vector3.Distance(transform.localPosition, endPosition) < floater * 2)
+				if(!popped && Vector3.Distance(transform.localPosition, endPosition) < arrivalDistance * 2)
 				{
 					popped = true;
 					container.GetComponent<UIOverlay>().PopTitleText();
