@@ -146,10 +146,10 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	public bool InsertIntoTrain(GameObject obj, int index)
 	{
 		Debug.Log(string.Format("insert {0} at position {1}", obj.name, index));
-		float l = linkLength;
+		float length = linkLength;
 		if (pods.Count == 0) {
 			pods.Add(gameObject);
-			l = baseLinkLength;
+			length = baseLinkLength;
 			index = 1;
 		}
 
@@ -177,7 +177,7 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 
 			GameObject link = new GameObject("Link");
 			TrainLink tl = link.AddComponent(this.GetLinkType()) as TrainLink;
-			tl.length = l;
+			tl.length = length;
 			tl.xElasticity = xElasticity;
 			tl.yElasticity = yElasticity;
 			tl.zElasticity = zElasticity;
@@ -300,8 +300,8 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	/// already gone, and the rest return false.
 	/// </summary>
 	public void Clear(){
-		var bt = new List<GameObject>(pods);
-		foreach(GameObject go in bt){
+		var podsCopy = new List<GameObject>(pods);
+		foreach(GameObject go in podsCopy){
 			RemoveFromTrain(go);
 		}
 	}
@@ -403,12 +403,12 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	}
 
 	IEnumerator DoShowTail() {
-		int maxPods = 1;
-		float step = 180f/(pods.Count - maxPods);
-		for (int i=maxPods;i<pods.Count;i++) {
-			pods[i].transform.eulerAngles = new Vector3(0, step*(i-maxPods), 0);
+		int start = 1;
+		float step = 180f/(pods.Count - start);
+		for (int i=start;i<pods.Count;i++) {
+			pods[i].transform.eulerAngles = new Vector3(0, step*(i-start), 0);
 			int linkIndex = i-1;
-			links[linkIndex].length = linkLength + (linkLength * (((step * (linkIndex - maxPods)))/100));
+			links[linkIndex].length = linkLength + (linkLength * (((step * (linkIndex - start)))/100));
 			yield return new WaitForSeconds(0.2f);
 		}
 	}

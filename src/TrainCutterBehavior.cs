@@ -63,11 +63,11 @@ public class TrainCutterBehavior : MonoBehaviour
 	{
 		if (this.tailPoints.Count > 1)
 		{
-			Vector3 firstU = this.tailPoints[0];
+			Vector3 first = this.tailPoints[0];
 			// The oldest point creeps toward the newer one by ribbonSpeed each frame, shortening
 			// the tail between samples.
-			Vector3 direction = (this.tailPoints[1] - firstU).normalized;
-			Vector3 updatedFirst = firstU + (direction * this.ribbonSpeed);
+			Vector3 direction = (this.tailPoints[1] - first).normalized;
+			Vector3 updatedFirst = first + (direction * this.ribbonSpeed);
 	
 			this.tailPoints[0] = updatedFirst;
 			

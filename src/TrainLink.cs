@@ -141,9 +141,9 @@ public class TrainLink : MonoBehaviour
 	public void CalculateAnchor()
 	{
 		Vector3 rear = FindRearPoint(head);
-		Vector3 trainLink = -head.transform.forward * length;
+		Vector3 linkOffset = -head.transform.forward * length;
 
-		rear = rear + trainLink;
+		rear = rear + linkOffset;
 
 		Vector3 front = tail.transform.InverseTransformPoint(rearVert)* tail.transform.localScale.z;
 		anchor = rear - front;
@@ -151,14 +151,14 @@ public class TrainLink : MonoBehaviour
 
 	public static int FindRearVertIndex(GameObject obj)
 	{
-		MeshFilter mc = obj.GetComponent<MeshFilter>();
-		if (mc != null) {
-			float lengthFactor = mc.mesh.bounds.size.y * obj.transform.localScale.y;
+		MeshFilter mf = obj.GetComponent<MeshFilter>();
+		if (mf != null) {
+			float lengthFactor = mf.mesh.bounds.size.y * obj.transform.localScale.y;
 			Vector3 rearPos = -obj.transform.forward * lengthFactor + obj.transform.position;
 			float mag = float.MaxValue;
 			int index = 0;
-			for (int i=0;i<mc.mesh.vertices.Length;i++) {
-				float lmag = Mathf.Abs(Vector3.Distance(rearPos, mc.mesh.vertices[i]));
+			for (int i=0;i<mf.mesh.vertices.Length;i++) {
+				float lmag = Mathf.Abs(Vector3.Distance(rearPos, mf.mesh.vertices[i]));
 				if (lmag < mag) {
 					mag = lmag;
 					index = i;
