@@ -35,8 +35,8 @@ public class RestoreDropBehavior : PointDropBehavior {
             audio.Play();
         }
 
-        PlayerSFX playSound = GameObject.FindGameObjectWithTag("Player").GetComponentInChildren<PlayerSFX>();
-        playSound.playPickupSound("genericPointDrop");
+        PlayerSFX playerSfx = GameObject.FindGameObjectWithTag("Player").GetComponentInChildren<PlayerSFX>();
+        playerSfx.playPickupSound("genericPointDrop");
 
         RemoveFromPlay();
     }

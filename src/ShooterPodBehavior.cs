@@ -29,20 +29,20 @@ public class ShooterPodBehavior : PodBehavior
 	void UpdateProperties()
 	{
 		MachineGun[] arr = GetComponentsInChildren<MachineGun>();
-		foreach( var a in arr )
+		foreach( var gun in arr )
 		{
 			// set to previous values
 			if( _prevAstroCount > 0 )
 			{
-				a.shotDelay = a.shotDelay / (1.0f - rofIncrease * (_prevAstroCount - 1));
-				a.damageModifier = a.damageModifier / (1.0f + damageIncrease * (_prevAstroCount - 1));
+				gun.shotDelay = gun.shotDelay / (1.0f - rofIncrease * (_prevAstroCount - 1));
+				gun.damageModifier = gun.damageModifier / (1.0f + damageIncrease * (_prevAstroCount - 1));
 			}
-			Debug.Log( a.shotDelay );
+			Debug.Log( gun.shotDelay );
 			// update to new values
 			if( astronautCount > 0 )
 			{
-				a.shotDelay = a.shotDelay * (1.0f - rofIncrease * (astronautCount - 1));
-				a.damageModifier = a.damageModifier * (1.0f + damageIncrease * (astronautCount - 1));
+				gun.shotDelay = gun.shotDelay * (1.0f - rofIncrease * (astronautCount - 1));
+				gun.damageModifier = gun.damageModifier * (1.0f + damageIncrease * (astronautCount - 1));
 			}
 		}
 	}

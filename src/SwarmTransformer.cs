@@ -45,10 +45,10 @@ public class SwarmTransformer : MonoBehaviour {
 			CompleteAssembly();
 		}
 		if (damageRef != null) {
-			float diffDam = (damageRef.health - damageRef.currentHealth);
+			float damageTaken = (damageRef.health - damageRef.currentHealth);
 			// Removes one core drone per damageUnit of lost health. For example, 500 health and 20
 			// core drones lose one drone per 25 damage.
-			int removeCount = (int)(Mathf.Round(diffDam / damageUnit));
+			int removeCount = (int)(Mathf.Round(damageTaken / damageUnit));
 			int alreadyRemoved = totalCoreCount - coreDrones.Count;
 			if (alreadyRemoved < removeCount) {
 				int workingRemoved = removeCount - alreadyRemoved;

@@ -54,10 +54,10 @@ public class TentacleBossBehavior : BaseEnemyBehavior
 				if ( _regenCounters[i] >= regenDelay)
 				{
 					// spawn new tentacle
-					GameObject newT = (GameObject)Instantiate( respawnTentaclePrefab );
-					newT.transform.position = tentaclePositions[i].position;
-					newT.transform.parent = transform;
-					_tentacles[i] = newT.GetComponent<IKTentacle>();
+					GameObject newTentacle = (GameObject)Instantiate( respawnTentaclePrefab );
+					newTentacle.transform.position = tentaclePositions[i].position;
+					newTentacle.transform.parent = transform;
+					_tentacles[i] = newTentacle.GetComponent<IKTentacle>();
 					_regenCounters[i] = 0;
 				}
 				else
@@ -85,10 +85,10 @@ public class TentacleBossBehavior : BaseEnemyBehavior
 			
 			for (int i = 0; i < _tentacles.Length; i++)
 			{
-				GameObject newT = (GameObject)Instantiate( respawnTentaclePrefab );
-				newT.transform.position = tentaclePositions[i].position;
-				newT.transform.parent = transform;
-				_tentacles[i] = newT.GetComponent<IKTentacle>();
+				GameObject newTentacle = (GameObject)Instantiate( respawnTentaclePrefab );
+				newTentacle.transform.position = tentaclePositions[i].position;
+				newTentacle.transform.parent = transform;
+				_tentacles[i] = newTentacle.GetComponent<IKTentacle>();
 				_regenCounters[i] = 0;
 			}
 		}
@@ -105,13 +105,13 @@ public class TentacleBossBehavior : BaseEnemyBehavior
 	/// </summary>
 	private void ActivateSpawners()
 	{
-		int ilookup = 0;
+		int intervalIndex = 0;
 		for (int i = 0; i < _spawners.Length; i++)
 		{
 			
-			if (_spawnerCounters[i].x >= spawnerIntervals[ilookup].x)
+			if (_spawnerCounters[i].x >= spawnerIntervals[intervalIndex].x)
 			{
-				if (_spawnerCounters[i].y >= spawnerIntervals[ilookup].y)
+				if (_spawnerCounters[i].y >= spawnerIntervals[intervalIndex].y)
 				{
 					_spawners[i].isActive = false;
 					_spawnerCounters[i] = Vector2.zero;
@@ -127,7 +127,7 @@ public class TentacleBossBehavior : BaseEnemyBehavior
 				_spawnerCounters[i].x += Time.deltaTime;
 			}
 			
-			ilookup = ilookup + 1 >= spawnerIntervals.Length ? 0 : (ilookup + 1);
+			intervalIndex = intervalIndex + 1 >= spawnerIntervals.Length ? 0 : (intervalIndex + 1);
 		}
 	}
 
