@@ -33,8 +33,7 @@ public class Ring : MonoBehaviour
 		Color sub = a - b;
 		// Channels are summed before the absolute value, so differences in opposite directions can
 		// cancel out.
-		float dist = Mathf.Abs(sub.r + sub.g + sub.b);
-		return dist;
+		return Mathf.Abs(sub.r + sub.g + sub.b);
 	}
 	
 	private void GetLargestBounds()

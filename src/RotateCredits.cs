@@ -8,8 +8,7 @@ public class RotateCredits : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		items = new List<Transform>();
-		Transform[] arr = gameObject.GetComponentsInChildren<Transform>();
-			foreach(Transform t in arr) {
+			foreach(Transform t in gameObject.GetComponentsInChildren<Transform>()) {
 				// Every non-"Neutral" child is collected, including this object's own transform.
 				if (t.gameObject.tag != "Neutral") {
 					items.Add(t);

@@ -33,10 +33,8 @@ public class RotateTransforms : MonoBehaviour {
 	void Update () {
 		if (children.Count > 0) {
 			for(int i=0;i<children.Count;i++) {
-				Transform t = children[i];
-				Vector3 r = rotations[i];
 				// The rotation is applied per frame with no deltaTime.
-				t.Rotate(r);
+				children[i].Rotate(rotations[i]);
 			}
 		}
 	}

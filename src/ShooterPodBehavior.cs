@@ -28,8 +28,7 @@ public class ShooterPodBehavior : PodBehavior
 	
 	void UpdateProperties()
 	{
-		MachineGun[] arr = GetComponentsInChildren<MachineGun>();
-		foreach( var gun in arr )
+		foreach( var gun in GetComponentsInChildren<MachineGun>() )
 		{
 			// set to previous values
 			if( _prevAstroCount > 0 )

@@ -55,7 +55,6 @@ public class SlimeBehavior : MonoBehaviour
 	
 	void OnDrawGizmosSelected()
 	{
-		Vector3 center = transform.position;
-		Gizmos.DrawWireSphere(center, radius);
+		Gizmos.DrawWireSphere(transform.position, radius);
 	}
 }

@@ -88,8 +88,7 @@ public class TitleText : MonoBehaviour
 	
 	public void Register()
 	{
-		GameObject holder = GameObject.Find("GUIText_Elements");
-		holder.GetComponent<UIOverlay>().PushTitleText(gameObject);
+		GameObject.Find("GUIText_Elements").GetComponent<UIOverlay>().PushTitleText(gameObject);
 	}
 	
 	// Update is called once per frame

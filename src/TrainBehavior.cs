@@ -271,8 +271,7 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 		int index = pods.IndexOf(obj);
 		if (index > 0) {
 			// we cut off any objects after the one selected.
-			int counter = pods.Count - 1;
-			for (int c = counter; c >= index; c--) {
+			for (int c = pods.Count - 1; c >= index; c--) {
 				Debug.Log("pod index: "+ c);
 				if(pods[c] != null){
 					PodBehavior pb = pods[c].GetComponent<PodBehavior>();

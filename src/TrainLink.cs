@@ -114,8 +114,7 @@ public class TrainLink : MonoBehaviour
 		Collider c = obj.GetComponent<Collider>();
 		if (c != null) {
 			float lengthFactor = c.bounds.extents.z;
-			Vector3 point = -obj.transform.forward * lengthFactor + obj.transform.position;
-			return point;
+			return -obj.transform.forward * lengthFactor + obj.transform.position;
 		} else {
 			Debug.Log("object does not have a collider");
 		}
@@ -127,8 +126,7 @@ public class TrainLink : MonoBehaviour
 		Collider c = obj.GetComponent<Collider>();
 		if (c != null) {
 			float lengthFactor = c.bounds.extents.z;
-			Vector3 point = obj.transform.forward * lengthFactor + obj.transform.position;
-			return point;
+			return obj.transform.forward * lengthFactor + obj.transform.position;
 		} else {
 			Debug.Log("object does not have a collider");
 		}
