@@ -35,9 +35,6 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	}
 	private float maxYpull = 20f;
 	private float maxPull = 50f;
-	/// <summary>
-	/// Static and never read within this class.
-	/// </summary>
 	private static Dictionary<string, int> em;
 
 	private void Awake()
@@ -149,10 +146,10 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	public bool InsertIntoTrain(GameObject obj, int index)
 	{
 		Debug.Log(string.Format("insert {0} at position {1}", obj.name, index));
-		float l = linkLength;
+		float length = linkLength;
 		if (pods.Count == 0) {
 			pods.Add(gameObject);
-			l = baseLinkLength;
+			length = baseLinkLength;
 			index = 1;
 		}
 
@@ -180,7 +177,7 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 
 			GameObject link = new GameObject("Link");
 			TrainLink tl = link.AddComponent(this.GetLinkType()) as TrainLink;
-			tl.length = l;
+			tl.length = length;
 			tl.xElasticity = xElasticity;
 			tl.yElasticity = yElasticity;
 			tl.zElasticity = zElasticity;
@@ -274,8 +271,7 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 		int index = pods.IndexOf(obj);
 		if (index > 0) {
 			// we cut off any objects after the one selected.
-			int counter = pods.Count - 1;
-			for (int c = counter; c >= index; c--) {
+			for (int c = pods.Count - 1; c >= index; c--) {
 				Debug.Log("pod index: "+ c);
 				if(pods[c] != null){
 					PodBehavior pb = pods[c].GetComponent<PodBehavior>();
@@ -303,8 +299,8 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	/// already gone, and the rest return false.
 	/// </summary>
 	public void Clear(){
-		var bt = new List<GameObject>(pods);
-		foreach(GameObject go in bt){
+		var podsCopy = new List<GameObject>(pods);
+		foreach(GameObject go in podsCopy){
 			RemoveFromTrain(go);
 		}
 	}
@@ -406,12 +402,12 @@ public class TrainBehavior : MonoBehaviour, KNKVOObserver
 	}
 
 	IEnumerator DoShowTail() {
-		int maxPods = 1;
-		float step = 180f/(pods.Count - maxPods);
-		for (int i=maxPods;i<pods.Count;i++) {
-			pods[i].transform.eulerAngles = new Vector3(0, step*(i-maxPods), 0);
+		int start = 1;
+		float step = 180f/(pods.Count - start);
+		for (int i=start;i<pods.Count;i++) {
+			pods[i].transform.eulerAngles = new Vector3(0, step*(i-start), 0);
 			int linkIndex = i-1;
-			links[linkIndex].length = linkLength + (linkLength * (((step * (linkIndex - maxPods)))/100));
+			links[linkIndex].length = linkLength + (linkLength * (((step * (linkIndex - start)))/100));
 			yield return new WaitForSeconds(0.2f);
 		}
 	}
