@@ -287,15 +287,15 @@ public class UIOverlay : MonoBehaviour {
 		upgradeButton3.transform.localScale = Vector3.one * 0.3f;
 		
 		// CONTINUE BUTTON
-		var continueButton1 = (GameObject)Instantiate(Resources.Load ("Prefabs/User Interface/ContinueButton_Prefab"));
-		continueButton1.transform.parent = this.upgradeGroup.transform;
-		continueButton1.transform.localPosition = new Vector3(60f, -50f, 5f);
-		continueButton1.transform.localScale = Vector3.one * 20f;
-		UIStateButton test1 = continueButton1.AddComponent<UIStateButton>();
-		test1.state = UIState.UI_CINEMA;
+		var upgradeContinueButton = (GameObject)Instantiate(Resources.Load ("Prefabs/User Interface/ContinueButton_Prefab"));
+		upgradeContinueButton.transform.parent = this.upgradeGroup.transform;
+		upgradeContinueButton.transform.localPosition = new Vector3(60f, -50f, 5f);
+		upgradeContinueButton.transform.localScale = Vector3.one * 20f;
+		UIStateButton upgradeContinue = upgradeContinueButton.AddComponent<UIStateButton>();
+		upgradeContinue.state = UIState.UI_CINEMA;
 		// Only the first selected button found is applied. The game saves and loads the next level
 		// whether or not anything was selected or the upgrade succeeded.
-		test1.clickCallback = () => {
+		upgradeContinue.clickCallback = () => {
 			/* upgrade stuff goes here */
 			var buttons = this.upgradeGroup.GetComponentsInChildren<UpgradeButton>();
 			UpgradeButton selectedButton = null;
@@ -307,21 +307,21 @@ public class UIOverlay : MonoBehaviour {
 			}
 
 			if (selectedButton != null) {
-				UpgradeBehavior.UpgradeResults success = UpgradeBehavior.UpgradeResults.FailError;
+				UpgradeBehavior.UpgradeResults result = UpgradeBehavior.UpgradeResults.FailError;
 				switch (selectedButton.upgradeType) {
 					case UpgradeButton.UpgradeType.WEAPONS:
-						success = GameController.Instance.playerReference.GetComponent<PlayerWeaponUpgrade>().Upgrade();
+						result = GameController.Instance.playerReference.GetComponent<PlayerWeaponUpgrade>().Upgrade();
 						break;
 
 					case UpgradeButton.UpgradeType.SHIELDS:
-						success = GameController.Instance.playerReference.GetComponent<PlayerShieldUpgrade>().Upgrade();
+						result = GameController.Instance.playerReference.GetComponent<PlayerShieldUpgrade>().Upgrade();
 						break;
 
 					case UpgradeButton.UpgradeType.MOVE:
-						success = GameController.Instance.playerReference.GetComponent<PlayerSpeedUpgrade>().Upgrade();
+						result = GameController.Instance.playerReference.GetComponent<PlayerSpeedUpgrade>().Upgrade();
 						break;
 				}
-				switch (success) {
+				switch (result) {
 					case UpgradeBehavior.UpgradeResults.Success:
 							Debug.Log ("Upgrade successful");
 							break;
@@ -350,13 +350,13 @@ public class UIOverlay : MonoBehaviour {
 		this.endLevelGroup.transform.localPosition = GroupPosition("out", UIState.UI_ENDLEVEL);
 		
 		// CONTINUE BUTTON
-		var continueButton2 = (GameObject)Instantiate(Resources.Load ("Prefabs/User Interface/ContinueButton_Prefab"));
-		continueButton2.transform.parent = this.endLevelGroup.transform;
-		continueButton2.transform.localPosition = new Vector3(60f, -50f, 5f);
-		continueButton2.transform.localScale = Vector3.one * 20f;
-		UIStateButton test2 = continueButton2.AddComponent<UIStateButton>();
-		test2.state = UIState.UI_FAME;
-		test2.clickCallback = () => {
+		var endLevelContinueButton = (GameObject)Instantiate(Resources.Load ("Prefabs/User Interface/ContinueButton_Prefab"));
+		endLevelContinueButton.transform.parent = this.endLevelGroup.transform;
+		endLevelContinueButton.transform.localPosition = new Vector3(60f, -50f, 5f);
+		endLevelContinueButton.transform.localScale = Vector3.one * 20f;
+		UIStateButton endLevelContinue = endLevelContinueButton.AddComponent<UIStateButton>();
+		endLevelContinue.state = UIState.UI_FAME;
+		endLevelContinue.clickCallback = () => {
 			// This used to go to upgrade now goes to Fame
 			Debug.Log("What the what?");
 		};
@@ -378,12 +378,12 @@ public class UIOverlay : MonoBehaviour {
 		this.famePanel.transform.localPosition = new Vector3(0f, 0f, 5f);
 
 		// CONTINUE BUTTON
-		var continueButton4 = (GameObject)Instantiate(Resources.Load ("Prefabs/User Interface/ContinueButton_Prefab"));
-		continueButton4.transform.parent = this.famePanelGroup.transform;
-		continueButton4.transform.localPosition = new Vector3(60f, -50f, 5f);
-		continueButton4.transform.localScale = Vector3.one * 20f;
-		UIStateButton test3 = continueButton4.AddComponent<UIStateButton>();
-		test3.state = UIState.UI_UPGRADE;
+		var fameContinueButton = (GameObject)Instantiate(Resources.Load ("Prefabs/User Interface/ContinueButton_Prefab"));
+		fameContinueButton.transform.parent = this.famePanelGroup.transform;
+		fameContinueButton.transform.localPosition = new Vector3(60f, -50f, 5f);
+		fameContinueButton.transform.localScale = Vector3.one * 20f;
+		UIStateButton fameContinue = fameContinueButton.AddComponent<UIStateButton>();
+		fameContinue.state = UIState.UI_UPGRADE;
 
 
 		// GAMEOVER MENU
@@ -715,24 +715,22 @@ public class UIOverlay : MonoBehaviour {
 		var playerScreenPos = parametricsCamera.ScreenToWorldPoint(Camera.mainCamera.WorldToScreenPoint(playerPos));
 		playerScreenPos.z = (nearestIndicator.transform.localPosition.z - 5f);
 
-		var nearestObject = 25000f;
-		var thisIndex = 0;
+		var nearestDistance = 25000f;
 		var nearestGameObject = default(GameObject);
 		var objectsToCheck = GameObject.FindGameObjectsWithTag("Enemy");
 
 		foreach (var item in objectsToCheck) { 
-					var theDist = GameController.Instance.Distance(item.transform.position);
-					if (theDist < nearestObject) {
+					var distance = GameController.Instance.Distance(item.transform.position);
+					if (distance < nearestDistance) {
 						nearestGameObject = item;
-						nearestObject = GameController.Instance.Distance(item.transform.position);
+						nearestDistance = GameController.Instance.Distance(item.transform.position);
 					}
-					thisIndex++;
 		}
 
 		if ((nearestGameObject != null) && (isDebugging)) {
 			lr.SetVertexCount(2);
 			lr.SetPosition(0, playerScreenPos);
-			proximityText.text = string.Format ("{0:0.00}", nearestObject);
+			proximityText.text = string.Format ("{0:0.00}", nearestDistance);
 			var nearestScreenPos = parametricsCamera.ScreenToWorldPoint(Camera.mainCamera.WorldToScreenPoint(nearestGameObject.transform.position));
 			nearestScreenPos.z = (nearestIndicator.transform.localPosition.z - 5f);
 			lr.SetPosition(1, nearestScreenPos);
@@ -789,12 +787,12 @@ public class UIOverlay : MonoBehaviour {
 			genericFilter.intensity = UnityEngine.Random.Range(0f, 0.1f);
 			genericFilter.chromaticAberration = genericFilter.chromaticAberration + 10 * factor;
 			this.parametricsCamera.gameObject.GetComponent<Jostle>().Go((int)Mathf.Abs (factor * 20));
-			var temp = Camera.mainCamera.transform.localPosition;
+			var cameraPosition = Camera.mainCamera.transform.localPosition;
 			var intensity = 20f;
 			var nextRandom = new Vector3(
-				UnityEngine.Random.Range(temp.x - intensity, temp.x + intensity),
-				UnityEngine.Random.Range(temp.y - intensity, temp.y + intensity),
-				UnityEngine.Random.Range(temp.z - intensity, temp.z + intensity));
+				UnityEngine.Random.Range(cameraPosition.x - intensity, cameraPosition.x + intensity),
+				UnityEngine.Random.Range(cameraPosition.y - intensity, cameraPosition.y + intensity),
+				UnityEngine.Random.Range(cameraPosition.z - intensity, cameraPosition.z + intensity));
 			// Moves the main camera halfway toward a random point up to 20 units away on each
 			// axis. Nothing here moves it back.
 			Camera.mainCamera.transform.localPosition = Vector3.Lerp(Camera.mainCamera.transform.localPosition, nextRandom, 0.5f);
