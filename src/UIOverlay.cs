@@ -159,12 +159,12 @@ public class UIOverlay : MonoBehaviour {
 			parametricsContainer.transform.localRotation = Quaternion.Euler (0f, 180f, 0f);
 
 			// TESTING AREA
-			uiDamageParticlesLeft = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/UIDamageParticles_Prefab"));
+			uiDamageParticlesLeft = (GameObject)Instantiate(Resources.Load("Prefabs/UIDamageParticles_Prefab"));
 			uiDamageParticlesLeft.transform.parent = hudGroup.transform;
 			uiDamageParticlesLeft.transform.localPosition = new Vector3(-135f, 0f, 6f);
 			uiDamageParticlesLeft.transform.localRotation = Quaternion.Euler(270f, 180f, 0f);
 
-			uiDamageParticlesRight = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/UIDamageParticles_Prefab"));
+			uiDamageParticlesRight = (GameObject)Instantiate(Resources.Load("Prefabs/UIDamageParticles_Prefab"));
 			uiDamageParticlesRight.transform.parent = hudGroup.transform;
 			uiDamageParticlesRight.transform.localPosition = new Vector3(135f, 0f, 6f);
 			uiDamageParticlesRight.transform.localRotation = Quaternion.Euler(270f, 0f, 0f);
@@ -176,7 +176,7 @@ public class UIOverlay : MonoBehaviour {
 			cameraObject.transform.parent = parametricsContainer.transform;
 			cameraObject.transform.localPosition = Vector3.zero;
 			cameraObject.transform.localRotation = Quaternion.Euler (0f, 360f, 0f);
-			var jostle = parametricsCamera.gameObject.AddComponent<Jostle>();
+			parametricsCamera.gameObject.AddComponent<Jostle>();
 			parametricsCamera.gameObject.GetComponent<Jostle>().intensity = 20f;
 
 			// Sized to the screen at startup; OnGUI resizes it when the screen width changes.
@@ -822,13 +822,13 @@ public class UIOverlay : MonoBehaviour {
 			// Reset to the pop size on every frame the count is still catching up, then decays
 			// back to 1 once it matches.
 			aCashSize = pointScaleFactor;
-			oldCash = Mathf.Lerp(oldCash, (float)GameController.Instance.money, Time.deltaTime * 5.0f);
+			oldCash = Mathf.Lerp(oldCash, GameController.Instance.money, Time.deltaTime * 5.0f);
 			cashString = string.Format("{0}", Mathf.RoundToInt(oldCash));
 		}
 
 		if (newRepString != repString) {
 			aRepSize = pointScaleFactor;
-			oldRep = Mathf.Lerp(oldRep, (float)GameController.Instance.astronautCount, Time.deltaTime * 5.0f);
+			oldRep = Mathf.Lerp(oldRep, GameController.Instance.astronautCount, Time.deltaTime * 5.0f);
 			repString = string.Format("{0}", Mathf.RoundToInt(oldRep));
 		}
 
@@ -843,7 +843,7 @@ public class UIOverlay : MonoBehaviour {
 		aRepSize = Mathf.Lerp(aRepSize, 1f, Time.deltaTime);
 
 		// Dynamic Positioning of Cash/Fame Display
-		var originPoint = this.parametricsCamera.ScreenToWorldPoint((Vector2)new Vector2(0.0f, 0));
+		var originPoint = this.parametricsCamera.ScreenToWorldPoint(new Vector2(0.0f, 0));
 		var cashPositionTemp = cashTextObject.transform.localPosition;
 		var cashIconPositionTemp = cashIconObject.transform.localPosition;
 		cashPositionTemp.x = originPoint.x - 8.5f;
@@ -851,7 +851,6 @@ public class UIOverlay : MonoBehaviour {
 		cashTextObject.transform.localPosition = cashPositionTemp;
 		cashIconObject.transform.localPosition = cashIconPositionTemp;
 		
-		var originPoint2 = this.parametricsCamera.ScreenToWorldPoint((Vector2)new Vector2(0.0f, 0));
 		var fameTextPositionTemp = fameTextObject.transform.localPosition;
 		var fameIconPositionTemp = fameIconObject.transform.localPosition;
 		fameTextPositionTemp.x = originPoint.x - 8.5f;
@@ -866,7 +865,7 @@ public class UIOverlay : MonoBehaviour {
 		// = 4.
 		var healthPercentage = (GameController.Instance.health / GameController.Instance.maxHealth) * this.baseHealthWidth;
 		this.healthBarObject.transform.localScale = Vector3.Lerp(this.healthBarObject.transform.localScale,  new Vector3(healthPercentage, 1f, 1f), Time.deltaTime * 5.0f);
-		var originPoint = this.parametricsCamera.ScreenToWorldPoint((Vector2)new Vector2(0.0f, 0));
+		var originPoint = this.parametricsCamera.ScreenToWorldPoint(new Vector2(0.0f, 0));
 		var healthPositionTemp = healthBarObject.transform.localPosition;
 		// Mirrors the corner's x, so the bars sit on the side opposite the counters.
 		healthPositionTemp.x = (originPoint.x - 2.5f) * -1f;
@@ -876,7 +875,7 @@ public class UIOverlay : MonoBehaviour {
 	void UpdateShields() {
 		var shieldPercentage = (GameController.Instance.shields / GameController.Instance.maxShields) * this.baseShieldWidth;
 		this.shieldBarObject.transform.localScale = Vector3.Lerp(this.shieldBarObject.transform.localScale,  new Vector3(shieldPercentage, 1f, 1f), Time.deltaTime * 5.0f);
-		var originPoint = this.parametricsCamera.ScreenToWorldPoint((Vector2)new Vector2(0.0f, 0));
+		var originPoint = this.parametricsCamera.ScreenToWorldPoint(new Vector2(0.0f, 0));
 		var shieldPositionTemp = shieldBarObject.transform.localPosition;
 		shieldPositionTemp.x = (originPoint.x - 2.5f) * -1f;
 		shieldBarObject.transform.localPosition = shieldPositionTemp;
