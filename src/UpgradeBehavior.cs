@@ -60,30 +60,29 @@ public class UpgradeBehavior : MonoBehaviour {
 				// At most one marker is added per frame, so several new levels appear over several
 				// frames. Level 0 shows none.
 				if (levelIndicators.Count < upgradeLevel) {
-					GameObject thingyPrefab = (GameObject)Resources.Load("Prefabs/USphere");
-					GameObject thingy = (GameObject)Instantiate(thingyPrefab, transform.localPosition, Quaternion.identity);
+					GameObject indicatorPrefab = (GameObject)Resources.Load("Prefabs/USphere");
+					GameObject indicator = (GameObject)Instantiate(indicatorPrefab, transform.localPosition, Quaternion.identity);
 					if (cashText == null) {
 						cashText = (Material)Resources.Load("Materials/CashTextMaterial");	
 					}
-					thingy.transform.localScale = thingy.transform.localScale * 2;
-					thingy.GetComponentInChildren<MeshRenderer>().material = cashText;
-					thingy.GetComponentInChildren<MeshRenderer>().material.SetColor("_Emission", cashColor * 0.5f);
-					thingy.GetComponentInChildren<MeshRenderer>().material.SetColor("_Color", cashColor);
+					indicator.transform.localScale = indicator.transform.localScale * 2;
+					indicator.GetComponentInChildren<MeshRenderer>().material = cashText;
+					indicator.GetComponentInChildren<MeshRenderer>().material.SetColor("_Emission", cashColor * 0.5f);
+					indicator.GetComponentInChildren<MeshRenderer>().material.SetColor("_Color", cashColor);
 
 					// Markers are placed one step apart along z and shifted by half the whole row
 					// so the row centres on the pod. With z offset -3 and maxUpgrade 4 the shift
 					// is +6.
-					int xi = levelIndicators.Count + 1;
-					thingy.transform.localPosition  +=    Vector3.left    * lOffsets.x
-												 	+    Vector3.forward * (lOffsets.z * xi)
+					int slot = levelIndicators.Count + 1;
+					indicator.transform.localPosition  +=    Vector3.left    * lOffsets.x
+												 	+    Vector3.forward * (lOffsets.z * slot)
 												 	+    Vector3.forward * (maxUpgrade * (lOffsets.z * -1) * 0.5f)  // This makes it center the set of pearls.
 												 	+    Vector3.up      * lOffsets.y;  // One offset up above the pod.
-					levelIndicators.Add(thingy);
-					thingyPrefab = null;
+					levelIndicators.Add(indicator);
 				}
 				// Update descriptors
 				for (int i = 0; i < levelIndicators.Count; i++) {
-					GameObject thingy = levelIndicators[i];
+					GameObject indicator = levelIndicators[i];
 					// Earlier markers get a larger factor: with 3 markers, marker 0 moves at 0.9
 					// of the gap per frame and marker 2 at 0.3. Above 1/0.3 markers the factor
 					// passes 1 and the marker moves past the target.
@@ -94,13 +93,13 @@ public class UpgradeBehavior : MonoBehaviour {
 												 	+    Vector3.forward * (lOffsets.z * i)
 												 	+    Vector3.forward * (maxUpgrade * (lOffsets.z * -1) * 0.5f) // This makes it center the set of pearls.
 												 	+    Vector3.up      * lOffsets.y;  // One offset up above the pod.
-					thingy.transform.localPosition = Vector3.Lerp(thingy.transform.localPosition, target, lerpFactor * 0.3f);
+					indicator.transform.localPosition = Vector3.Lerp(indicator.transform.localPosition, target, lerpFactor * 0.3f);
 				}
 			} else {
 				// Kill cash pearls
 				if (levelIndicators != null) {
-					foreach (GameObject thingy in levelIndicators) {
-						Destroy(thingy);
+					foreach (GameObject indicator in levelIndicators) {
+						Destroy(indicator);
 					}
 					// Clearing and setting to null makes the next frame in the train build a new
 					// list from empty.
