@@ -38,18 +38,18 @@ public class WeaponPodBehavior : PodBehavior {
 	
 	private void EquipWeapon(Transform ship)
 	{
-		GameObject obj = (GameObject) Object.Instantiate(weaponPrefab, ship.position, weaponPrefab.transform.rotation);
-		BaseGun script = obj.GetComponent<BaseGun>();
-		script.pod = gameObject;
-		obj.transform.parent = ship;
+		GameObject weapon = (GameObject) Object.Instantiate(weaponPrefab, ship.position, weaponPrefab.transform.rotation);
+		BaseGun gun = weapon.GetComponent<BaseGun>();
+		gun.pod = gameObject;
+		weapon.transform.parent = ship;
 		// Applied after parenting, so the gun's offset is added to the ship's world position it
 		// spawned at.
-		obj.transform.position += script.parentingOffset;
-		obj.transform.localRotation = Quaternion.identity;
+		weapon.transform.position += gun.parentingOffset;
+		weapon.transform.localRotation = Quaternion.identity;
 		// Setting world rotation last overrides the local reset, leaving the gun unrotated in
 		// world space.
-		obj.transform.rotation = Quaternion.identity;
-		lastInstance = obj;
+		weapon.transform.rotation = Quaternion.identity;
+		lastInstance = weapon;
 	}
 	
 	private void UnequipWeapon()
@@ -60,12 +60,12 @@ public class WeaponPodBehavior : PodBehavior {
 	
 	public override void UpdateMenu(PodMenu menu)
 	{
-		UpgradeBehavior up = gameObject.GetComponent<UpgradeBehavior>();
-		if (up != null)
+		UpgradeBehavior upgrade = gameObject.GetComponent<UpgradeBehavior>();
+		if (upgrade != null)
 		{
 			// The upgrade button only appears when this pod also carries an UpgradeBehavior.
 			menu.AddButton("Upgrade", delegate(GameObject context) {
-				up.Upgrade();
+				upgrade.Upgrade();
 				menu.Close();
 			});
 		}

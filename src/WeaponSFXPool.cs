@@ -85,9 +85,9 @@ public class WeaponSFXPool : MonoBehaviour {
 				}
 			}
 			if(child.gameObject.name == "HelixBombDrops") {
-				foreach (Transform childMissileFire in child.gameObject.transform) {
-					if(childMissileFire.gameObject.name.IndexOf("helixBombDrop") > -1) {
-						helixBombDropSoundBuffer[helixBomberBombDropSoundCounter] = childMissileFire.gameObject;
+				foreach (Transform childBombDrop in child.gameObject.transform) {
+					if(childBombDrop.gameObject.name.IndexOf("helixBombDrop") > -1) {
+						helixBombDropSoundBuffer[helixBomberBombDropSoundCounter] = childBombDrop.gameObject;
 						helixBomberBombDropSoundCounter++;
 					}	
 				}
