@@ -146,8 +146,7 @@ namespace Velrano {
         }
 
         public static float ccw(Vector2 p1, Vector2 p2, Vector2 p3) {
-            float value = (p2.x - p1.x) * (p3.y - p1.y) - (p2.y - p1.y) * (p3.x - p1.x);
-            return value;
+            return (p2.x - p1.x) * (p3.y - p1.y) - (p2.y - p1.y) * (p3.x - p1.x);
         }
 	}
 }

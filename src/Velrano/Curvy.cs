@@ -39,7 +39,7 @@ namespace Velrano
 			// The count is incremented so the inner loop runs divisions + 1 samples, the last at t
 			// = 1, which lands on points[i+1].
 			divisions++;
-			float delta = 1.0f / (float)divisions;
+			float delta = 1.0f / divisions;
 			
 			for( int i = 0; i < points.Count - 1; i++)
 			{

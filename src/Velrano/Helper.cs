@@ -38,8 +38,8 @@ namespace Velrano {
                 //hacky
                 for(float i = 0;i <= 1;i+= spacePerUnit){
                     float relativeX = i*lineLength; //to give amplitude a bit more niceness
-                    float function = amplitude*Mathf.Sin(frequency*i+phase);
-                    Vector3 finalPos = GenerateSineWavePoint(relativeX,function,p2,angle);
+                    float relativeY = amplitude*Mathf.Sin(frequency*i+phase);
+                    Vector3 finalPos = GenerateSineWavePoint(relativeX,relativeY,p2,angle);
                     points.Add(finalPos);
                 }
                 return points;
@@ -60,13 +60,13 @@ namespace Velrano {
         /// empty list.
         /// </summary>
         public static List<Vector3> GenerateSineWave(List<Vector3> points,float frequency,float amplitude,float phase){
-                List<Vector3> points2 = new List<Vector3>();
+                List<Vector3> wavePoints = new List<Vector3>();
                 for(int i=0;i < points.Count - 1;i++){
                     Vector3 point = points[i];
                     Vector3 point2 = points[i+1];
-                    points2.AddRange(GenerateSineWave(point,point2,frequency,amplitude,phase));
+                    wavePoints.AddRange(GenerateSineWave(point,point2,frequency,amplitude,phase));
                 }
-                return points2;
+                return wavePoints;
             }
         /// <summary>
         /// Checks to see if a direction has changed within a margin
@@ -113,14 +113,14 @@ namespace Velrano {
         /// return 0 instead of dividing by zero.
         /// </summary>
         public static float Angle(Vector3 p1, Vector3 p2) {
-            float p1x = p1.z;
-            float p1z = p1.x;
-            float p2x = p2.z;
-            float p2z = p2.x;
+            float p1z = p1.z;
+            float p1x = p1.x;
+            float p2z = p2.z;
+            float p2x = p2.x;
 
-            if (p1z - p2z == 0) return 0;
+            if (p1x - p2x == 0) return 0;
 
-            return Mathf.Atan(( p1x - p2x ) / ( p1z - p2z ));
+            return Mathf.Atan(( p1z - p2z ) / ( p1x - p2x ));
         }
 
         // Returns a Vector3 with the mouse position in world space
@@ -182,8 +182,7 @@ namespace Velrano {
             Quaternion startRotation = obj.localRotation;
             Quaternion targetRotation = Quaternion.AngleAxis(angle, axis);
             for (float i = 0f; i < 1f; i += t) {
-                Quaternion lerped = Quaternion.Lerp(startRotation, targetRotation, i);
-                obj.localRotation = lerped;
+                obj.localRotation = Quaternion.Lerp(startRotation, targetRotation, i);
                 yield return new WaitForSeconds(delay);
             }
         }
@@ -195,7 +194,7 @@ namespace Velrano {
 
             float x1;
             float y1;
-            const float oneDegree = (float) Math.PI / 180;
+            const float oneDegree = Mathf.Deg2Rad;
             float angleResolutionRatio = oneDegree * (360f / resolution);
             // Angles become segment indices by truncation. Start 0, end 90, resolution 36 gives
             // indices 0 to 9: nine points at 0°, 10°, … 80°, excluding the end angle.
@@ -382,7 +381,7 @@ namespace Velrano {
         public static Vector3 PointOnRectange(float width, float length) {
             // The int overload excludes its maximum, so i is 1 to 4: odd values pick the ±Z edges,
             // even the ±X edges, each equally likely whatever its length.
-            int i = Mathf.RoundToInt((float) UnityEngine.Random.Range(1, 5));
+            int i = Mathf.RoundToInt(UnityEngine.Random.Range(1, 5));
             float x, z;
             if (i % 2 == 0) {
                 z = UnityEngine.Random.Range(-length / 2f, length / 2f);
