@@ -113,8 +113,7 @@ public class TugCamera : MonoBehaviour
 	}
 	
 	public void SetCameraHeight(){
-		float screenHeight  = screenWidth/(2.0f*Mathf.Tan(camera.fieldOfView*Mathf.Deg2Rad*0.5f)*camera.aspect);
-		cameraHeight        = screenHeight;
+		cameraHeight        = screenWidth/(2.0f*Mathf.Tan(camera.fieldOfView*Mathf.Deg2Rad*0.5f)*camera.aspect);
 		this.screenHeight   = screenWidth/camera.aspect;
 	}
 	

@@ -63,7 +63,7 @@ public class Twink : MonoBehaviour {
         g.transform.parent = t;
         // The trail starts at the first vertex of the dot's mesh, so the dot needs a MeshFilter.
         g.transform.localPosition = t.gameObject.GetComponent<MeshFilter>().mesh.vertices[0];
-        TrailRenderer trailRenderer = (TrailRenderer)g.gameObject.AddComponent<TrailRenderer>();
+        TrailRenderer trailRenderer = g.gameObject.AddComponent<TrailRenderer>();
         t.gameObject.GetComponent<MeshRenderer>().material = trailMaterial;
         
         trailRenderer.material = trailMaterial;
