@@ -34,8 +34,8 @@ public class SwarmBehavior : MonoBehaviour {
 			}
 
 			// Position randomly on the horizontal plane
-			Vector2 _unitPosition = new Vector2(transform.position.x, transform.position.z) + Random.insideUnitCircle * spawnRadius;
-			newDrone.transform.position = new Vector3(_unitPosition.x, transform.position.y, _unitPosition.y);
+			Vector2 spawnPoint = new Vector2(transform.position.x, transform.position.z) + Random.insideUnitCircle * spawnRadius;
+			newDrone.transform.position = new Vector3(spawnPoint.x, transform.position.y, spawnPoint.y);
 
 			// Add to collection
 			newDrone.transform.parent = transform;
